@@ -1,0 +1,10 @@
+// Text display modes for the candles
+public enum BrivovikCandlesTextV99
+{
+	/// <summary>
+	/// Declared outside any namespace, so it is visible without a using directive.
+	/// </summary>
+	AllText,
+	Normal,
+	Off
+}
