@@ -5,6 +5,7 @@ public enum BrivovikCandlesTextV99
 	/// Declared outside any namespace, so it is visible without a using directive.
 	/// </summary>
 	AllText,
+	Debug = AllText,
 	Normal,
 	Off
 }

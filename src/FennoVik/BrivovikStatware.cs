@@ -478,3 +478,28 @@ namespace NinjaTrader.NinjaScript.Indicators.BrivovikStatware
 		#endregion
 	}
 }
+
+#region NinjaScript generated code. Neither change nor remove.
+
+namespace NinjaTrader.NinjaScript.Indicators
+{
+	public partial class Indicator : NinjaTrader.Gui.NinjaScript.IndicatorRenderBase
+	{
+		private BrivovikStatware.BrivovikSwing_V99[] cacheBrivovikSwing_V99;
+		public BrivovikStatware.BrivovikSwing_V99 BrivovikSwing_V99(int minSize, bool considerInsides)
+		{
+			return BrivovikSwing_V99(Input, minSize, considerInsides);
+		}
+
+		public BrivovikStatware.BrivovikSwing_V99 BrivovikSwing_V99(ISeries<double> input, int minSize, bool considerInsides)
+		{
+			if (cacheBrivovikSwing_V99 != null)
+				for (int idx = 0; idx < cacheBrivovikSwing_V99.Length; idx++)
+					if (cacheBrivovikSwing_V99[idx] != null && cacheBrivovikSwing_V99[idx].MinSize == minSize && cacheBrivovikSwing_V99[idx].ConsiderInsides == considerInsides && cacheBrivovikSwing_V99[idx].EqualsInput(input))
+						return cacheBrivovikSwing_V99[idx];
+			return CacheIndicator<BrivovikStatware.BrivovikSwing_V99>(new BrivovikStatware.BrivovikSwing_V99(){ MinSize = minSize, ConsiderInsides = considerInsides }, input, ref cacheBrivovikSwing_V99);
+		}
+	}
+}
+
+#endregion

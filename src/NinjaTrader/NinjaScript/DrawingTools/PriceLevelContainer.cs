@@ -23,7 +23,7 @@ namespace NinjaTrader.NinjaScript.DrawingTools
 		[SkipOnCopyTo(true)]
 		public List<PriceLevel> PriceLevels { get; set; }
 
-		public override void CopyTo(NinjaScript.NinjaScript ninjaScript)
+		public override void CopyTo(NinjaTrader.NinjaScript.NinjaScript ninjaScript)
 		{
 			base.CopyTo(ninjaScript);
 

@@ -1,11 +1,14 @@
 #region Using declarations
 using System.ComponentModel;
 using System.ComponentModel.DataAnnotations;
+using System.Windows;
+using System.Windows.Media;
 using System.Xml.Serialization;
 using NinjaTrader.Gui.Chart;
 
 using NinjaTrader.Data;
 using NinjaTrader.Gui.Tools;
+using NinjaTrader.Gui.NinjaScript;
 
 #endregion
 
@@ -35,4 +38,32 @@ namespace NinjaTrader.NinjaScript.DrawingTools
 			TopRight
 		}
 
+	/// <summary>
+	/// Text drawn at a bar and price; it keeps what a reader asks of it: the text, its brush and
+	/// whether it auto-scales.
+	/// </summary>
+	public class Text : DrawingTool, IChartObject
+	{
+		public string DisplayText
+		{ get; set; }
+
+		public Brush TextBrush
+		{ get; set; }
+
+		public bool IsAutoScale
+		{ get; set; }
+	}
+
+	public static partial class Draw
+	{
+		public static Text Text(NinjaScriptBase owner, string tag, bool isAutoScale, string text, int barsAgo, double y, int yPixelOffset, Brush textBrush, SimpleFont font, TextAlignment alignment, Brush outlineBrush, Brush areaBrush, int areaOpacity)
+		{
+			return DrawingTool.Place(owner, tag, new Text() { DisplayText = text, TextBrush = textBrush, IsAutoScale = isAutoScale }, (barsAgo, y));
+		}
+
+		public static Text Text(NinjaScriptBase owner, string tag, string text, int barsAgo, double y, Brush textBrush)
+		{
+			return Text(owner, tag, false, text, barsAgo, y, 0, textBrush, null, TextAlignment.Center, null, null, 0);
+		}
+	}
 }

@@ -61,3 +61,28 @@ namespace NinjaTrader.NinjaScript.Indicators
 		#endregion
 	}
 }
+
+#region NinjaScript generated code. Neither change nor remove.
+
+namespace NinjaTrader.NinjaScript.Indicators
+{
+	public partial class Indicator : NinjaTrader.Gui.NinjaScript.IndicatorRenderBase
+	{
+		private ATR[] cacheATR;
+		public ATR ATR(int period)
+		{
+			return ATR(Input, period);
+		}
+
+		public ATR ATR(ISeries<double> input, int period)
+		{
+			if (cacheATR != null)
+				for (int idx = 0; idx < cacheATR.Length; idx++)
+					if (cacheATR[idx] != null && cacheATR[idx].Period == period && cacheATR[idx].EqualsInput(input))
+						return cacheATR[idx];
+			return CacheIndicator<ATR>(new ATR(){ Period = period }, input, ref cacheATR);
+		}
+	}
+}
+
+#endregion

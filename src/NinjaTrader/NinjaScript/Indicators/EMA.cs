@@ -62,3 +62,28 @@ namespace NinjaTrader.NinjaScript.Indicators
 		#endregion
 	}
 }
+
+#region NinjaScript generated code. Neither change nor remove.
+
+namespace NinjaTrader.NinjaScript.Indicators
+{
+	public partial class Indicator : NinjaTrader.Gui.NinjaScript.IndicatorRenderBase
+	{
+		private EMA[] cacheEMA;
+		public EMA EMA(int period)
+		{
+			return EMA(Input, period);
+		}
+
+		public EMA EMA(ISeries<double> input, int period)
+		{
+			if (cacheEMA != null)
+				for (int idx = 0; idx < cacheEMA.Length; idx++)
+					if (cacheEMA[idx] != null && cacheEMA[idx].Period == period && cacheEMA[idx].EqualsInput(input))
+						return cacheEMA[idx];
+			return CacheIndicator<EMA>(new EMA(){ Period = period }, input, ref cacheEMA);
+		}
+	}
+}
+
+#endregion

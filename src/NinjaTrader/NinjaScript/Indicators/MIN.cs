@@ -107,3 +107,28 @@ namespace NinjaTrader.NinjaScript.Indicators
 		#endregion
 	}
 }
+
+#region NinjaScript generated code. Neither change nor remove.
+
+namespace NinjaTrader.NinjaScript.Indicators
+{
+	public partial class Indicator : NinjaTrader.Gui.NinjaScript.IndicatorRenderBase
+	{
+		private MIN[] cacheMIN;
+		public MIN MIN(int period)
+		{
+			return MIN(Input, period);
+		}
+
+		public MIN MIN(ISeries<double> input, int period)
+		{
+			if (cacheMIN != null)
+				for (int idx = 0; idx < cacheMIN.Length; idx++)
+					if (cacheMIN[idx] != null && cacheMIN[idx].Period == period && cacheMIN[idx].EqualsInput(input))
+						return cacheMIN[idx];
+			return CacheIndicator<MIN>(new MIN(){ Period = period }, input, ref cacheMIN);
+		}
+	}
+}
+
+#endregion

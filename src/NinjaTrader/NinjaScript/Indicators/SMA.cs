@@ -86,3 +86,28 @@ namespace NinjaTrader.NinjaScript.Indicators
 		#endregion
 	}
 }
+
+#region NinjaScript generated code. Neither change nor remove.
+
+namespace NinjaTrader.NinjaScript.Indicators
+{
+	public partial class Indicator : NinjaTrader.Gui.NinjaScript.IndicatorRenderBase
+	{
+		private SMA[] cacheSMA;
+		public SMA SMA(int period)
+		{
+			return SMA(Input, period);
+		}
+
+		public SMA SMA(ISeries<double> input, int period)
+		{
+			if (cacheSMA != null)
+				for (int idx = 0; idx < cacheSMA.Length; idx++)
+					if (cacheSMA[idx] != null && cacheSMA[idx].Period == period && cacheSMA[idx].EqualsInput(input))
+						return cacheSMA[idx];
+			return CacheIndicator<SMA>(new SMA(){ Period = period }, input, ref cacheSMA);
+		}
+	}
+}
+
+#endregion

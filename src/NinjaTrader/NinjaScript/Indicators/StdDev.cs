@@ -74,3 +74,28 @@ namespace NinjaTrader.NinjaScript.Indicators
 		#endregion
 	}
 }
+
+#region NinjaScript generated code. Neither change nor remove.
+
+namespace NinjaTrader.NinjaScript.Indicators
+{
+	public partial class Indicator : NinjaTrader.Gui.NinjaScript.IndicatorRenderBase
+	{
+		private StdDev[] cacheStdDev;
+		public StdDev StdDev(int period)
+		{
+			return StdDev(Input, period);
+		}
+
+		public StdDev StdDev(ISeries<double> input, int period)
+		{
+			if (cacheStdDev != null)
+				for (int idx = 0; idx < cacheStdDev.Length; idx++)
+					if (cacheStdDev[idx] != null && cacheStdDev[idx].Period == period && cacheStdDev[idx].EqualsInput(input))
+						return cacheStdDev[idx];
+			return CacheIndicator<StdDev>(new StdDev(){ Period = period }, input, ref cacheStdDev);
+		}
+	}
+}
+
+#endregion

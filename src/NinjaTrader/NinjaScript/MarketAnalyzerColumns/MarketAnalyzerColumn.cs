@@ -5,7 +5,7 @@ namespace NinjaTrader.NinjaScript.MarketAnalyzerColumns
 	/// through one hidden indicator instance owned by this column, so the indicator factory and its
 	/// caching logic stay in one place rather than being copied here.
 	/// </summary>
-	public class MarketAnalyzerColumn : MarketAnalyzerColumnBase
+	public partial class MarketAnalyzerColumn : MarketAnalyzerColumnBase
 	{
 		private NinjaTrader.NinjaScript.Indicators.Indicator indicator;
 

@@ -18,7 +18,7 @@ namespace NinjaTrader.NinjaScript.Strategies
 	/// forwards to one hidden Indicator instance, so strategy code can call EMA(14) or
 	/// WoodiesCCI(...) the same way indicator code does.
 	/// </summary>
-	public class Strategy : NinjaTrader.Gui.NinjaScript.StrategyRenderBase
+	public partial class Strategy : NinjaTrader.Gui.NinjaScript.StrategyRenderBase
 	{
 		/// <summary>
 		/// Single forwarding target shared by every factory method below; it is created once per

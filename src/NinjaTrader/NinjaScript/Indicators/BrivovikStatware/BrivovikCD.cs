@@ -955,3 +955,28 @@ namespace NinjaTrader.NinjaScript.Indicators.BrivovikStatware
         #endregion
     }
 }
+
+#region NinjaScript generated code. Neither change nor remove.
+
+namespace NinjaTrader.NinjaScript.Indicators
+{
+	public partial class Indicator : NinjaTrader.Gui.NinjaScript.IndicatorRenderBase
+	{
+		private BrivovikStatware.BrivovikCD[] cacheBrivovikCD;
+		public BrivovikStatware.BrivovikCD BrivovikCD(bool showAllDivs, double slopeFilter, Int32 tolerance, Int32 numBars, double peakStdDev, double peakFixed, Int32 shortCycle, Int32 longCycle, int bridgeFilter, double peakFilter, bool signalsInRealTime)
+		{
+			return BrivovikCD(Input, showAllDivs, slopeFilter, tolerance, numBars, peakStdDev, peakFixed, shortCycle, longCycle, bridgeFilter, peakFilter, signalsInRealTime);
+		}
+
+		public BrivovikStatware.BrivovikCD BrivovikCD(ISeries<double> input, bool showAllDivs, double slopeFilter, Int32 tolerance, Int32 numBars, double peakStdDev, double peakFixed, Int32 shortCycle, Int32 longCycle, int bridgeFilter, double peakFilter, bool signalsInRealTime)
+		{
+			if (cacheBrivovikCD != null)
+				for (int idx = 0; idx < cacheBrivovikCD.Length; idx++)
+					if (cacheBrivovikCD[idx] != null && cacheBrivovikCD[idx].ShowAllDivs == showAllDivs && cacheBrivovikCD[idx].SlopeFilter == slopeFilter && cacheBrivovikCD[idx].Tolerance == tolerance && cacheBrivovikCD[idx].NumBars == numBars && cacheBrivovikCD[idx].PeakStdDev == peakStdDev && cacheBrivovikCD[idx].PeakFixed == peakFixed && cacheBrivovikCD[idx].ShortCycle == shortCycle && cacheBrivovikCD[idx].LongCycle == longCycle && cacheBrivovikCD[idx].BridgeFilter == bridgeFilter && cacheBrivovikCD[idx].PeakFilter == peakFilter && cacheBrivovikCD[idx].SignalsInRealTime == signalsInRealTime && cacheBrivovikCD[idx].EqualsInput(input))
+						return cacheBrivovikCD[idx];
+			return CacheIndicator<BrivovikStatware.BrivovikCD>(new BrivovikStatware.BrivovikCD(){ ShowAllDivs = showAllDivs, SlopeFilter = slopeFilter, Tolerance = tolerance, NumBars = numBars, PeakStdDev = peakStdDev, PeakFixed = peakFixed, ShortCycle = shortCycle, LongCycle = longCycle, BridgeFilter = bridgeFilter, PeakFilter = peakFilter, SignalsInRealTime = signalsInRealTime }, input, ref cacheBrivovikCD);
+		}
+	}
+}
+
+#endregion

@@ -1062,6 +1062,15 @@ namespace NinjaTrader.NinjaScript.Indicators
 						return cacheBrivovikCandles_V99[idx];
 			return CacheIndicator<BrivovikStatware.BrivovikCandles_V99>(new BrivovikStatware.BrivovikCandles_V99(), input, ref cacheBrivovikCandles_V99);
 		}
+
+		public BrivovikStatware.BrivovikCandles_V99 BrivovikCandles_V99(ISeries<double> input, int tHold)
+		{
+			if (cacheBrivovikCandles_V99 != null)
+				for (int idx = 0; idx < cacheBrivovikCandles_V99.Length; idx++)
+					if (cacheBrivovikCandles_V99[idx] != null && cacheBrivovikCandles_V99[idx].THold == tHold && cacheBrivovikCandles_V99[idx].EqualsInput(input))
+						return cacheBrivovikCandles_V99[idx];
+			return CacheIndicator<BrivovikStatware.BrivovikCandles_V99>(new BrivovikStatware.BrivovikCandles_V99(){ THold = tHold }, input, ref cacheBrivovikCandles_V99);
+		}
 	}
 }
 

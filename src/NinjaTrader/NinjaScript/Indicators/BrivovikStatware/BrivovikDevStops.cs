@@ -310,3 +310,28 @@ namespace NinjaTrader.NinjaScript.Indicators.BrivovikStatware
 		}
 	}
 }
+
+#region NinjaScript generated code. Neither change nor remove.
+
+namespace NinjaTrader.NinjaScript.Indicators
+{
+	public partial class Indicator : NinjaTrader.Gui.NinjaScript.IndicatorRenderBase
+	{
+		private BrivovikStatware.BrivovikDevStops[] cacheBrivovikDevStops;
+		public BrivovikStatware.BrivovikDevStops BrivovikDevStops(double dev1Val, double dev2Val, double dev3Val, int numBars, int barsInFMA, int barsInSMA)
+		{
+			return BrivovikDevStops(Input, dev1Val, dev2Val, dev3Val, numBars, barsInFMA, barsInSMA);
+		}
+
+		public BrivovikStatware.BrivovikDevStops BrivovikDevStops(ISeries<double> input, double dev1Val, double dev2Val, double dev3Val, int numBars, int barsInFMA, int barsInSMA)
+		{
+			if (cacheBrivovikDevStops != null)
+				for (int idx = 0; idx < cacheBrivovikDevStops.Length; idx++)
+					if (cacheBrivovikDevStops[idx] != null && cacheBrivovikDevStops[idx].Dev1Val == dev1Val && cacheBrivovikDevStops[idx].Dev2Val == dev2Val && cacheBrivovikDevStops[idx].Dev3Val == dev3Val && cacheBrivovikDevStops[idx].NumBars == numBars && cacheBrivovikDevStops[idx].BarsInFMA == barsInFMA && cacheBrivovikDevStops[idx].BarsInSMA == barsInSMA && cacheBrivovikDevStops[idx].EqualsInput(input))
+						return cacheBrivovikDevStops[idx];
+			return CacheIndicator<BrivovikStatware.BrivovikDevStops>(new BrivovikStatware.BrivovikDevStops(){ Dev1Val = dev1Val, Dev2Val = dev2Val, Dev3Val = dev3Val, NumBars = numBars, BarsInFMA = barsInFMA, BarsInSMA = barsInSMA }, input, ref cacheBrivovikDevStops);
+		}
+	}
+}
+
+#endregion

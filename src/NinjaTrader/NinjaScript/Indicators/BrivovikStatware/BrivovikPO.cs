@@ -1008,3 +1008,28 @@ namespace NinjaTrader.NinjaScript.Indicators.BrivovikStatware
 		#endregion
 	}
 }
+
+#region NinjaScript generated code. Neither change nor remove.
+
+namespace NinjaTrader.NinjaScript.Indicators
+{
+	public partial class Indicator : NinjaTrader.Gui.NinjaScript.IndicatorRenderBase
+	{
+		private BrivovikStatware.BrivovikPO[] cacheBrivovikPO;
+		public BrivovikStatware.BrivovikPO BrivovikPO(bool showAllDivs, double slopeFilter, int tolerance, int numBars, double peakStdDev, double peakFixed, int shortCycle, int longCycle, int bridgeFilter, double peakFilter, bool signalsInRealTime)
+		{
+			return BrivovikPO(Input, showAllDivs, slopeFilter, tolerance, numBars, peakStdDev, peakFixed, shortCycle, longCycle, bridgeFilter, peakFilter, signalsInRealTime);
+		}
+
+		public BrivovikStatware.BrivovikPO BrivovikPO(ISeries<double> input, bool showAllDivs, double slopeFilter, int tolerance, int numBars, double peakStdDev, double peakFixed, int shortCycle, int longCycle, int bridgeFilter, double peakFilter, bool signalsInRealTime)
+		{
+			if (cacheBrivovikPO != null)
+				for (int idx = 0; idx < cacheBrivovikPO.Length; idx++)
+					if (cacheBrivovikPO[idx] != null && cacheBrivovikPO[idx].ShowAllDivs == showAllDivs && cacheBrivovikPO[idx].SlopeFilter == slopeFilter && cacheBrivovikPO[idx].Tolerance == tolerance && cacheBrivovikPO[idx].NumBars == numBars && cacheBrivovikPO[idx].PeakStdDev == peakStdDev && cacheBrivovikPO[idx].PeakFixed == peakFixed && cacheBrivovikPO[idx].ShortCycle == shortCycle && cacheBrivovikPO[idx].LongCycle == longCycle && cacheBrivovikPO[idx].BridgeFilter == bridgeFilter && cacheBrivovikPO[idx].PeakFilter == peakFilter && cacheBrivovikPO[idx].SignalsInRealTime == signalsInRealTime && cacheBrivovikPO[idx].EqualsInput(input))
+						return cacheBrivovikPO[idx];
+			return CacheIndicator<BrivovikStatware.BrivovikPO>(new BrivovikStatware.BrivovikPO(){ ShowAllDivs = showAllDivs, SlopeFilter = slopeFilter, Tolerance = tolerance, NumBars = numBars, PeakStdDev = peakStdDev, PeakFixed = peakFixed, ShortCycle = shortCycle, LongCycle = longCycle, BridgeFilter = bridgeFilter, PeakFilter = peakFilter, SignalsInRealTime = signalsInRealTime }, input, ref cacheBrivovikPO);
+		}
+	}
+}
+
+#endregion

@@ -212,3 +212,28 @@ namespace NinjaTrader.NinjaScript.Indicators.BrivovikStatware
 		#endregion
 	} // end class
 } // end namespace
+
+#region NinjaScript generated code. Neither change nor remove.
+
+namespace NinjaTrader.NinjaScript.Indicators
+{
+	public partial class Indicator : NinjaTrader.Gui.NinjaScript.IndicatorRenderBase
+	{
+		private BrivovikStatware.BrivovikRevAmounts_V99[] cacheBrivovikRevAmounts_V99;
+		public BrivovikStatware.BrivovikRevAmounts_V99 BrivovikRevAmounts_V99(double dev1, double dev2, double dev3, int numBars)
+		{
+			return BrivovikRevAmounts_V99(Input, dev1, dev2, dev3, numBars);
+		}
+
+		public BrivovikStatware.BrivovikRevAmounts_V99 BrivovikRevAmounts_V99(ISeries<double> input, double dev1, double dev2, double dev3, int numBars)
+		{
+			if (cacheBrivovikRevAmounts_V99 != null)
+				for (int idx = 0; idx < cacheBrivovikRevAmounts_V99.Length; idx++)
+					if (cacheBrivovikRevAmounts_V99[idx] != null && cacheBrivovikRevAmounts_V99[idx].Dev1 == dev1 && cacheBrivovikRevAmounts_V99[idx].Dev2 == dev2 && cacheBrivovikRevAmounts_V99[idx].Dev3 == dev3 && cacheBrivovikRevAmounts_V99[idx].NumBars == numBars && cacheBrivovikRevAmounts_V99[idx].EqualsInput(input))
+						return cacheBrivovikRevAmounts_V99[idx];
+			return CacheIndicator<BrivovikStatware.BrivovikRevAmounts_V99>(new BrivovikStatware.BrivovikRevAmounts_V99(){ Dev1 = dev1, Dev2 = dev2, Dev3 = dev3, NumBars = numBars }, input, ref cacheBrivovikRevAmounts_V99);
+		}
+	}
+}
+
+#endregion

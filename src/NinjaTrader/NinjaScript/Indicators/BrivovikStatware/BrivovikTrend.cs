@@ -193,3 +193,28 @@ namespace NinjaTrader.NinjaScript.Indicators.BrivovikStatware
 		#endregion
 	}
 }
+
+#region NinjaScript generated code. Neither change nor remove.
+
+namespace NinjaTrader.NinjaScript.Indicators
+{
+	public partial class Indicator : NinjaTrader.Gui.NinjaScript.IndicatorRenderBase
+	{
+		private BrivovikStatware.BrivovikTrend[] cacheBrivovikTrend;
+		public BrivovikStatware.BrivovikTrend BrivovikTrend(int lookback, double sensitivity, bool useClose)
+		{
+			return BrivovikTrend(Input, lookback, sensitivity, useClose);
+		}
+
+		public BrivovikStatware.BrivovikTrend BrivovikTrend(ISeries<double> input, int lookback, double sensitivity, bool useClose)
+		{
+			if (cacheBrivovikTrend != null)
+				for (int idx = 0; idx < cacheBrivovikTrend.Length; idx++)
+					if (cacheBrivovikTrend[idx] != null && cacheBrivovikTrend[idx].Lookback == lookback && cacheBrivovikTrend[idx].Sensitivity == sensitivity && cacheBrivovikTrend[idx].UseClose == useClose && cacheBrivovikTrend[idx].EqualsInput(input))
+						return cacheBrivovikTrend[idx];
+			return CacheIndicator<BrivovikStatware.BrivovikTrend>(new BrivovikStatware.BrivovikTrend(){ Lookback = lookback, Sensitivity = sensitivity, UseClose = useClose }, input, ref cacheBrivovikTrend);
+		}
+	}
+}
+
+#endregion

@@ -756,3 +756,28 @@ internal class PermNorneBex
 	#endregion // PermF function
 }
 #endregion // Namespace DrataRex
+
+#region NinjaScript generated code. Neither change nor remove.
+
+namespace NinjaTrader.NinjaScript.Indicators
+{
+	public partial class Indicator : NinjaTrader.Gui.NinjaScript.IndicatorRenderBase
+	{
+		private BrivovikStatware.BrivovikPermFunc_V99[] cacheBrivovikPermFunc_V99;
+		public BrivovikStatware.BrivovikPermFunc_V99 BrivovikPermFunc_V99(int multiplier, int length, int overBought, int overSold, int proximityFactor)
+		{
+			return BrivovikPermFunc_V99(Input, multiplier, length, overBought, overSold, proximityFactor);
+		}
+
+		public BrivovikStatware.BrivovikPermFunc_V99 BrivovikPermFunc_V99(ISeries<double> input, int multiplier, int length, int overBought, int overSold, int proximityFactor)
+		{
+			if (cacheBrivovikPermFunc_V99 != null)
+				for (int idx = 0; idx < cacheBrivovikPermFunc_V99.Length; idx++)
+					if (cacheBrivovikPermFunc_V99[idx] != null && cacheBrivovikPermFunc_V99[idx].Multiplier == multiplier && cacheBrivovikPermFunc_V99[idx].Length == length && cacheBrivovikPermFunc_V99[idx].OverBought == overBought && cacheBrivovikPermFunc_V99[idx].OverSold == overSold && cacheBrivovikPermFunc_V99[idx].ProximityFactor == proximityFactor && cacheBrivovikPermFunc_V99[idx].EqualsInput(input))
+						return cacheBrivovikPermFunc_V99[idx];
+			return CacheIndicator<BrivovikStatware.BrivovikPermFunc_V99>(new BrivovikStatware.BrivovikPermFunc_V99(){ Multiplier = multiplier, Length = length, OverBought = overBought, OverSold = overSold, ProximityFactor = proximityFactor }, input, ref cacheBrivovikPermFunc_V99);
+		}
+	}
+}
+
+#endregion

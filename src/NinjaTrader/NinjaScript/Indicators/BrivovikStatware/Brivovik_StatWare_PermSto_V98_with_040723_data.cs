@@ -383,3 +383,28 @@ namespace DalriRex
 	#endregion // PermF unit
 }
 #endregion // Namespace DalriRex
+
+#region NinjaScript generated code. Neither change nor remove.
+
+namespace NinjaTrader.NinjaScript.Indicators
+{
+	public partial class Indicator : NinjaTrader.Gui.NinjaScript.IndicatorRenderBase
+	{
+		private BrivovikStatware.BrivovikPermSto[] cacheBrivovikPermSto;
+		public BrivovikStatware.BrivovikPermSto BrivovikPermSto(int multiplier, int length, int overBought, int overSold)
+		{
+			return BrivovikPermSto(Input, multiplier, length, overBought, overSold);
+		}
+
+		public BrivovikStatware.BrivovikPermSto BrivovikPermSto(ISeries<double> input, int multiplier, int length, int overBought, int overSold)
+		{
+			if (cacheBrivovikPermSto != null)
+				for (int idx = 0; idx < cacheBrivovikPermSto.Length; idx++)
+					if (cacheBrivovikPermSto[idx] != null && cacheBrivovikPermSto[idx].Multiplier == multiplier && cacheBrivovikPermSto[idx].Length == length && cacheBrivovikPermSto[idx].OverBought == overBought && cacheBrivovikPermSto[idx].OverSold == overSold && cacheBrivovikPermSto[idx].EqualsInput(input))
+						return cacheBrivovikPermSto[idx];
+			return CacheIndicator<BrivovikStatware.BrivovikPermSto>(new BrivovikStatware.BrivovikPermSto(){ Multiplier = multiplier, Length = length, OverBought = overBought, OverSold = overSold }, input, ref cacheBrivovikPermSto);
+		}
+	}
+}
+
+#endregion

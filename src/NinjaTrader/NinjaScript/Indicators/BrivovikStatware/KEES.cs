@@ -1494,3 +1494,28 @@ namespace NinjaTrader.NinjaScript.Indicators.BrivovikStatware
         }
     }
 }
+
+#region NinjaScript generated code. Neither change nor remove.
+
+namespace NinjaTrader.NinjaScript.Indicators
+{
+	public partial class Indicator : NinjaTrader.Gui.NinjaScript.IndicatorRenderBase
+	{
+		private BrivovikStatware.KEES[] cacheKEES;
+		public BrivovikStatware.KEES KEES(bool dots, int length, int multiplier, bool outsideReversals, bool outsideSames, bool signalsInRealTime)
+		{
+			return KEES(Input, dots, length, multiplier, outsideReversals, outsideSames, signalsInRealTime);
+		}
+
+		public BrivovikStatware.KEES KEES(ISeries<double> input, bool dots, int length, int multiplier, bool outsideReversals, bool outsideSames, bool signalsInRealTime)
+		{
+			if (cacheKEES != null)
+				for (int idx = 0; idx < cacheKEES.Length; idx++)
+					if (cacheKEES[idx] != null && cacheKEES[idx].Dots == dots && cacheKEES[idx].Length == length && cacheKEES[idx].Multiplier == multiplier && cacheKEES[idx].OutsideReversals == outsideReversals && cacheKEES[idx].OutsideSames == outsideSames && cacheKEES[idx].SignalsInRealTime == signalsInRealTime && cacheKEES[idx].EqualsInput(input))
+						return cacheKEES[idx];
+			return CacheIndicator<BrivovikStatware.KEES>(new BrivovikStatware.KEES(){ Dots = dots, Length = length, Multiplier = multiplier, OutsideReversals = outsideReversals, OutsideSames = outsideSames, SignalsInRealTime = signalsInRealTime }, input, ref cacheKEES);
+		}
+	}
+}
+
+#endregion

@@ -162,3 +162,28 @@ namespace NinjaTrader.NinjaScript.Indicators.BrivovikStatware
         #endregion
     }
 }
+
+#region NinjaScript generated code. Neither change nor remove.
+
+namespace NinjaTrader.NinjaScript.Indicators
+{
+	public partial class Indicator : NinjaTrader.Gui.NinjaScript.IndicatorRenderBase
+	{
+		private BrivovikStatware.KaosRatio[] cacheKaosRatio;
+		public BrivovikStatware.KaosRatio KaosRatio(int lookback, int smoothing, double std_Deviations, bool holdOvernightPositions)
+		{
+			return KaosRatio(Input, lookback, smoothing, std_Deviations, holdOvernightPositions);
+		}
+
+		public BrivovikStatware.KaosRatio KaosRatio(ISeries<double> input, int lookback, int smoothing, double std_Deviations, bool holdOvernightPositions)
+		{
+			if (cacheKaosRatio != null)
+				for (int idx = 0; idx < cacheKaosRatio.Length; idx++)
+					if (cacheKaosRatio[idx] != null && cacheKaosRatio[idx].Lookback == lookback && cacheKaosRatio[idx].Smoothing == smoothing && cacheKaosRatio[idx].Std_Deviations == std_Deviations && cacheKaosRatio[idx].HoldOvernightPositions == holdOvernightPositions && cacheKaosRatio[idx].EqualsInput(input))
+						return cacheKaosRatio[idx];
+			return CacheIndicator<BrivovikStatware.KaosRatio>(new BrivovikStatware.KaosRatio(){ Lookback = lookback, Smoothing = smoothing, Std_Deviations = std_Deviations, HoldOvernightPositions = holdOvernightPositions }, input, ref cacheKaosRatio);
+		}
+	}
+}
+
+#endregion
