@@ -981,6 +981,7 @@ namespace FennoVik
                         if (prices[i].High >= maxHigh)
                         {
                             maxPos = i;
+                            maxHigh = prices[i].High;
                         }
                     }
                     NewSwingHighPos = maxPos;
@@ -1018,6 +1019,7 @@ namespace FennoVik
                         if (prices[i].High >= maxHigh)
                         {
                             maxPos = i;
+                            maxHigh = prices[i].High;
                         }
                     }
                     NewSwingHighPos = maxPos;
@@ -1070,6 +1072,7 @@ namespace FennoVik
                         if (prices[i].Low <= minLow)
                         {
                             minPos = i;
+                            minLow = prices[i].Low;
                         }
                     }
                     NewSwingLowPos = minPos;
@@ -1108,6 +1111,7 @@ namespace FennoVik
                         if (prices[i].Low <= minLow)
                         {
                             minPos = i;
+                            minLow = prices[i].Low;
                         }
                     }
                     NewSwingLowPos = minPos;

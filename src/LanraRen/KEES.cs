@@ -5,6 +5,7 @@ using NORNEBEX;
 namespace LanraRen {
 	internal class KEES {
 		private List<NorneBex> data = new List<NorneBex>();
+		private List<MOM_VALUES> mom = new List<MOM_VALUES>();
 		public float MACDvalue;
 		public float RSIvalue;
 		public float percK;
@@ -525,7 +526,7 @@ namespace LanraRen {
 			// flags from these bars.
 			data[currentBar].KEES_vFX_SET(kpiRet, kpiHPeak, deleteLast, kpiRet2, kpiHPeak2, data[prevBar1].lastHighPivot, data[prevBar1].lastLowPivot, v81Lenter, v81Senter, data[prevBar1].lastFX, data[prevBar1].lastLongBar, data[prevBar1].lastShortBar, data[prevBar1].longCount, data[prevBar1].shortCount);
 			float RSDI = RSDIdiff(8, 8, newbar, runTextMarkers, barNum);
-			float KCD_MOM = computeKCDMomentum(barNum, 12, 26, 50, 90, 1.75, ref data);
+			float KCD_MOM = MomentumEngine.computeKCDMomentum(barNum, barNum - 2, barNum - 3, barNum - 1, 12, 26, 50, 90, 1.75, data, mom);
 
 			// Only the 1, 2, -1 and -2 results are mapped, so perm3L and perm3S always stay false
 			// here.
@@ -1049,116 +1050,6 @@ namespace LanraRen {
 			}
 		}
 
-		private float computeKCDMomentum(int barNum, int sCycle, int lCycle, int sensitivity, int percent,
-													double peakStdDev, ref List<NorneBex> d) {
-			int iTemp;
-			int iBar = barNum - 1;
-			int index1 = barNum - 2;
-			int index2 = barNum - 3;
-			int lookBack;
-
-			float avg = 0, sum = 0, hhSum = 0, lhSum = 0, stdDev10 = 0;
-			float ksdiUp = 0, ksdiDown = 0, kesdiUp = 0, kesdiDown = 0, kxPO = 0, kxkcd = 0, absKxKcd = 0;
-			float meanAbsKXKCD = 0, sumSquares = 0, stdDevabsKXKCD = 0, retVal = 0;
-			float price = 0;
-
-			if (barNum <= 1) return 0;
-
-			// The log return between the last two closes. Zero or negative closes would make this
-			// infinite or NaN.
-			price = (float)Math.Log(d[iBar].Close / d[index1].Close);
-			// Each stage waits for its lookback to fill: 9 bars for the return deviation, 39 for
-			// the range index, 48 for the oscillator difference, and 68 for the peak band.
-			if (barNum > 8) {
-				avg = price;
-				for (iTemp = iBar - 8; iTemp != iBar; iTemp++) {
-					avg += d[iTemp].KEES_lnClose;
-				}
-				avg /= 9;
-				stdDev10 += (float)Math.Pow(price - avg, 2);
-				for (iTemp = iBar - 8; iTemp != iBar; iTemp++) {
-					stdDev10 += (float)Math.Pow(d[iTemp].KEES_lnClose - avg, 2);
-				}
-				stdDev10 = (float)Math.Sqrt(stdDev10 / 9.0);
-
-				if (barNum > 38) {
-					int iSCycle = Math.Min(lCycle, barNum - 1);
-					iTemp = iBar - sCycle;
-					// The range index keeps the largest log range over spans from sCycle to lCycle
-					// bars, scaled by the square root of the span so longer spans are not
-					// favoured.
-					for (int i = sCycle; i <= iSCycle; i++) {
-						float hh = (float)(Math.Log(d[iBar].High / d[iTemp].Low) / Math.Sqrt(i));
-						if (hh > hhSum) hhSum = hh;
-						float lh = (float)(Math.Log(d[iTemp].High / d[iBar].Low) / Math.Sqrt(i));
-						if (lh > lhSum) lhSum = lh;
-						iTemp--;
-					}
-
-					avg = stdDev10;
-					for (iTemp = iBar - 29; iTemp != iBar; iTemp++) {
-						avg += d[iTemp].KEES_stdDev9;
-					}
-					avg /= 30;
-
-					// When the average deviation is zero, the previous values are reused instead
-					// of dividing by zero.
-					if (avg != 0) {
-						ksdiUp = hhSum / avg;
-						ksdiDown = lhSum / avg;
-					} else {
-						ksdiUp = d[index1].KEES_KSDIup;
-						ksdiDown = d[index1].KEES_KSDIdown;
-					}
-
-					kesdiUp = (ksdiUp + d[index1].KEES_KSDIup + d[index2].KEES_KSDIup) / 3;
-					kesdiDown = (ksdiDown + d[index1].KEES_KSDIdown + d[index2].KEES_KSDIdown) / 3;
-					kxPO = sensitivity * (kesdiUp - kesdiDown);
-
-					if (barNum > 47) {
-						sum = kxPO;
-						for (iTemp = iBar - 8; iTemp != iBar; iTemp++) {
-							sum += d[iTemp].KEES_KXPO;
-						}
-						// The oscillator minus its 9-bar mean. This difference is the momentum
-						// that is returned.
-						kxkcd = kxPO - sum / 9;
-						if (kxkcd >= 0) absKxKcd = kxkcd; else absKxKcd = -kxkcd;
-
-						if (barNum > 67) {
-							sum = absKxKcd;
-							lookBack = Math.Min(54, barNum - 48);
-							for (iTemp = iBar - lookBack; iTemp != iBar; iTemp++) {
-								sum += d[iTemp].KEES_absKXKCD;
-							}
-							meanAbsKXKCD = sum / (lookBack + 1);
-							sumSquares = (float)Math.Pow(absKxKcd - meanAbsKXKCD, 2);
-							for (iTemp = iBar - lookBack; iTemp != iBar; iTemp++) {
-								sumSquares += (float)Math.Pow(d[iTemp].KEES_absKXKCD - meanAbsKXKCD, 2);
-							}
-							stdDevabsKXKCD = (float)Math.Sqrt(sumSquares / (lookBack + 1));
-							// The peak band is at least percent, otherwise the mean plus
-							// peakStdDev deviations. It is stored only, not returned.
-							retVal = (float)Math.Max(percent, meanAbsKXKCD + peakStdDev * stdDevabsKXKCD);
-						}
-					}
-				}
-			}
-
-			// The stored values feed the rolling sums of later bars, so they are written even
-			// while in warm-up, as zeros.
-			d[iBar].KEES_lnClose = price;
-			d[iBar].KEES_KSDIup = ksdiUp;
-			d[iBar].KEES_KSDIdown = ksdiDown;
-			d[iBar].KEES_KXPO = kxPO;
-			d[iBar].KEES_KXKCD = kxkcd;
-			d[iBar].KEES_absKXKCD = absKxKcd;
-			d[iBar].KEES_maxVal = retVal;
-			d[iBar].KEES_stdDev9 = stdDev10;
-
-			return kxkcd;
-		}
-		
 		int permls96A(int length, int multiplier, float high, float low, float close, bool newbar, int barNum) {
 			int barIndex = barNum-1;
 			int index1 = barIndex-1;
@@ -1291,6 +1182,8 @@ namespace LanraRen {
 				avgDS /= bar4;
 				avgDF /= bar4;
 			}
+			data[barIndex].permStoAvgDF = (float)avgDF;
+			data[barIndex].permStoAvgDS = (float)avgDS;
 
 			// -42 signals warm-up until multiplier * length bars exist.
 			if(barNum < multiplier*length) {

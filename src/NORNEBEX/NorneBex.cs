@@ -42,12 +42,10 @@ namespace NORNEBEX
         public bool KPIhPeak_out;
         public bool KPIhigh;
         public bool KPIlow;
-        public bool Inside;
-        public bool Outside;
+        public bool Inside { get { return RF == 4 || RF == -4; } }
+        public bool Outside { get { return RF == 3 || RF == -3; } }
         public bool v81_Lenter;
         public bool v81_Senter;
-        public bool LSIG_81;
-        public bool SSIG_81;
         public float lastHighPivot;
         public float lastLowPivot;
         public float lastFX;
@@ -124,10 +122,10 @@ namespace NORNEBEX
             this.shortCount = shortCount;
         }
 
-        public void KEES_vFX_SET_81(bool LSIG_81, bool SSIG_81)
+        public void KEES_vFX_SET_81(bool v81_Lenter, bool v81_Senter)
         {
-            this.LSIG_81 = LSIG_81;
-            this.SSIG_81 = SSIG_81;
+            this.v81_Lenter = v81_Lenter;
+            this.v81_Senter = v81_Senter;
         }
 
         public void KEES_vFX_SET_TD(float TDF, float TDS)
