@@ -62,14 +62,6 @@ namespace NORNEBEX
         public float permStoTDS;
         public float permStoAvgDF;
         public float permStoAvgDS;
-        public float KEES_lnClose;
-        public float KEES_KSDIup;
-        public float KEES_KSDIdown;
-        public float KEES_KXPO;
-        public float KEES_KXKCD;
-        public float KEES_absKXKCD;
-        public float KEES_maxVal;
-        public float KEES_stdDev9;
 
         public NorneBex(float open, float high, float low, float close, int barNum)
         {
@@ -111,6 +103,8 @@ namespace NORNEBEX
             this.delPivot = delPivot;
             this.KPIret_2 = KPIret_2;
             this.KPIhPeak_2 = KPIhPeak_2;
+            if (KPIret && KPIhPeak) this.KPIhigh = true;
+            if (KPIret && !KPIhPeak) this.KPIlow = true;
             this.lastHighPivot = lastHighPivot;
             this.lastLowPivot = lastLowPivot;
             this.v81_Lenter = v81_Lenter;

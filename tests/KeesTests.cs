@@ -1,0 +1,137 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Windows.Media;
+using NinjaTrader.NinjaScript;
+using NinjaTrader.NinjaScript.DrawingTools;
+using NinjaTrader.NinjaScript.Indicators.BrivovikStatware;
+using Xunit;
+
+namespace Brivovik.Tests
+{
+	public class KeesTests
+	{
+		/// <summary>
+		/// A steady rise in six-bar cycles: a dip (lower high, lower low, down close), two inside bars, a
+		/// breakout (higher high, higher low, closing at its high) and two up bars closing at their highs.
+		/// Mirrored (300 - price) it is a steady fall with rallies and breakdowns.
+		/// </summary>
+		private static List<Bar> Cycles(bool mirrored)
+		{
+			// high move, low move, open and close as parts of the bar's range
+			var kinds = new Dictionary<char, double[]>
+			{
+				['U'] = new[] { 1.5, 2.05, 0.05, 1 }, ['D'] = new[] { -0.5, -1, 0.97, 0.03 },
+				['I'] = new[] { -0.2, 0.2, 0.03, 0.12 }, ['B'] = new[] { 1.5, 0.1, 0.03, 1 },
+			};
+			double h = 103, l = 99;
+			var rows = new List<double[]> { new[] { 99.2, h, l, h } };
+			foreach (char c in "U" + string.Concat(Enumerable.Repeat("DIIBUU", 12)))
+			{
+				double[] k = kinds[c];
+				h += k[0];
+				l += k[1];
+				rows.Add(new[] { l + k[2] * (h - l), h, l, l + k[3] * (h - l) });
+			}
+			return TestBars.Daily(rows.Select(r => mirrored ? new[] { 300 - r[0], 300 - r[2], 300 - r[1], 300 - r[3] } : r).ToArray());
+		}
+
+		/// <summary>
+		/// The bars from 42 on (kees() reports from its bar 43) that the entry rules take with first-class
+		/// permission: a move beyond the bar before (long: higher high, low not lower, up close) whose walk
+		/// back meets the dip's swing low before any swing high or earlier entry, here right after the
+		/// inside bars, which are no swing points. Each adds the last swing low as a key swing.
+		/// </summary>
+		private static List<int> Entries(List<Bar> b, int dir)
+		{
+			return Enumerable.Range(42, b.Count - 42).Where(i => b[i - 1].High < b[i - 2].High && b[i - 1].Low > b[i - 2].Low
+				&& (dir > 0 ? b[i].High > b[i - 1].High && b[i].Low >= b[i - 1].Low && b[i].Close > b[i].Open
+					: b[i].Low < b[i - 1].Low && b[i].High <= b[i - 1].High && b[i].Close < b[i].Open)).ToList();
+		}
+
+		private static List<Text> Texts(KEES kees)
+		{
+			return kees.DrawObjects.OfType<Text>().ToList();
+		}
+
+		[Fact]
+		public void FirstClassLongOnTheFourthKeySwing()
+		{
+			List<Bar> bars = Cycles(false);
+			List<int> entries = Entries(bars, 1);
+			KEES kees = new KEES();
+			TestBars.Run(kees, bars);
+			// Fewer than four key lows count as a first signal (isFirstLongSignal(LowKeySwings, 2, 1, 1)):
+			// the third is drawn as a warning, the fourth, above the two before, in the first-class colour.
+			Assert.Same(Brushes.Green, Texts(kees).Single(t => t.Tag == "Ltext" + entries[2]).TextBrush);
+			int x = entries[3];
+			Text text = Texts(kees).Single(t => t.Tag == "Ltext" + x);
+			Assert.Equal("L", text.DisplayText);
+			Assert.Same(Brushes.Blue, text.TextBrush);
+			Assert.Equal(x, text.Anchors[0].Bar);
+			// an entry bar gets the L1Ent dot, not the permission-only L1 dot
+			Assert.Equal((bars[x].High + bars[x].Low) / 2, kees.L1Ent.GetValueAt(x), 9);
+			Assert.False(kees.L1.IsValidDataPointAt(x));
+			Assert.Equal(4, kees.KeesStatus.GetValueAt(x));
+			// SignalsInRealTime false: bar x is scored when bar x + 1 closes, and KeesEntry is set on that bar
+			Assert.Equal(0, kees.KeesEntry.GetValueAt(x));
+			Assert.Equal(3, kees.KeesEntry.GetValueAt(x + 1));
+		}
+
+		[Fact]
+		public void FirstClassShortOnTheFifthKeySwingInRealTimeMode()
+		{
+			List<Bar> bars = Cycles(true);
+			// the short side needs five key highs (isFirstShortSignal: StartIdx - 2 > 0)
+			int y = Entries(bars, -1)[4];
+			KEES kees = new KEES { SignalsInRealTime = true };
+			TestBars.Run(kees, bars);
+			Text text = Texts(kees).Single(t => t.Tag == "Stext" + y);
+			Assert.Equal("S", text.DisplayText);
+			Assert.Same(Brushes.Magenta, text.TextBrush);
+			// the text sits a quarter of the last three bars' range (with the close two bars back) above the high
+			double range = new[] { bars[y - 1].High, bars[y].High, bars[y - 2].Close }.Max() - new[] { bars[y - 1].Low, bars[y].Low, bars[y - 2].Close }.Min();
+			Assert.Equal(bars[y].High + range / 4, text.Anchors[0].Price, 9);
+			Assert.Equal((bars[y].High + bars[y].Low) / 2, kees.S1Ent.GetValueAt(y), 9);
+			Assert.Equal(-4, kees.KeesStatus.GetValueAt(y));
+			Assert.Equal(-3, kees.KeesEntry.GetValueAt(y));
+		}
+
+		[Fact]
+		public void WithoutStochasticPermissionTheBreakoutIsNoEntry()
+		{
+			List<Bar> bars = Cycles(false);
+			int x = Entries(bars, 1)[3];
+			// Length * Multiplier = 300 bars: permls96C stays in its warm-up (-42), which grants neither side,
+			// so no bar is first class. The votes that made bar x first class make it second class, and the
+			// second-class rules want the bar before to be a swing low or a step up, not an inside bar.
+			KEES kees = new KEES { Length = 100 };
+			TestBars.Run(kees, bars);
+			Assert.DoesNotContain(Texts(kees), t => t.Tag == "Ltext" + x || t.TextBrush == Brushes.Blue);
+			Assert.False(kees.L1Ent.IsValidDataPointAt(x));
+			Assert.False(kees.L2Ent.IsValidDataPointAt(x));
+			Assert.Equal((bars[x].High + bars[x].Low) / 2, kees.L2.GetValueAt(x), 9);
+			Assert.Equal(1, kees.KeesStatus.GetValueAt(x));
+			Assert.Equal(0, kees.KeesEntry.GetValueAt(x + 1));
+		}
+
+		[Theory]
+		[InlineData(false, 0)]
+		[InlineData(true, 0)]
+		[InlineData(false, 5)]
+		[InlineData(true, 5)]
+		public void RunsOnTheShippedBars(bool signalsInRealTime, int realtimeBars)
+		{
+			List<Bar> bars = TestBars.Shipped();
+			KEES kees = new KEES { SignalsInRealTime = signalsInRealTime }, history = new KEES { SignalsInRealTime = signalsInRealTime };
+			TestBars.Run(kees, bars, realtimeBars);
+			TestBars.Run(history, bars);
+			Assert.NotNull(kees.LicenceRefusal);
+			Func<KEES, string[]> marks = k => Texts(k).Select(t => t.Tag + t.DisplayText + t.TextBrush + t.Anchors[0].Price).ToArray();
+			// OnBarClose: the bars played live are each run once as they close, so they mark as from history
+			Assert.Equal(marks(history), marks(kees));
+			Assert.Contains(marks(kees), m => m.StartsWith("Ltext"));
+			Assert.Contains(marks(kees), m => m.StartsWith("Stext"));
+		}
+	}
+}
