@@ -11,8 +11,10 @@ namespace BrivovikCDExt
     {
         public float kxkcdval;  // the histogram of the evaluated bar
         public bool PeakOut;    // the histogram reached its peak-out band
-        public int KcdP;        // bars back from the evaluated bar to the price bar of a "K" marker, -1 for none
-        public int KcdMP;       // bars back from the evaluated bar to the histogram's momentum peak
+        // bars back from the evaluated bar to the price bar of a "K" marker, -1 for none, and to
+        // its momentum peak in the histogram
+        public int KcdP { get { return peakOutBars; } }
+        public int KcdMP { get { return peakOutBars; } }
 
         // peakFixed is the least peak-out band; MinMomValue the least size of a momentum peak.
         // signalsInRealTime needs no use here: kcd() is told which bar to evaluate.
@@ -41,8 +43,6 @@ namespace BrivovikCDExt
             MOM_VALUES m = mom[barNum - 1];
             kxkcdval = m.kxkcd;
             PeakOut = m.AbsKXKCD >= m.MaxVal;
-            KcdP = peakOutBars;
-            KcdMP = peakOutBars;
             return ret;
         }
     }

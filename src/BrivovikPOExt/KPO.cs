@@ -5,15 +5,17 @@ namespace BrivovikPOExt
 {
     /// <summary>
     /// The BrivovikPO engine. Its oscillator is the PO value kxPO and its peak-out line MinVal,
-    /// the band of |kxPO| (AbsKXPO) with fixedPOline as its least value; the rest is
+    /// the band of |kxPO| (AbsKXPO) with fixedPOline as its greatest value; the rest is
     /// MomentumEngine.
     /// </summary>
     class KPO : MomentumEngine
     {
         public float kxpoval;   // the PO value of the evaluated bar
         public float LocalVal;  // the peak-out line of the evaluated bar
-        public int PeakOutHisto;    // bars back from the evaluated bar to the momentum peak of a "P" marker, -1 for none
-        public int PeakOutPrice;    // bars back from the evaluated bar to the price bar of that marker
+        // bars back from the evaluated bar to the momentum peak of a "P" marker, -1 for none, and
+        // to its price bar
+        public int PeakOutHisto { get { return peakOutBars; } }
+        public int PeakOutPrice { get { return peakOutBars; } }
 
         float fixedPOline;
 
@@ -35,13 +37,14 @@ namespace BrivovikPOExt
             return m.MinVal;
         }
 
-        // The peak-out line of kxPO, over the bars the KCD band uses.
+        // The peak-out line of kxPO: its band over the bars the KCD band uses, at most fixedPOline
+        // (where the KCD band is at least percent, MaxVal).
         protected override void peakOutLine(int barNum, int iBar)
         {
             mom[iBar].AbsKXPO = Math.Abs(mom[iBar].kxpo);
             mom[iBar].MinVal = 0;
             if (barNum > 67)
-                mom[iBar].MinVal = peakBand(mom[iBar].AbsKXPO, mom, x => x.AbsKXPO, iBar, Math.Min(54, barNum - 48), fixedPOline, peakStdDev);
+                mom[iBar].MinVal = (float)Math.Min(fixedPOline, peakBand(mom[iBar].AbsKXPO, mom, x => x.AbsKXPO, iBar, Math.Min(54, barNum - 48), peakStdDev));
         }
 
         /// <summary>
@@ -53,8 +56,6 @@ namespace BrivovikPOExt
             bool ret = evaluate(barNum);
             kxpoval = mom[barNum - 1].kxpo;
             LocalVal = mom[barNum - 1].MinVal;
-            PeakOutHisto = peakOutBars;
-            PeakOutPrice = peakOutBars;
             return ret;
         }
     }

@@ -48,8 +48,9 @@ namespace NORNEBEX
         List<Divergence> pending;
         Divergence[] drawn;     // the last divergence reported across highs [0] and lows [1]
         int kswBar;             // the last bar the swing engines ran on
-        int momBar;             // the momentum of the bars up to this one is final
+        int momBar;             // the next evaluation recomputes the bars after this one
         int markerBar;          // the momentum peak of the last peak-out marker
+        const int warmUp = 68;  // the first bar with a peak-out line (see computeKCDMomentum)
 
         int pivotSize, bridgePeaks, bridgePivot, shortCycle, longCycle, tolerance, numBars, sensitivity;
         int bridgeFilter, maxBridgePeaks;
@@ -59,9 +60,11 @@ namespace NORNEBEX
         bool considerInsides, useOutsideRule, useBridgeRules;
 
         /// <summary>
-        /// tolerance and lineOfSight (a percentage) say how many bars may cross a divergence line;
-        /// percent is the least peak-out band of the KCD histogram; minValue the least size of a
-        /// momentum peak.
+        /// pivotSize and bridgePivot are the swing sizes of the two swing engines; tolerance and
+        /// lineOfSight (a percentage) say how many bars may cross a divergence line, numBars how
+        /// long it may be and maxBridgePeaks how many matches it may span; bridgePeaks and
+        /// bridgeFilter are the bridging thresholds; percent is the least peak-out band of the KCD
+        /// histogram; minValue the least size of a momentum peak.
         /// </summary>
         protected MomentumEngine(int pivotSize, bool considerInsides, int bridgePeaks, int bridgePivot, int shortCycle, int longCycle, int tolerance, int numBars, float slopeFilter, int sensitivity, float lineOfSight, float peakStdDev, double percent, int bridgeFilter, double minValue, bool useOutsideRule, int maxBridgePeaks, bool useBridgeRules)
         {
@@ -145,10 +148,12 @@ namespace NORNEBEX
         /// Recomputes the momentum of bar barNum (index iBar; index1 and index2 the two bars before
         /// it) in place and returns its values: momentum the PO value kxPO, sk the histogram kxkcd,
         /// em the size of the engine's oscillator and sm its peak-out line. momma, km, cm and smh
-        /// are used by neither indicator and are left as they are.
+        /// are used by neither indicator and are left as they are. No marker is due after it.
         /// </summary>
         public void computeMomentum(ref float momma, ref float km, ref float momentum, ref float sk, ref float em, ref float sm, ref float cm, ref float smh, int barNum, int index1, int index2, int iBar)
         {
+            // the evaluation before this refresh reported its marker already
+            peakOutBars = -1;
             MOM_VALUES m = momentumAt(barNum, index1, index2, iBar);
             momentum = m.kxpo;
             sk = m.kxkcd;
@@ -166,7 +171,7 @@ namespace NORNEBEX
         /// <summary>
         /// Evaluates bar barNum and sets every output afresh. It may run many times on one bar:
         /// only that bar is recomputed, and each divergence, delete request and marker is
-        /// reported on one call only. Returns false while the momentum warms up (68 bars).
+        /// reported on one call only. Returns false while the momentum warms up.
         /// </summary>
         protected bool evaluate(int barNum)
         {
@@ -185,7 +190,7 @@ namespace NORNEBEX
 
             // The momentum of each bar not yet final, and the momentum peak of the bar before it:
             // a bar that beats the one before and is not beaten by the one after, of at least
-            // minValue, once the peak-out line exists.
+            // minValue, once both have a peak-out line.
             for (int b = momBar + 1; b <= barNum; b++)
             {
                 momentumAt(b, b - 2, b - 3, b - 1);
@@ -193,19 +198,19 @@ namespace NORNEBEX
                 {
                     MOM_VALUES q = mom[b - 3], p = mom[b - 2], n = mom[b - 1];
                     float v = osc(p);
-                    p.kPIhigh = band(q) > 0 && v > osc(q) && v >= osc(n) && v >= minValue;
-                    p.kPIlow = band(q) > 0 && v < osc(q) && v <= osc(n) && -v >= minValue;
+                    p.kPIhigh = b - 2 >= warmUp && v > osc(q) && v >= osc(n) && v >= minValue;
+                    p.kPIlow = b - 2 >= warmUp && v < osc(q) && v <= osc(n) && -v >= minValue;
                 }
             }
             momBar = barNum - 1;
 
             // The last loaded bar may still be forming; every bar before it is complete. The swing
-            // engines take a completed bar once the bar after it is complete too, so that the
-            // momentum peaks up to it are known when its price peaks are matched.
-            while (kswBar < data.Count - 2)
+            // engines take a completed bar once the two bars after it are complete too, so that
+            // the momentum peaks up to one bar after it are known when its price peaks are matched.
+            while (kswBar < data.Count - 3)
                 runSwings(++kswBar);
 
-            if (band(mom[barNum - 1]) == 0)
+            if (barNum < warmUp)
                 return false;
 
             // A momentum peak is known one bar after it; when it reached the peak-out line it
@@ -316,7 +321,7 @@ namespace NORNEBEX
                 else
                     matches.RemoveAt(r);
             }
-            int mp = momentumPeak(side[idx].pBarNum, high);
+            int mp = momentumPeak(side[idx], high);
             peakMatches lastMatch = matches.Count > 0 ? matches[matches.Count - 1] : null;
             Divergence div = null;
             if (mp >= 0 && (lastMatch == null || mp > lastMatch.MomentumPeakIndex))
@@ -353,7 +358,7 @@ namespace NORNEBEX
             int best = -1;
             for (int i = below - 1; i >= 0 && side[i].pBarNum > mp; i--)
             {
-                if (momentumPeak(side[i].pBarNum, high) == mp && (best < 0 || (high ? 1 : -1) * (price(side[i], high) - price(side[best], high)) > 0))
+                if (momentumPeak(side[i], high) == mp && (best < 0 || (high ? 1 : -1) * (price(side[i], high) - price(side[best], high)) > 0))
                     best = i;
             }
             return best;
@@ -372,21 +377,29 @@ namespace NORNEBEX
         }
 
         /// <summary>
-        /// The momentum peak of the price peak at bar p: the side's last momentum peak up to p, at
-        /// most numBars back, when the other side has none after it. Returns its index in mom, or
-        /// -1.
+        /// The momentum peak of a price peak: the side's momentum peak nearest to it, from numBars
+        /// bars before it up to one bar after the bar that confirmed it (the PO lags price by about
+        /// a bar), with no momentum peak of the other side between them; the earlier one on a tie.
+        /// Returns its index in mom, or -1.
         /// </summary>
-        int momentumPeak(int p, bool high)
+        int momentumPeak(PricePeak pp, bool high)
         {
-            for (int b = p; b >= 1 && b > p - numBars; b--)
+            int best = -1;
+            for (int b = pp.pBarNum; b >= 1 && b > pp.pBarNum - numBars && best < 0; b--)
             {
-                MOM_VALUES m = mom[b - 1];
-                if (high ? m.kPIhigh : m.kPIlow)
-                    return b - 1;
-                if (high ? m.kPIlow : m.kPIhigh)
-                    return -1;
+                if (high ? mom[b - 1].kPIlow : mom[b - 1].kPIhigh)
+                    break;
+                if (high ? mom[b - 1].kPIhigh : mom[b - 1].kPIlow)
+                    best = b - 1;
             }
-            return -1;
+            for (int b = pp.pBarNum + 1; b <= pp.cBarNum + 1 && (best < 0 || b - pp.pBarNum < pp.pBarNum - best - 1); b++)
+            {
+                if (high ? mom[b - 1].kPIlow : mom[b - 1].kPIhigh)
+                    break;
+                if (high ? mom[b - 1].kPIhigh : mom[b - 1].kPIlow)
+                    return b - 1;
+            }
+            return best;
         }
 
         /// <summary>
@@ -553,7 +566,7 @@ namespace NORNEBEX
                         if (barNum > 67) {
                             // The peak band is at least percent, otherwise the mean plus
                             // peakStdDev deviations. It is stored only, not returned.
-                            retVal = peakBand(absKxKcd, m, x => x.AbsKXKCD, iBar, Math.Min(54, barNum - 48), percent, peakStdDev);
+                            retVal = (float)Math.Max(percent, peakBand(absKxKcd, m, x => x.AbsKXKCD, iBar, Math.Min(54, barNum - 48), peakStdDev));
                         }
                     }
                 }
@@ -575,10 +588,9 @@ namespace NORNEBEX
 
         /// <summary>
         /// The peak-out band of a size that is cur on bar iBar and f of the record on the bars
-        /// before it: at least floor, otherwise the mean of the last lookBack + 1 sizes plus
-        /// peakStdDev deviations.
+        /// before it: the mean of the last lookBack + 1 sizes plus peakStdDev deviations.
         /// </summary>
-        protected static float peakBand(float cur, List<MOM_VALUES> m, Func<MOM_VALUES, float> f, int iBar, int lookBack, double floor, double peakStdDev)
+        protected static double peakBand(float cur, List<MOM_VALUES> m, Func<MOM_VALUES, float> f, int iBar, int lookBack, double peakStdDev)
         {
             int iTemp;
             float sum = cur, mean, sumSquares, stdDev;
@@ -591,7 +603,7 @@ namespace NORNEBEX
                 sumSquares += (float)Math.Pow(f(m[iTemp]) - mean, 2);
             }
             stdDev = (float)Math.Sqrt(sumSquares / (lookBack + 1));
-            return (float)Math.Max(floor, mean + peakStdDev * stdDev);
+            return mean + peakStdDev * stdDev;
         }
     }
 }
