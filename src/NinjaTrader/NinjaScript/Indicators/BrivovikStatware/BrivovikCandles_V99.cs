@@ -310,7 +310,7 @@ namespace NinjaTrader.NinjaScript.Indicators.BrivovikStatware
         protected void setOffset(int barsAgo)
         {
           					// Determines spacing of detected Pattern labels, using a 5-period ATR
-              					offset = (ATR(5)[1])/4;
+              					offset = (ATR(5)[barsAgo])/4;
         }
 
         /// <summary>
@@ -324,21 +324,21 @@ namespace NinjaTrader.NinjaScript.Indicators.BrivovikStatware
                   {
                     double temp=0, temp2=0;     // Declaring new variables here so they aren't unnecessarily re-declared every tick
                     for (int i=0; i<34; i++)
-                    {temp += bodySize[i];}
-                    for (int j=0; j<12; j++)
-                    {temp2 += bodySize[j];}
+                    {temp += Math.Abs(Close[i+barsAgo]-Open[i+barsAgo]);}
+                    for (int j=0; j<13; j++)
+                    {temp2 += Math.Abs(Close[j+barsAgo]-Open[j+barsAgo]);}
                     // Seeds both rolling averages once, when the first bar with 35 prior bars is
                     // evaluated; later bars update them incrementally from the previous bar's
                     // average instead of re-summing.
-                    avgBodySize1[0]=temp/34;			// Updated
-                    avgBodySize2[0]=temp2/13;
+                    avgBodySize1[barsAgo]=temp/34;			// Updated
+                    avgBodySize2[barsAgo]=temp2/13;
                   }//initialization done
 
                 else							// if CurrentBar>35, let's compute as needed
 
                 {
                     //First 34-period average body
-                      avgBodySize1[barsAgo] = avgBodySize1[1+barsAgo]*34 - bodySize[33+barsAgo];		// Subtract this bar's body at the time
+                      avgBodySize1[barsAgo] = avgBodySize1[1+barsAgo]*34 - Math.Abs(Close[34+barsAgo]-Open[34+barsAgo]);		// Subtract the body that leaves the window
                       // Rolling update: multiply yesterday's 34-bar average back to a total, drop
                       // the body that leaves the window, add this bar's body, divide by 34.
                       // Example: previous average 2.0 gives total 68; dropping a body of 3 and
@@ -347,7 +347,7 @@ namespace NinjaTrader.NinjaScript.Indicators.BrivovikStatware
                       avgBodySize1[barsAgo] = avgBodySize1[barsAgo] / 34;				// Average is this total divided by n (i.e. 34)
 
                     // Next 13-period average body
-                      avgBodySize2[barsAgo] = avgBodySize2[1+barsAgo]*13 - bodySize[12+barsAgo];
+                      avgBodySize2[barsAgo] = avgBodySize2[1+barsAgo]*13 - Math.Abs(Close[13+barsAgo]-Open[13+barsAgo]);
                       avgBodySize2[barsAgo] += (Math.Abs(Close[barsAgo]-Open[barsAgo]));
                       avgBodySize2[barsAgo] = avgBodySize2[barsAgo] / 13;
                   }
@@ -552,7 +552,7 @@ namespace NinjaTrader.NinjaScript.Indicators.BrivovikStatware
               			//then with a bigBar, replace original bigBar formation   
                 		if (bigBarLoc[barsAgo]==1 && DebugToggle != BrivovikCandlesTextV99.Off)
                                 		{
-                                    		DrawBigBar(bigBarS, textDrawnCount, offset, removedFormationTextColor, barsAgo);
+                                    		DrawBigBar(bigBarS, textDrawnCount, offset, DebugToggle == BrivovikCandlesTextV99.Debug ? removedFormationTextColor : Brushes.Transparent, barsAgo);
                                 		}//if bigBarLoc
 		}//if DCPL
 
@@ -577,7 +577,7 @@ namespace NinjaTrader.NinjaScript.Indicators.BrivovikStatware
               			//then with a bigBar, replace original bigBar formation   
                 		if (bigBarLoc[barsAgo]==1 && DebugToggle != BrivovikCandlesTextV99.Off)
                               		{
-                                  			DrawBigBar(bigBarS, textDrawnCount, offset, removedFormationTextColor, barsAgo);
+                                  			DrawBigBar(bigBarS, textDrawnCount, offset, DebugToggle == BrivovikCandlesTextV99.Debug ? removedFormationTextColor : Brushes.Transparent, barsAgo);
                               		}//if DCL found bigCandle
 		}//if PL
 	}//DCPLCheck()
@@ -625,7 +625,7 @@ namespace NinjaTrader.NinjaScript.Indicators.BrivovikStatware
 			 && Close[(1+barsAgo)] < Open[(1+barsAgo)]												// Prior bar colored
 			 && Close[barsAgo] >= Close[(1+barsAgo)]												// Closes above prior close
 			 && Open[barsAgo] >= Close[(1+barsAgo)]												// Opens above prior close
-		   	 && Math.Min(Close[barsAgo], Open[barsAgo]) <= Math.Abs( 0.5*(Close[(1+barsAgo)]) + 0.5*(Open[(1+barsAgo)]) )	// Body max at most half-way up the prior-bar's body
+		   	 && Math.Max(Close[barsAgo], Open[barsAgo]) <= Math.Abs( 0.5*(Close[(1+barsAgo)]) + 0.5*(Open[(1+barsAgo)]) )	// Body max at most half-way up the prior-bar's body
 		   )
 
 		{

@@ -1,0 +1,183 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Windows.Media;
+using NinjaTrader.NinjaScript;
+using NinjaTrader.NinjaScript.DrawingTools;
+using NinjaTrader.NinjaScript.Indicators.BrivovikStatware;
+using Xunit;
+
+namespace Brivovik.Tests
+{
+	public class SwingAndCandlesTests
+	{
+		private static T Drawn<T>(NinjaScriptBase script, string tag) where T : DrawingTool
+		{
+			return script.DrawObjects.OfType<T>().SingleOrDefault(d => d.Tag == tag);
+		}
+
+		[Fact]
+		public void SwingLineAndPricesSitOnTheHighestHighAndLowestLow()
+		{
+			// Bars 1 and 2 are inside bars (not counted), bar 3 makes the top high 27; the low
+			// pivot found on bar 5 is bar 1 (low 18), so the high scan on bar 7 runs over bars
+			// 2..7 (highs 22, 27, 26, 21, 23, 25) and must take bar 3, not the last bar at or above 22.
+			// Bar 8's low 15 breaks the swing low 18: the new low swing runs from bar 3 to bar 8.
+			BrivovikSwing_V99 swing = new BrivovikSwing_V99();
+			TestBars.Run(swing, TestBars.Daily(
+				new[] { 20, 24, 17, 22.0 }, new[] { 22, 23, 18, 19.0 }, new[] { 19, 22, 19.5, 21 },
+				new[] { 21, 27, 20, 26.0 }, new[] { 26, 26, 19, 20.0 }, new[] { 20, 21, 18.5, 19 },
+				new[] { 19, 23, 19, 22.5 }, new[] { 22.5, 25, 22, 24.5 }, new[] { 24.5, 24.5, 15, 16 }));
+			Line last = swing.DrawObjects.OfType<Line>().Single(l => l.Anchors[1].Bar == 8);
+			Assert.Equal((3, 27.0, 15.0), (last.Anchors[0].Bar, last.Anchors[0].Price, last.Anchors[1].Price));
+			Text high = swing.DrawObjects.OfType<Text>().Single(t => t.Anchors[0].Bar == 3);
+			Text low = swing.DrawObjects.OfType<Text>().Single(t => t.Anchors[0].Bar == 8);
+			// a fifth of barSize away: on bar 7 max(25, 23, 19) - min(22, 19, 19) = 6, on bar 8 max(24.5, 25, 22.5) - 15 = 10
+			Assert.Equal("27", high.DisplayText);
+			Assert.Equal(27 + 6 / 5.0, high.Anchors[0].Price, 9);
+			Assert.Equal("15", low.DisplayText);
+			Assert.Equal(15 - 10 / 5.0, low.Anchors[0].Price, 9);
+		}
+
+		/// <summary>
+		/// 40 trend bars of body 1 from price start (open p, close p + step, half a point of wick
+		/// each side), then the bars after: every body average is 1, Stochastics K sits near 97
+		/// rising and near 3 falling, and each true range is 2, so ATR(5) is 2.
+		/// </summary>
+		private static List<double[]> Trend(double start, double step, params double[][] after)
+		{
+			List<double[]> rows = Enumerable.Range(0, 40).Select(i => start + i * step)
+				.Select(p => new[] { p, Math.Max(p, p + step) + 0.5, Math.Min(p, p + step) - 0.5, p + step }).ToList();
+			rows.AddRange(after);
+			return rows;
+		}
+
+		private static BrivovikCandles_V99 Candles(List<double[]> rows, BrivovikCandlesTextV99 mode = BrivovikCandlesTextV99.Normal, int realtimeBars = 0)
+		{
+			BrivovikCandles_V99 candles = new BrivovikCandles_V99 { DebugToggle = mode };
+			TestBars.Run(candles, TestBars.Daily(rows.ToArray()), realtimeBars);
+			return candles;
+		}
+
+		/// <summary>ATR(5) worked out here: the mean true range up to 5 bars, then (4 × previous + true range) / 5.</summary>
+		private static double Atr5(List<double[]> rows, int bar)
+		{
+			double atr = rows[0][1] - rows[0][2];
+			for (int i = 1; i <= bar; i++)
+			{
+				double prevClose = rows[i - 1][3], n = Math.Min(i + 1, 5);
+				atr = ((n - 1) * atr + Math.Max(rows[i][1] - rows[i][2], Math.Max(Math.Abs(rows[i][1] - prevClose), Math.Abs(rows[i][2] - prevClose)))) / n;
+			}
+			return atr;
+		}
+
+		/// <summary>
+		/// The label under tag: its text on bar, in the text colour, a quarter of ATR(5) of the
+		/// evaluated bar above that bar's high (bearish) or below its low (bullish).
+		/// </summary>
+		private static void AssertLabel(BrivovikCandles_V99 candles, List<double[]> rows, string tag, string text, int bar, int evaluated, bool above)
+		{
+			Text label = Drawn<Text>(candles, tag);
+			Assert.Equal((text, bar), (label.DisplayText, label.Anchors[0].Bar));
+			Assert.Same(Brushes.Black, label.TextBrush);
+			Assert.Equal(above ? rows[bar][1] + Atr5(rows, evaluated) / 4 : rows[bar][2] - Atr5(rows, evaluated) / 4, label.Anchors[0].Price, 9);
+		}
+
+		private static readonly double[] Next = { 150, 151, 149, 150 };
+
+		[Fact]
+		public void BearishEngulfingAfterARise()
+		{
+			// bar 40 opens above bar 39's close 140 and closes below its open 139; body 1.5 stays under a big bar
+			List<double[]> rows = Trend(100, 1, new[] { 140.2, 140.6, 138.6, 138.7 }, Next);
+			BrivovikCandles_V99 candles = Candles(rows);
+			Assert.Equal(140.6, candles.Engulfing.GetValueAt(40));
+			AssertLabel(candles, rows, "Engulf40", "BearEngulf", 40, 40, true);
+		}
+
+		[Fact]
+		public void BullishHaramiOnlyWithTheBodyInTheLowerHalf()
+		{
+			// bar 40 falls 160 -> 158.4 (midpoint 159.2); bar 41 is a star (body 0.2) opening and closing above 158.4
+			List<double[]> rows = Trend(200, -1, new[] { 160, 160.1, 158.3, 158.4 }, new[] { 158.5, 158.8, 158.4, 158.7 }, Next);
+			BrivovikCandles_V99 candles = Candles(rows);
+			Assert.Equal(158.4, candles.BullBearHarami.GetValueAt(41));
+			AssertLabel(candles, rows, "Harami41", "BullHarami", 41, 41, false);
+			// body 159.1..159.3 reaches over the midpoint: no harami
+			rows[41] = new[] { 159.1, 159.4, 159.0, 159.3 };
+			candles = Candles(rows);
+			Assert.False(candles.BullBearHarami.IsValidDataPointAt(41));
+			Assert.Null(Drawn<Text>(candles, "Harami41"));
+		}
+
+		[Fact]
+		public void HangingManAfterARise()
+		{
+			// body 0.2 at the top of bar 40, lower tail 2.2 (over the body average 1), 0.05 above the body
+			List<double[]> rows = Trend(100, 1, new[] { 139.4, 139.45, 137, 139.2 }, Next);
+			BrivovikCandles_V99 candles = Candles(rows);
+			Assert.Equal(139.45, candles.HangingHammer.GetValueAt(40));
+			AssertLabel(candles, rows, "Hang40", "HangingMan", 40, 40, true);
+		}
+
+		[Fact]
+		public void BigBarNeedsABody162TimesTheLargerAverage()
+		{
+			// 13-bar averages: bar 40 (12 + 1.5) / 13, bar 41 (11 + 1.5 + 2) / 13; times 1.62: 1.68 > 1.5 and 1.81 <= 2
+			List<double[]> rows = Trend(100, 1, new[] { 140.1, 141.7, 140, 141.6 }, new[] { 141.7, 143.8, 141.6, 143.7 }, Next);
+			BrivovikCandles_V99 candles = Candles(rows);
+			Assert.False(candles.BigBar.IsValidDataPointAt(40));
+			Assert.Equal(141.6, candles.BigBar.GetValueAt(41));
+			AssertLabel(candles, rows, "BigBar41", "BigBar", 41, 41, false);
+		}
+
+		[Fact]
+		public void MorningStarAndWhatEachTextModeShows()
+		{
+			// bar 40 large fall to 158.4, bar 41 a star below it, bar 42 a large rise closing over 158.4 + 0.33 * 1.6
+			List<double[]> rows = Trend(200, -1, new[] { 160, 160.3, 158.3, 158.4 }, new[] { 158.2, 158.3, 157.9, 158.0 }, new[] { 158.1, 159.6, 158.0, 159.5 }, Next);
+			foreach (BrivovikCandlesTextV99 mode in new[] { BrivovikCandlesTextV99.Normal, BrivovikCandlesTextV99.Debug, BrivovikCandlesTextV99.Off })
+			{
+				BrivovikCandles_V99 candles = Candles(rows, mode);
+				// the setup seen on bar 41 and the star confirmed on bar 42 both mark bar 41's low
+				Assert.Equal(157.9, candles.StarSetup.GetValueAt(41));
+				Assert.Equal(157.9, candles.EveningMorningStar.GetValueAt(41));
+				if (mode == BrivovikCandlesTextV99.Off)
+				{
+					Assert.Empty(candles.DrawObjects);
+					continue;
+				}
+				AssertLabel(candles, rows, "MornStar42", "MornStar", 41, 42, false);
+				// the confirmed setup's label is removed: hidden (Normal) or shown in RemovedFormationTextColor (Debug)
+				Text setup = Drawn<Text>(candles, "BullStarSetup41");
+				Assert.Equal("BullStarSetup", setup.DisplayText);
+				Assert.Same(mode == BrivovikCandlesTextV99.Debug ? Brushes.Red : Brushes.Transparent, setup.TextBrush);
+			}
+		}
+
+		[Fact]
+		public void InRealtimeTheClosedBarIsCheckedItself()
+		{
+			// bars 30..40 play live, so every bar from 35 on is checked at its close with barsAgo 0;
+			// bar 40, the last, is never checked historically. Its true range 2.5 makes ATR(5) (4 * 2 + 2.5) / 5.
+			List<double[]> rows = Trend(100, 1, new[] { 140.2, 141.1, 138.6, 138.7 });
+			BrivovikCandles_V99 candles = Candles(rows, BrivovikCandlesTextV99.Normal, 11);
+			Assert.Equal(141.1, candles.Engulfing.GetValueAt(40));
+			AssertLabel(candles, rows, "Engulf40", "BearEngulf", 40, 40, true);
+		}
+
+		[Fact]
+		public void SwingAndCandlesRunOnTheShippedBars()
+		{
+			foreach (int realtimeBars in new[] { 0, 5 })
+			{
+				BrivovikSwing_V99 swing = new BrivovikSwing_V99();
+				BrivovikCandles_V99 candles = new BrivovikCandles_V99();
+				TestBars.Run(swing, TestBars.Shipped(), realtimeBars);
+				TestBars.Run(candles, TestBars.Shipped(), realtimeBars);
+				Assert.NotEmpty(swing.DrawObjects);
+				Assert.NotEmpty(candles.DrawObjects);
+			}
+		}
+	}
+}
