@@ -142,9 +142,7 @@ namespace NinjaTrader.NinjaScript
 		internal void AttachChild(NinjaScriptBase child, NinjaScriptBase parent)
 		{
 			child.Attach(this);
-			foreach (State state in new[] { State.Configure, State.DataLoaded, State.Historical, State.Realtime })
-				if (state <= parent.State)
-					child.SetState(state);
+			child.SetState(parent.State);
 		}
 
 		internal void Refuse(NinjaScriptBase script)
@@ -248,6 +246,8 @@ namespace NinjaTrader.NinjaScript
 		public bool Start(NinjaScriptBase script, TextWriter log)
 		{
 			Load(script);
+			// A licence checked on entering Historical is refused before the first bar is played.
+			SetState(State.Historical);
 			while (refused.Count == 0 && Step())
 			{
 			}

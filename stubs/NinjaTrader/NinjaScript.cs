@@ -155,12 +155,14 @@ namespace NinjaTrader.NinjaScript
 		protected virtual void OnStateChange() { }
 		protected virtual void OnBarUpdate() { }
 
+		/// <summary>Goes through each state up to the given one in turn; Terminated is reached from any state.</summary>
 		internal void ChangeState(State state)
 		{
-			if (state <= State)
-				return;
-			State = state;
-			OnStateChange();
+			while (State < state)
+			{
+				State = state == State.Terminated ? state : State + 1;
+				OnStateChange();
+			}
 		}
 
 		public int CurrentBar { get { return Chart == null ? -1 : Chart.Cursor; } }

@@ -207,6 +207,7 @@ namespace NinjaTrader.NinjaScript.Indicators.BrivovikStatware
 				if (mDS.data[CurrentBar].Strd3 > mDS.data[CurrentBar - 1].Satr3 *GapDistanceMultiplier && mDS.data[CurrentBar - 1].Satr3 > 0)
 				{
 					mDS.data[CurrentBar].Strd3 = mDS.data[CurrentBar - 1].Satr3 * (float)GapDistanceMultiplier;
+					mDS.ReCalcStop(CurrentBar + 1);
 					warn = mDS.getVal(0, (int)CurrentBar + 1);
 				}
 				d3 = mDS.getVal((float)dev3Val, (int)CurrentBar + 1);
