@@ -37,12 +37,10 @@ namespace NinjaTrader.Gui
 		internal Plot(Stroke stroke, PlotStyle plotStyle, string name)
 		{
 			stroke.CopyTo(this);
-			PlotStyle = plotStyle;
 			Name = name;
 		}
 
 		public string Name { get; }
-		public PlotStyle PlotStyle { get; }
 	}
 
 	public interface IStrokeProvider
@@ -89,12 +87,7 @@ namespace NinjaTrader.Gui.Tools
 	{
 		public SimpleFont(string family, double size)
 		{
-			Family = family;
-			Size = size;
 		}
-
-		public string Family { get; }
-		public double Size { get; }
 	}
 }
 
