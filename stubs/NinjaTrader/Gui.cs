@@ -122,11 +122,8 @@ namespace NinjaTrader.Gui.NinjaScript
 		{
 			indicator.Parent = this;
 			indicator.Input = input;
-			T[] grown = new T[cache == null ? 1 : cache.Length + 1];
-			if (cache != null)
-				cache.CopyTo(grown, 0);
-			grown[grown.Length - 1] = indicator;
-			cache = grown;
+			Array.Resize(ref cache, (cache == null ? 0 : cache.Length) + 1);
+			cache[cache.Length - 1] = indicator;
 			lock (NinjaScripts)
 				NinjaScripts.Add(indicator);
 			if (Chart != null)
