@@ -158,12 +158,21 @@ namespace Brivovik.Tests
 		[Fact]
 		public void InRealtimeTheClosedBarIsCheckedItself()
 		{
-			// bars 30..40 play live, so every bar from 35 on is checked at its close with barsAgo 0;
-			// bar 40, the last, is never checked historically. Its true range 2.5 makes ATR(5) (4 * 2 + 2.5) / 5.
-			List<double[]> rows = Trend(100, 1, new[] { 140.2, 141.1, 138.6, 138.7 });
-			BrivovikCandles_V99 candles = Candles(rows, BrivovikCandlesTextV99.Normal, 11);
-			Assert.Equal(141.1, candles.Engulfing.GetValueAt(40));
-			AssertLabel(candles, rows, "Engulf40", "BearEngulf", 40, 40, true);
+			// 50 falling bars, then the bullish harami of BullishHaramiOnlyWithTheBodyInTheLowerHalf on
+			// bars 50 and 51. Bars 48..52 play live, each checked at its close with barsAgo 0; bar 47,
+			// the last historical bar, is never checked, so bar 48 seeds its own body averages and the
+			// live run finds what the all-historical run finds. Bar 52, last, is only checked live.
+			List<double[]> rows = Trend(200, -1, Trend(160, -1).Take(10).Concat(new[] { new[] { 150, 150.1, 148.3, 148.4 }, new[] { 148.5, 148.8, 148.4, 148.7 }, Next }).ToArray());
+			List<string> labels = null;
+			foreach (int realtimeBars in new[] { 0, 5 })
+			{
+				BrivovikCandles_V99 candles = Candles(rows, BrivovikCandlesTextV99.Normal, realtimeBars);
+				Assert.Equal(148.4, candles.BullBearHarami.GetValueAt(51));
+				AssertLabel(candles, rows, "Harami51", "BullHarami", 51, 51, false);
+				List<string> found = candles.DrawObjects.OfType<Text>().Where(t => t.Anchors[0].Bar < 52).Select(t => t.Tag).OrderBy(t => t).ToList();
+				Assert.Equal(labels ?? found, found);
+				labels = found;
+			}
 		}
 
 		[Fact]
