@@ -310,7 +310,7 @@ namespace Brivovik.Tests
 			return (f, s);
 		}
 
-		/// <summary>The permission code of each bar: -42 in warm-up, else 1/-1 (converged over/under the levels), 2/-2, or the last code.</summary>
+		/// <summary>The permission code of each bar: -42 in warm-up, else 1/-1 (converged over/under the levels), 2/-2, or the last code (0 on the first bar).</summary>
 		private static int[] Codes(List<Bar> b, int m, int len, int ob, int os, int pf)
 		{
 			(double[] f, double[] s) = Perm(b, m, len);
@@ -319,7 +319,7 @@ namespace Brivovik.Tests
 				code[i] = i + 1 < m * len ? -42
 					: f[i] > ob && s[i] > ob && Math.Abs(f[i] - s[i]) <= pf ? 1
 					: f[i] < os && s[i] < os && Math.Abs(f[i] - s[i]) <= pf ? -1
-					: f[i] > s[i] ? 2 : f[i] < s[i] ? -2 : code[i - 1] == -42 ? 0 : code[i - 1];
+					: f[i] > s[i] ? 2 : f[i] < s[i] ? -2 : i == 0 || code[i - 1] == -42 ? 0 : code[i - 1];
 			return code;
 		}
 
@@ -360,6 +360,20 @@ namespace Brivovik.Tests
 				Assert.Equal(code[i] < 0 ? 1 : 0, perm.PShort.GetValueAt(i));
 				Assert.Same(code[i] > 0 ? Brushes.LightBlue : code[i] < 0 ? Brushes.Pink : null, perm.BackBrushes.GetValueAt(i));
 			}
+		}
+
+		[Fact]
+		public void PermFuncRunsAtItsLowestSettings()
+		{
+			// Multiplier 0 and Length 0 are raised to 1: no warm-up, and the first bar, whose two
+			// averages are equal, has no earlier code to carry.
+			List<Bar> bars = Trip();
+			BrivovikPermFunc_V99 perm = new BrivovikPermFunc_V99 { Multiplier = 0, Length = 0 };
+			TestBars.Run(perm, bars);
+			int[] code = Codes(bars, 1, 1, 85, 15, 2);
+			Assert.Superset(new HashSet<int> { 0, 2, -2 }, code.ToHashSet());
+			for (int i = 0; i < bars.Count; i++)
+				Assert.Equal((code[i] > 0 ? 1 : 0, code[i] < 0 ? 1 : 0), (perm.PLong.GetValueAt(i), perm.PShort.GetValueAt(i)));
 		}
 
 		[Fact]

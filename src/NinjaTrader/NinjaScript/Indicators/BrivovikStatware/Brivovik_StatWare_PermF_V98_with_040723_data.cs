@@ -698,9 +698,9 @@ namespace DrataRex
 			}
 			
 			// This is reached only when the two averages are equal, and the previous bar's code is
-			// carried forward.
-			data[(int) indInc].prevCode = data[(int)(barNum-2)].prevCode;
-			return data[(int)(barNum-2)].prevCode;
+			// carried forward; the first bar has no previous code, so it carries 0.
+			data[(int) indInc].prevCode = barNum > 1 ? data[(int)(barNum-2)].prevCode : 0;
+			return data[(int) indInc].prevCode;
         }
         #endregion
 		
