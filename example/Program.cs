@@ -1,9 +1,11 @@
 // The chart example: loads bars from a CSV file, creates one indicator by its class name, sets its
-// [NinjaScriptProperty] values, runs it on the stand-in chart and prints its plots, drawings and alerts.
+// [NinjaScriptProperty] values (refusing one outside its [Range]), runs it on the stand-in chart and
+// prints its plots, drawings and alerts.
 //
 //   dotnet run --project example -- <IndicatorClassName> <bars.csv> [Name=Value ...] [--realtime N]
 using System;
 using System.Collections.Generic;
+using System.ComponentModel.DataAnnotations;
 using System.Globalization;
 using System.Linq;
 using System.Reflection;
@@ -46,7 +48,15 @@ static class Program
 				return 2;
 			}
 			Type kind = property.PropertyType;
-			property.SetValue(script, kind.IsEnum ? Enum.Parse(kind, pair[1]) : Convert.ChangeType(pair[1], kind, CultureInfo.InvariantCulture));
+			object value = kind.IsEnum ? Enum.Parse(kind, pair[1]) : Convert.ChangeType(pair[1], kind, CultureInfo.InvariantCulture);
+			// As the host's property grid does, a value outside the property's [Range] is refused.
+			RangeAttribute range = property.GetCustomAttribute<RangeAttribute>();
+			if (range != null && !range.IsValid(value))
+			{
+				Console.Error.WriteLine(pair[0] + " must lie in [" + range.Minimum + ", " + range.Maximum + "], not " + pair[1]);
+				return 2;
+			}
+			property.SetValue(script, value);
 		}
 
 		Chart chart = Chart.FromCsv(rest[1], realtime);

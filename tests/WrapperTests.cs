@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Windows.Media;
 using NinjaTrader.Gui;
@@ -79,6 +80,33 @@ namespace Brivovik.Tests
 			Assert.Same(pivots, strategy.WoodiesPivots(HLCCalculationModeWoodie.DailyBars, 3));
 			Assert.Equal(3, pivots.Width);
 			Assert.NotSame(pivots, strategy.WoodiesPivots(HLCCalculationModeWoodie.DailyBars, 4));
+		}
+
+		/// <summary>Creates a licensed indicator only on bar 30 and reads it there.</summary>
+		private class LateStrategy : Strategy
+		{
+			public BrivovikTrend Trend;
+			public double Seen = double.NaN;
+
+			protected override void OnBarUpdate()
+			{
+				if (CurrentBar == 30)
+				{
+					Trend = BrivovikTrend(30, 3, true);
+					Seen = Trend.TriggerLevel[0];
+				}
+			}
+		}
+
+		[Fact]
+		public void UnderTheStartAHostedIndicatorWhoseLicenceIsRefusedRunsNoBar()
+		{
+			LateStrategy strategy = new LateStrategy();
+			StringWriter log = new StringWriter();
+			Assert.False(new Chart(Bars).Start(strategy, log));
+			Assert.StartsWith("Licence refused", log.ToString());
+			Assert.Equal(0, strategy.Seen);
+			Assert.All(strategy.Trend.Values, v => Assert.DoesNotContain(Enumerable.Range(0, Bars.Count), v.IsValidDataPointAt));
 		}
 
 		[Fact]

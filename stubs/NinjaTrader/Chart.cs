@@ -117,6 +117,8 @@ namespace NinjaTrader.NinjaScript
 		/// <summary>Counts market events: a historical bar or a live tick.</summary>
 		internal long Tick { get; private set; }
 		internal double PercentComplete { get; private set; }
+		/// <summary>Set by Start: a script whose licence was refused runs no bar, alone or hosted.</summary>
+		internal bool KeepsLicenceChecks { get; private set; }
 		public IReadOnlyList<AlertRecord> Alerts { get { return alerts; } }
 
 		internal DateTime TimeAt(int bar) { return bar >= 0 && bar < time.Length ? time[bar] : default(DateTime); }
@@ -245,6 +247,7 @@ namespace NinjaTrader.NinjaScript
 		/// </summary>
 		public bool Start(NinjaScriptBase script, TextWriter log)
 		{
+			KeepsLicenceChecks = true;
 			Load(script);
 			// A licence checked on entering Historical is refused before the first bar is played.
 			SetState(State.Historical);

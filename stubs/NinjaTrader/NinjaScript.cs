@@ -316,7 +316,7 @@ namespace NinjaTrader.NinjaScript
 		/// </summary>
 		internal void Update()
 		{
-			if (Chart == null || busy || State < State.DataLoaded || State == State.Terminated)
+			if (Chart == null || busy || State < State.DataLoaded || State == State.Terminated || (LicenceRefusal != null && Chart.KeepsLicenceChecks))
 				return;
 			int target = Chart.Cursor;
 			if (target < lastBar || target < 0 || (target == lastBar && lastTick == Chart.Tick))

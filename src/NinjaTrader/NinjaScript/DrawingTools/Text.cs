@@ -39,8 +39,9 @@ namespace NinjaTrader.NinjaScript.DrawingTools
 		}
 
 	/// <summary>
-	/// Text drawn at a bar and price; it keeps what a reader asks of it: the text, its brush and
-	/// whether it auto-scales.
+	/// Stand-in for the host's Text drawing tool and Draw.Text, which NinjaTrader itself ships: text
+	/// drawn at a bar and price that keeps what a reader asks of it (the text, its brush and whether
+	/// it auto-scales) and renders nothing.
 	/// </summary>
 	public class Text : DrawingTool, IChartObject
 	{
