@@ -14,14 +14,26 @@ namespace Brivovik.Tests
 	/// The momentum of issue 6 worked out from the bars, in float as the first commit's
 	/// LanraRen.KEES.computeKCDMomentum had it: the log return and its 9-bar deviation, the largest
 	/// up/down log ranges over spans sCycle..lCycle over √span and the 30-bar mean deviation, kxPO =
-	/// sensitivity × the difference of their 3-bar means, the histogram kxkcd = kxPO − its 9-bar mean.
+	/// sensitivity × the difference of their 3-bar means, the histogram kxkcd = kxPO − its 9-bar mean,
+	/// and from bar 68 on the bands of |kxkcd| and |kxPO|: the mean of up to 55 bars plus peakStdDev
+	/// deviations.
 	/// </summary>
 	public static class KcdFormula
 	{
-		public static float[][] Compute(IList<Bar> bars, int sCycle, int lCycle, int sensitivity)
+		public static float[][] Compute(IList<Bar> bars, int sCycle, int lCycle, int sensitivity, double peakStdDev = 2)
 		{
 			int n = bars.Count;
-			float[] ln = new float[n], sd = new float[n], up = new float[n], dn = new float[n], po = new float[n], kcd = new float[n];
+			float[] ln = new float[n], sd = new float[n], up = new float[n], dn = new float[n], po = new float[n], kcd = new float[n], kcdBand = new float[n], poBand = new float[n];
+			Func<float[], int, float> band = (x, k) =>
+			{
+				int look = Math.Min(54, k - 47);
+				float sum = Math.Abs(x[k]), sq;
+				for (int i = k - look; i < k; i++) sum += Math.Abs(x[i]);
+				float mean = sum / (look + 1);
+				sq = (float)Math.Pow(Math.Abs(x[k]) - mean, 2);
+				for (int i = k - look; i < k; i++) sq += (float)Math.Pow(Math.Abs(x[i]) - mean, 2);
+				return (float)(mean + peakStdDev * (float)Math.Sqrt(sq / (look + 1)));
+			};
 			Func<int, float> H = i => (float)bars[i].High, L = i => (float)bars[i].Low, C = i => (float)bars[i].Close;
 			for (int k = 1; k < n; k++)
 			{
@@ -55,10 +67,15 @@ namespace Brivovik.Tests
 					for (int i = k - 8; i < k; i++) sum += po[i];
 					kcd[k] = po[k] - sum / 9;
 				}
+				if (barNum > 67)
+				{
+					kcdBand[k] = band(kcd, k);
+					poBand[k] = band(po, k);
+				}
 				ln[k] = price;
 				sd[k] = dev;
 			}
-			return new[] { po, kcd };
+			return new[] { po, kcd, kcdBand, poBand };
 		}
 
 		/// <summary>80 bars swinging ±2 around 100, then legs of (bars, change per bar), each bar 0.3 beyond its open and close.</summary>
@@ -72,12 +89,6 @@ namespace Brivovik.Tests
 				for (int i = 0; i < legs[k]; i++) add(c + legs[k + 1]);
 			return TestBars.Daily(rows.ToArray());
 		}
-
-		/// <summary>The plotted value of a bar from the first of the plots that holds one.</summary>
-		public static double Plotted(NinjaTrader.NinjaScript.Indicators.Indicator ind, int bar, params int[] plots)
-		{
-			return plots.Select(p => ind.Values[p]).First(s => s.IsValidDataPointAt(bar)).GetValueAt(bar);
-		}
 	}
 
 	public class BrivovikCDTests
@@ -88,11 +99,28 @@ namespace Brivovik.Tests
 			List<Bar> bars = TestBars.Shipped();
 			BrivovikCD cd = new BrivovikCD();
 			TestBars.Run(cd, bars);
-			float[] kxkcd = KcdFormula.Compute(bars, 8, 65, 50)[1];
-			// a bar at or past the peak-out band is plotted as KCDPeakOut instead of KCDHisto
-			foreach (int bar in new[] { 70, 120, 180, 240, 300 })
-				Assert.Equal(kxkcd[bar], KcdFormula.Plotted(cd, bar, 0, 1), 4);
+			float[][] f = KcdFormula.Compute(bars, 8, 65, 50);
+			float[] kxkcd = f[1];
+			// a bar at or past the peak-out band (at least PeakFixed 90) is plotted as KCDPeakOut instead of KCDHisto
+			for (int bar = 67; bar < bars.Count - 1; bar++)
+			{
+				int plot = Math.Abs(kxkcd[bar]) >= Math.Max(90, f[2][bar]) ? 1 : 0;
+				Assert.Equal(kxkcd[bar], cd.Values[plot].GetValueAt(bar), 4);
+				Assert.False(cd.Values[1 - plot].IsValidDataPointAt(bar));
+			}
+			Assert.Contains(Enumerable.Range(67, 250), bar => cd.Values[1].IsValidDataPointAt(bar));
 			Assert.False(cd.Values[0].IsValidDataPointAt(60));
+
+			// a "K" sits on each momentum peak from bar 68 on (beyond the bar before, at least the bar
+			// after; the band is over MinMomValue 15) that reached the band, a third of the range of
+			// its bar, the bar after and the close before beyond its low (below zero) or high
+			int[] peaks = Enumerable.Range(68, bars.Count - 70).Where(i => Math.Abs(kxkcd[i]) >= Math.Max(90, f[2][i])
+				&& (kxkcd[i] > kxkcd[i - 1] && kxkcd[i] >= kxkcd[i + 1] || kxkcd[i] < kxkcd[i - 1] && kxkcd[i] <= kxkcd[i + 1])).ToArray();
+			Text[] markers = cd.DrawObjects.OfType<Text>().Where(t => t.DisplayText == "K").OrderBy(t => t.Anchors[0].Bar).ToArray();
+			Assert.Equal(peaks, markers.Select(t => t.Anchors[0].Bar));
+			int p = peaks[0];
+			double height = Math.Max(bars[p].High, Math.Max(bars[p + 1].High, bars[p - 1].Close)) - Math.Min(bars[p].Low, Math.Min(bars[p + 1].Low, bars[p - 1].Close));
+			Assert.Equal(kxkcd[p] < 0 ? bars[p].Low - height / 3 : bars[p].High + height / 3, markers[0].Anchors[0].Price, 9);
 		}
 
 		[Fact]

@@ -59,8 +59,8 @@ namespace Brivovik.Tests
 		{
 			List<Bar> bars = Cycles(false);
 			List<int> entries = Entries(bars, 1);
-			KEES kees = new KEES();
-			TestBars.Run(kees, bars);
+			KEES kees = new KEES { FirstClassLongAlert = true };
+			Chart chart = TestBars.Run(kees, bars);
 			// Fewer than four key lows count as a first signal (isFirstLongSignal(LowKeySwings, 2, 1, 1)):
 			// the third is drawn as a warning, the fourth, above the two before, in the first-class colour.
 			Assert.Same(Brushes.Green, Texts(kees).Single(t => t.Tag == "Ltext" + entries[2]).TextBrush);
@@ -76,6 +76,9 @@ namespace Brivovik.Tests
 			// SignalsInRealTime false: bar x is scored when bar x + 1 closes, and KeesEntry is set on that bar
 			Assert.Equal(0, kees.KeesEntry.GetValueAt(x));
 			Assert.Equal(3, kees.KeesEntry.GetValueAt(x + 1));
+			// with its switch on, each first-class long raises its alert on the bar that scores it
+			Assert.Equal(entries.Skip(3).Select(i => i + 1), chart.Alerts.Select(a => a.Bar));
+			Assert.All(chart.Alerts, a => Assert.Equal("KEES 1st Class Long Signal", a.Message));
 		}
 
 		[Fact]

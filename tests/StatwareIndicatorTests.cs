@@ -272,18 +272,28 @@ namespace Brivovik.Tests
 		}
 
 		[Fact]
-		public void DevStopsWarningAlertFiresOnlyWithItsSwitchOn()
+		public void DevStopsWarningAndDev3AlertsFireOnlyWithTheirOwnSwitchOn()
 		{
 			List<Bar> bars = Swing(40);
 			BrivovikDevStops on = new BrivovikDevStops { NumBars = 8, WarningAlert = true }, off = new BrivovikDevStops { NumBars = 8 };
 			Chart withAlert = TestBars.Run(on, bars), without = TestBars.Run(off, bars);
-			double[] warn = Stops(bars, 8, 10, 21, 0)[0], fast = Sma(Col(bars, x => x.Close), 10), slow = Sma(Col(bars, x => x.Close), 21);
+			double[][] levels = Stops(bars, 8, 10, 21, 0, 3.6);
+			double[] warn = levels[0], dev3 = levels[1], fast = Sma(Col(bars, x => x.Close), 10), slow = Sma(Col(bars, x => x.Close), 21);
 			int[] hits = Enumerable.Range(8, 32).Where(i => fast[i] > slow[i] ? bars[i].Low <= warn[i] : bars[i].High >= warn[i]).ToArray();
 			Assert.Contains(hits, i => fast[i] > slow[i]);
 			Assert.Contains(hits, i => fast[i] <= slow[i]);
 			Assert.Equal(hits, withAlert.Alerts.Select(a => a.Bar));
 			Assert.All(withAlert.Alerts, a => Assert.Equal("Warning Line was hit.", a.Message));
 			Assert.Empty(without.Alerts);
+
+			// Dev 3 alerts with only Dev3Alert on; none with every other switch on
+			BrivovikDevStops dev3On = new BrivovikDevStops { NumBars = 8, Dev3Alert = true }, dev3Off = new BrivovikDevStops { NumBars = 8, Dev1Alert = true, Dev2Alert = true, WarningAlert = true };
+			int[] dev3Hits = Enumerable.Range(8, 32).Where(i => fast[i] > slow[i] ? bars[i].Low <= dev3[i] : bars[i].High >= dev3[i]).ToArray();
+			Assert.NotEmpty(dev3Hits);
+			IReadOnlyList<AlertRecord> dev3Alerts = TestBars.Run(dev3On, bars).Alerts;
+			Assert.Equal(dev3Hits, dev3Alerts.Select(a => a.Bar));
+			Assert.All(dev3Alerts, a => Assert.Equal("Dev 3 was hit.", a.Message));
+			Assert.DoesNotContain(TestBars.Run(dev3Off, bars).Alerts, a => a.Message == "Dev 3 was hit.");
 		}
 
 		/// <summary>PermissionK and PermissionD (the fast and slow averages) of each bar.</summary>
