@@ -57,11 +57,11 @@ namespace NinjaTrader.NinjaScript
 			BarsPeriod = barsPeriod ?? GuessPeriod(bars);
 			Instrument = new Instrument(instrument);
 			Bars = new Bars(this);
-			OpenSeries = new PriceSeries(this, open);
-			HighSeries = new PriceSeries(this, high);
-			LowSeries = new PriceSeries(this, low);
-			CloseSeries = new PriceSeries(this, close);
-			TimeSeries = new TimeSeriesOf(this);
+			OpenSeries = new ArraySeries<double>(this, open);
+			HighSeries = new ArraySeries<double>(this, high);
+			LowSeries = new ArraySeries<double>(this, low);
+			CloseSeries = new ArraySeries<double>(this, close);
+			TimeSeries = new ArraySeries<DateTime>(this, time);
 			Cursor = -1;
 		}
 
@@ -260,27 +260,19 @@ namespace NinjaTrader.NinjaScript
 			return refused.Count == 0;
 		}
 
-		private class PriceSeries : ISeries<double>
+		/// <summary>One of the chart's price or time columns, read by bars ago from the bar being processed.</summary>
+		private class ArraySeries<T> : ISeries<T>
 		{
 			private readonly Chart chart;
-			private readonly double[] values;
+			private readonly T[] values;
 
-			internal PriceSeries(Chart chart, double[] values)
+			internal ArraySeries(Chart chart, T[] values)
 			{
 				this.chart = chart;
 				this.values = values;
 			}
 
-			public double this[int barsAgo] { get { return values[chart.Index(barsAgo)]; } }
-		}
-
-		private class TimeSeriesOf : ISeries<DateTime>
-		{
-			private readonly Chart chart;
-
-			internal TimeSeriesOf(Chart chart) { this.chart = chart; }
-
-			public DateTime this[int barsAgo] { get { return chart.time[chart.Index(barsAgo)]; } }
+			public T this[int barsAgo] { get { return values[chart.Index(barsAgo)]; } }
 		}
 
 		private int Index(int barsAgo)

@@ -250,19 +250,21 @@ namespace NinjaTrader.NinjaScript
 		/// <summary>Bars ago of the highest value over the last period bars; the most recent on a tie.</summary>
 		public int HighestBar(ISeries<double> series, int period)
 		{
-			int best = 0;
-			for (int barsAgo = 1; barsAgo < Math.Min(period, CurrentBar + 1); barsAgo++)
-				if (series[barsAgo] > series[best])
-					best = barsAgo;
-			return best;
+			return ExtremeBar(series, period, 1);
 		}
 
 		/// <summary>Bars ago of the lowest value over the last period bars; the most recent on a tie.</summary>
 		public int LowestBar(ISeries<double> series, int period)
 		{
+			return ExtremeBar(series, period, -1);
+		}
+
+		// sign 1 finds the highest value, -1 the lowest.
+		private int ExtremeBar(ISeries<double> series, int period, int sign)
+		{
 			int best = 0;
 			for (int barsAgo = 1; barsAgo < Math.Min(period, CurrentBar + 1); barsAgo++)
-				if (series[barsAgo] < series[best])
+				if (sign * series[barsAgo] > sign * series[best])
 					best = barsAgo;
 			return best;
 		}
