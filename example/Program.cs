@@ -69,23 +69,28 @@ static class Program
 			Bar b = chart.Data[bar];
 			string prices = string.Join(",", new[] { b.Open, b.High, b.Low, b.Close }.Select(Format));
 			string plots = string.Join(",", script.Values.Select(v => v.IsValidDataPointAt(bar) ? Format(v.GetValueAt(bar)) : ""));
-			Console.WriteLine(b.Time.ToString("yyyy-MM-dd HH:mm", CultureInfo.InvariantCulture) + "," + prices + "," + plots);
+			Console.WriteLine(Format(b.Time) + "," + prices + "," + plots);
 		}
 
 		Console.WriteLine();
 		Console.WriteLine("Drawings:");
 		foreach (DrawingTool drawing in script.DrawObjects.Cast<DrawingTool>())
 			Console.WriteLine("  " + drawing.Tag + " " + drawing.GetType().Name + " "
-				+ string.Join(" -> ", drawing.Anchors.Select(a => a.Time.ToString("yyyy-MM-dd HH:mm", CultureInfo.InvariantCulture) + " @ " + Format(a.Price)))
+				+ string.Join(" -> ", drawing.Anchors.Select(a => Format(a.Time) + " @ " + Format(a.Price)))
 				+ (drawing is Text text ? " \"" + text.DisplayText + "\"" : ""));
 		Console.WriteLine("Alerts:");
 		foreach (AlertRecord alert in chart.Alerts)
-			Console.WriteLine("  " + alert.Time.ToString("yyyy-MM-dd HH:mm", CultureInfo.InvariantCulture) + " " + alert.Id + ": " + alert.Message);
+			Console.WriteLine("  " + Format(alert.Time) + " " + alert.Id + ": " + alert.Message);
 		return 0;
 	}
 
 	static string Format(double value)
 	{
 		return value.ToString("0.#####", CultureInfo.InvariantCulture);
+	}
+
+	static string Format(DateTime time)
+	{
+		return time.ToString("yyyy-MM-dd HH:mm", CultureInfo.InvariantCulture);
 	}
 }
