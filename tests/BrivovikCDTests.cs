@@ -119,7 +119,7 @@ namespace Brivovik.Tests
 			Text[] markers = cd.DrawObjects.OfType<Text>().Where(t => t.DisplayText == "K").OrderBy(t => t.Anchors[0].Bar).ToArray();
 			Assert.Equal(peaks, markers.Select(t => t.Anchors[0].Bar));
 			int p = peaks[0];
-			double height = Math.Max(bars[p].High, Math.Max(bars[p + 1].High, bars[p - 1].Close)) - Math.Min(bars[p].Low, Math.Min(bars[p + 1].Low, bars[p - 1].Close));
+			double height = TestBars.Range3(bars, p + 1);
 			Assert.Equal(kxkcd[p] < 0 ? bars[p].Low - height / 3 : bars[p].High + height / 3, markers[0].Anchors[0].Price, 9);
 		}
 

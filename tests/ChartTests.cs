@@ -20,6 +20,13 @@ namespace Brivovik.Tests
 			return Chart.FromCsv("bars.csv").Data.ToList();
 		}
 
+		/// <summary>max(H0, H1, C2) - min(L0, L1, C2) of bar i; bars 0 and 1 use their own range.</summary>
+		public static double Range3(List<Bar> b, int i)
+		{
+			return i < 2 ? b[i].High - b[i].Low
+				: Math.Max(Math.Max(b[i].High, b[i - 1].High), b[i - 2].Close) - Math.Min(Math.Min(b[i].Low, b[i - 1].Low), b[i - 2].Close);
+		}
+
 		/// <summary>Runs a script through the chart's per-bar stepping (behind the licence check) and returns its chart.</summary>
 		public static Chart Run(NinjaScriptBase script, List<Bar> bars, int realtimeBars = 0)
 		{

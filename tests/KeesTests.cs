@@ -93,8 +93,7 @@ namespace Brivovik.Tests
 			Assert.Equal("S", text.DisplayText);
 			Assert.Same(Brushes.Magenta, text.TextBrush);
 			// the text sits a quarter of the last three bars' range (with the close two bars back) above the high
-			double range = new[] { bars[y - 1].High, bars[y].High, bars[y - 2].Close }.Max() - new[] { bars[y - 1].Low, bars[y].Low, bars[y - 2].Close }.Min();
-			Assert.Equal(bars[y].High + range / 4, text.Anchors[0].Price, 9);
+			Assert.Equal(bars[y].High + TestBars.Range3(bars, y) / 4, text.Anchors[0].Price, 9);
 			Assert.Equal((bars[y].High + bars[y].Low) / 2, kees.S1Ent.GetValueAt(y), 9);
 			Assert.Equal(-4, kees.KeesStatus.GetValueAt(y));
 			Assert.Equal(-3, kees.KeesEntry.GetValueAt(y));

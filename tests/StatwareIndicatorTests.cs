@@ -51,20 +51,13 @@ namespace Brivovik.Tests
 
 		private static double[] StdDevOf(double[] x, int n) { return x.Select((_, i) => Stat(Window(x, i, n)).Item2).ToArray(); }
 
-		/// <summary>max(H0, H1, C2) - min(L0, L1, C2); bars 0 and 1 use their own range.</summary>
-		private static double Range3(List<Bar> b, int i)
-		{
-			return i < 2 ? b[i].High - b[i].Low
-				: Math.Max(Math.Max(b[i].High, b[i - 1].High), b[i - 2].Close) - Math.Min(Math.Min(b[i].Low, b[i - 1].Low), b[i - 2].Close);
-		}
-
 		private static double[] Kaos(List<Bar> b, int look, int smooth, double std, bool hold)
 		{
 			int n = b.Count;
 			double[] dtr = new double[n], avg = new double[n], ema = new double[n], raw = new double[n], kaos = new double[n];
 			for (int i = 0; i < n; i++)
 			{
-				dtr[i] = i > 3 ? Range3(b, i) : 0;
+				dtr[i] = i > 3 ? TestBars.Range3(b, i) : 0;
 				if (i > look && !hold && avg[i - 1] > 0 && dtr[i] > 2.25 * avg[i - 1])
 					dtr[i] = 2.25 * avg[i - 1];
 				double sma = Window(dtr, i, look).Average();
@@ -114,7 +107,7 @@ namespace Brivovik.Tests
 			double[] t = new double[count], atr = new double[count], dtr = new double[count], range = new double[count];
 			for (int i = 1; i < count; i++)
 			{
-				t[i] = range[i] = Range3(b, i);
+				t[i] = range[i] = TestBars.Range3(b, i);
 				if (i + 1 > 5 && i + 1 > n)
 					(atr[i], dtr[i]) = Stat(t.Skip(i - n + 1).Take(n));
 				if (i >= n && atr[i - 1] > 0 && t[i] > 1.75 * atr[i - 1])
@@ -223,7 +216,7 @@ namespace Brivovik.Tests
 			for (int i = 1; i < count; i++)
 			{
 				up[i] = fast[i] > slow[i];
-				s3[i] = Range3(b, i);
+				s3[i] = TestBars.Range3(b, i);
 				double centre = b[i].Close, atr = 0, sd = 0;
 				if (i + 1 > 5 && i + 1 > n)
 				{
