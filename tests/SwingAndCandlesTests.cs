@@ -39,6 +39,49 @@ namespace Brivovik.Tests
 			Assert.Equal(15 - 10 / 5.0, low.Anchors[0].Price, 9);
 		}
 
+		[Fact]
+		public void SwingEngineReportsThePricesOfItsStartBars()
+		{
+			// The shipped bars through the engine as the swing indicator feeds it. StartBar and
+			// Start2Bar are bars back from the bar that found the swing; StartP and Start2P are the
+			// prices there: the swing low a high swing starts from, and the reverse.
+			List<Bar> bars = TestBars.Shipped();
+			FennoVik.KSW engine = new FennoVik.KSW(2, true);
+			int checkedSwings = 0;
+			for (int i = 0; i < bars.Count; i++)
+			{
+				engine.loadData((float)bars[i].Open, (float)bars[i].High, (float)bars[i].Low, (float)bars[i].Close, i);
+				if (!engine.runBrivovikSwing(i) || Math.Abs(engine.peakCode) > 2 || engine.peakCode == -2)
+					continue;
+				float start = engine.peakCode == -1 ? (float)bars[i - engine.StartBar].High : (float)bars[i - engine.StartBar].Low;
+				Assert.Equal(start, engine.StartP);
+				if (engine.peakCode == 2)
+					Assert.Equal((float)bars[i - engine.Start2Bar].High, engine.Start2P);
+				checkedSwings++;
+			}
+			Assert.True(checkedSwings > 20);
+		}
+
+		[Fact]
+		public void SwingEngineTakesTheTicksOfBarZeroAsOneBar()
+		{
+			// Bar 0 comes as two ticks, as it does when the chart starts live: the second updates the
+			// bar, so every later bar keeps its own number as its index and finds the same swings.
+			List<Bar> bars = TestBars.Shipped();
+			FennoVik.KSW ticks = new FennoVik.KSW(2, true), bar = new FennoVik.KSW(2, true);
+			ticks.loadData((float)bars[0].Open, (float)bars[0].Open, (float)bars[0].Open, (float)bars[0].Open, 0);
+			for (int i = 0; i < 60; i++)
+			{
+				foreach (FennoVik.KSW engine in new[] { ticks, bar })
+				{
+					engine.loadData((float)bars[i].Open, (float)bars[i].High, (float)bars[i].Low, (float)bars[i].Close, i);
+					engine.runBrivovikSwing(i);
+				}
+				Assert.Equal((i, bar.peakCode, bar.StartBar, bar.EndBar), (ticks.prices[i].BarNum, ticks.peakCode, ticks.StartBar, ticks.EndBar));
+			}
+			Assert.Equal(60, ticks.prices.Count);
+		}
+
 		/// <summary>
 		/// 40 trend bars of body 1 from price start (open p, close p + step, half a point of wick
 		/// each side), then the bars after: every body average is 1, Stochastics K sits near 97

@@ -49,8 +49,10 @@ namespace NinjaTrader.NinjaScript.Indicators.BrivovikStatware
 	public class BrivovikSwing_V99 : Indicator
 	{
 		/// <summary>
-		/// Peak codes reported by the swing engine. The sign gives the direction of the last
-		/// segment and the magnitude gives how many segments are redrawn.
+		/// Peak codes reported by the swing engine. The magnitude gives how many segments are
+		/// redrawn. For ±1 and ±2 the sign gives the direction of the last segment; ±3 join two
+		/// bars that each hold a high and a low, in the order the engine marks them (3 high first,
+		/// -3 low first), so their last segment runs the other way.
 		/// </summary>
 		private const int		DCODE_LOW		= 1;
 		private const int		DCODE_HIGH		= -1;
@@ -97,8 +99,6 @@ namespace NinjaTrader.NinjaScript.Indicators.BrivovikStatware
 				PaintPriceMarkers		= true;
 				ScaleJustification		= NinjaTrader.Gui.Chart.ScaleJustification.Right;
 				IsSuspendedWhileInactive = true;
-				// The font is built once here from textSize as it stands at defaults time.
-				textFont = new SimpleFont("Arial",textSize);
 				AddPlot(new Stroke(Brushes.White,2), PlotStyle.Line, "Line");
 			}
 			else if (State == State.Configure)
@@ -106,6 +106,8 @@ namespace NinjaTrader.NinjaScript.Indicators.BrivovikStatware
 				// The swing engine takes MinSize and ConsiderInsides only here, so their values at
 				// Configure are the ones it uses.
 				mKSW = new FennoVik.KSW(MinSize, ConsiderInsides); 
+				// The label font is built here, so it takes the TextSize the user set.
+				textFont = new SimpleFont("Arial",textSize);
  				VendorLicense("BrivovikAndCompany", "BrivovikSwing", "www.vendor.example", "support@vendor.example", null);
 			}
 		}
@@ -406,7 +408,6 @@ namespace NinjaTrader.NinjaScript.Indicators.BrivovikStatware
 		}
 	
 		[NinjaScriptProperty]
-		[XmlIgnore()]
 		[Category("Parameters")]
 		[Description("The Pivot Size")]
 		public int MinSize				{ get { return minSize; }
@@ -417,7 +418,6 @@ namespace NinjaTrader.NinjaScript.Indicators.BrivovikStatware
 		[NinjaScriptProperty]
 		[Description("ConsiderInsides")]
 		[Category("Parameters")]
-		[XmlIgnore()]
 		public bool ConsiderInsides
 		{ get	{ return considerInsides; }
 		  set	{ considerInsides	= value; }
@@ -425,13 +425,11 @@ namespace NinjaTrader.NinjaScript.Indicators.BrivovikStatware
 		
 		[Description("Toggle Text Display")]
 		[Category("Text")]
-		[XmlIgnore()]
 		public bool TextOn
 		{ get	{ return textOn; }
 		  set	{ textOn		= value; }
 		}
 		
-		[XmlIgnore()]
 		[Category("Text")]
 		[Description("Change Text Size")]
 		public int TextSize
@@ -461,7 +459,6 @@ namespace NinjaTrader.NinjaScript.Indicators.BrivovikStatware
 		}
 
 		[Description("Toggle Line Display")]
-		[XmlIgnore()]
 		[Category("Parameters")]
 		public bool LineOn
 		{ get	{ return lineOn; }

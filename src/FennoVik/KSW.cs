@@ -94,7 +94,7 @@ namespace FennoVik
         /// </summary>
         public bool loadData(float open, float high, float low, float close, int barNum)
         {
-            if (barNum == 0)
+            if (barNum == 0 && prices.Count == 0)
             {
                 prices.Add(new NorneBex(open, high, low, close, barNum));
                 return true;
@@ -243,6 +243,7 @@ namespace FennoVik
             this.barNum = barNum;
             SwingFound = false;
             DeleteLast = false;
+            thirdPeak = false;
 
             int RF = classifyBar(barNum);
             StartBar = 0;
@@ -314,7 +315,7 @@ namespace FennoVik
                     StartBar = barNum - LastSwingLowPos;
                     HighPeak = true;
                     LowPeak = false;
-                    StartP = prices[barNum - LastSwingLowPos].Low; 	// Last Swing Low
+                    StartP = prices[LastSwingLowPos].Low; 	// Last Swing Low
                     SwingFound = true;
                     prices[NewSwingHighPos].HighPeak = true;
                     prices[NewSwingHighPos].HighFirst = true;
@@ -324,7 +325,7 @@ namespace FennoVik
                     StartBar = barNum - LastSwingHighPos;
                     HighPeak = false;
                     LowPeak = true;
-                    StartP = prices[barNum - LastSwingHighPos].High;	// Last Swing High	
+                    StartP = prices[LastSwingHighPos].High;	// Last Swing High	
                     SwingFound = true;
                     prices[NewSwingLowPos].LowPeak = true;
                     prices[NewSwingLowPos].HighFirst = false;
@@ -333,10 +334,10 @@ namespace FennoVik
                     EndBar = barNum - NewSwingHighPos;
                     StartBar = barNum - NewSwingLowPos;
                     Start2Bar = barNum - LastSwingHighPos;
-                    Start2P = prices[barNum - LastSwingHighPos].High;	// Last Swing High
+                    Start2P = prices[LastSwingHighPos].High;	// Last Swing High
                     HighPeak = true;
                     LowPeak = true;
-                    StartP = prices[barNum - LastSwingLowPos].High;	// Last Swing Low
+                    StartP = prices[NewSwingLowPos].Low;	// New Swing Low, at StartBar
                     SwingFound = true;
                     firstSwing = 1;
                     prices[NewSwingHighPos].HighPeak = true;
