@@ -117,6 +117,68 @@ namespace Brivovik.Tests
 			Assert.Equal(0, kees.KeesEntry.GetValueAt(x + 1));
 		}
 
+		[Fact]
+		public void EachOutsideSwitchTakesItsOwnKindOfOutsideBarOnBothSides()
+		{
+			// Shipped bars: bar 99 closes up outside bar 98, a swing high, so it goes on in the same
+			// direction; bar 258 closes down outside bar 257, a swing high, so it reverses.
+			List<Bar> bars = TestBars.Shipped();
+			KEES reversals = new KEES { OutsideSames = false }, sames = new KEES { OutsideReversals = false };
+			TestBars.Run(reversals, bars);
+			TestBars.Run(sames, bars);
+			Assert.Contains(Texts(reversals), t => t.Tag == "Stext258");
+			Assert.DoesNotContain(Texts(reversals), t => t.Tag == "Ltext99");
+			Assert.Contains(Texts(sames), t => t.Tag == "Ltext99");
+			Assert.DoesNotContain(Texts(sames), t => t.Tag == "Stext258");
+		}
+
+		/// <summary>The engine fed bars from first, numbered from 1, as the indicator feeds it (bar i scored when i + 1 closes).</summary>
+		private static List<(float, float)> Feed(LanraRen.KEES engine, List<Bar> bars, int first, int count)
+		{
+			var peaks = new List<(float, float)>();
+			for (int n = 1; n <= count; n++)
+			{
+				Bar b = bars[first + n - 1];
+				engine.loadData((float)b.Open, (float)b.High, (float)b.Low, (float)b.Close, n, 20170101);
+				if (n >= 3)
+				{
+					engine.kees(n - 1, 2, true);
+					peaks.Add((engine.HPeak, engine.LPeak));
+				}
+				engine.Newbar = true;
+			}
+			return peaks;
+		}
+
+		private static LanraRen.KEES Engine()
+		{
+			return new LanraRen.KEES(1, 9, 3, 1, false, 5, false, true, 5, 1, false, true, true);
+		}
+
+		[Fact]
+		public void AReloadedSeriesFindsItsSwingPivotsOnItsOwnBars()
+		{
+			// After 200 bars the engine gets bars 100..299 from bar number 1: the bars back to the
+			// last swing high and low match an engine that only saw those bars.
+			List<Bar> bars = TestBars.Shipped();
+			LanraRen.KEES reloaded = Engine();
+			Feed(reloaded, bars, 0, 200);
+			Assert.Equal(Feed(Engine(), bars, 100, 200), Feed(reloaded, bars, 100, 200));
+		}
+
+		[Fact]
+		public void ANonPositiveCloseIsKeptAsItIs()
+		{
+			// A spread series crossing zero: the stochastic permission works with a non-positive
+			// close forced to float.MinValue, but the bar keeps its own close for what reads it later.
+			List<Bar> bars = Cycles(false).Select((b, i) => new Bar(b.Time, b.Open - 130, b.High - 130, b.Low - 130, b.Close - 130)).ToList();
+			LanraRen.KEES engine = Engine();
+			Feed(engine, bars, 0, bars.Count);
+			var data = (List<NORNEBEX.NorneBex>)typeof(LanraRen.KEES).GetField("data", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(engine);
+			Assert.Contains(bars, b => b.Close <= 0);
+			Assert.Equal(bars.Select(b => (float)b.Close), data.Select(d => d.Close));
+		}
+
 		[Theory]
 		[InlineData(false, 0)]
 		[InlineData(true, 0)]

@@ -313,6 +313,8 @@ namespace LanraRen {
 			} else if (data[data.Count - 1].BarNum > barNum) {
 				data = new List<NorneBex>();
 				data.Add(new NorneBex(open, high, low, close, barNum));
+				// The swing engine restarts on the new list; the old one holds the discarded bars.
+				mKSW = new FennoVik.KSW(pivotSize, useInsides, ref data);
 				return true;
 			}
 			return false;
@@ -1136,10 +1138,10 @@ namespace LanraRen {
 
 			double min = data[barIndex].Low;
 			double max = data[barIndex].High;
-			// Non-positive prices are forced to float.MinValue.
+			// Non-positive prices are forced to float.MinValue here; the stored bar keeps its close.
 			if (min <= 0) min = float.MinValue;
 			if (max <= 0) max = float.MinValue;
-			if (data[barIndex].Close <= 0) data[barIndex].Close = float.MinValue;
+			if (close <= 0) close = float.MinValue;
 			if((barIndex - LOOKBACK) >= 0) {
 				for(i = barIndex - LOOKBACK; i <= barIndex; i++) {
 					if(data[i].Low < min) {
@@ -1152,7 +1154,7 @@ namespace LanraRen {
 			}
 
 			double range = max - min;
-			double value = range == 0 ? 0 : ForceFloatRange(100 * (data[barIndex].Close - min) / range);
+			double value = range == 0 ? 0 : ForceFloatRange(100 * (close - min) / range);
 			double avgFast = value;
 			double avgSlow = value;
 			data[barIndex].permKTM = (float)value;
@@ -1277,10 +1279,10 @@ namespace LanraRen {
 				}
 			}
 
-			if (OutsideReversalOn) {
+			if (OutsideReversalOn || OutsideSameOn) {
 				if (perm1L) {
 					if (upClose) {
-						if (outside_reversal || outside_same) {
+						if ((OutsideReversalOn && outside_reversal) || (OutsideSameOn && outside_same)) {
 							// Outside-bar entries fire only when no first- or second-class long
 							// signal was recorded on the previous bar.
 							if (!prevSig1L && !prevSig2L && !prevSig3L) {
@@ -1391,12 +1393,12 @@ namespace LanraRen {
 				}
 			}
 			
-			// This short outside rule is switched by OutsideSameOn, while the long one uses
-			// OutsideReversalOn; both accept either kind of outside bar.
-			if (OutsideSameOn) {
+			// Each side takes an outside bar of a kind whose switch is on: OutsideReversalOn for
+			// reversals, OutsideSameOn for outside bars in the same direction.
+			if (OutsideReversalOn || OutsideSameOn) {
 				if (perm1S) {
 					if (downClose) {
-					if (outside_reversal || outside_same) {
+					if ((OutsideReversalOn && outside_reversal) || (OutsideSameOn && outside_same)) {
 						if (!prevSig1S && !prevSig2S && !prevSig3S) {
 							SSIG_81 = true;
 							Sbuy = true;
