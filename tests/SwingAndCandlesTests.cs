@@ -95,10 +95,13 @@ namespace Brivovik.Tests
 			return rows;
 		}
 
-		private static BrivovikCandles_V99 Candles(List<double[]> rows, BrivovikCandlesTextV99 mode = BrivovikCandlesTextV99.Normal, int realtimeBars = 0)
+		private static BrivovikCandles_V99 Candles(List<double[]> rows, BrivovikCandlesTextV99 mode = BrivovikCandlesTextV99.Normal, int realtimeBars = 0, DateTime? lastFiveMinuteBar = null)
 		{
 			BrivovikCandles_V99 candles = new BrivovikCandles_V99 { DebugToggle = mode };
-			TestBars.Run(candles, TestBars.Daily(rows.ToArray()), realtimeBars);
+			List<Bar> bars = TestBars.Daily(rows.ToArray());
+			if (lastFiveMinuteBar != null)
+				bars = bars.Select((b, i) => new Bar(lastFiveMinuteBar.Value.AddMinutes(5 * (i - bars.Count + 1)), b.Open, b.High, b.Low, b.Close)).ToList();
+			TestBars.Run(candles, bars, realtimeBars);
 			return candles;
 		}
 
@@ -215,6 +218,43 @@ namespace Brivovik.Tests
 				List<string> found = candles.DrawObjects.OfType<Text>().Where(t => t.Anchors[0].Bar < 52).Select(t => t.Tag).OrderBy(t => t).ToList();
 				Assert.Equal(labels ?? found, found);
 				labels = found;
+			}
+		}
+
+		[Fact]
+		public void OnFiveMinuteBarsInRealtimeEachBarIsCheckedOnceClosedAndAtTheSessionEnd()
+		{
+			// The harami rows of InRealtimeTheClosedBarIsCheckedItself as 5-minute bars, bars 48 on
+			// live. Ending at 14:00, bar 51 is checked on bar 52's first tick; ending at midnight
+			// without bar 52, bar 51 closes the session and is checked on its own ticks.
+			List<double[]> rows = Trend(200, -1, Trend(160, -1).Take(10).Concat(new[] { new[] { 150, 150.1, 148.3, 148.4 }, new[] { 148.5, 148.8, 148.4, 148.7 }, Next }).ToArray());
+			BrivovikCandles_V99 closed = Candles(rows, BrivovikCandlesTextV99.Normal, 5, new DateTime(2017, 1, 3, 14, 0, 0));
+			BrivovikCandles_V99 sessionEnd = Candles(rows.Take(52).ToList(), BrivovikCandlesTextV99.Normal, 4, new DateTime(2017, 1, 4));
+			foreach (BrivovikCandles_V99 candles in new[] { closed, sessionEnd })
+			{
+				Assert.Equal(148.4, candles.BullBearHarami.GetValueAt(51));
+				Assert.Equal("BullHarami", Drawn<Text>(candles, "Harami51").DisplayText);
+			}
+		}
+
+		[Fact]
+		public void MorningStarWhoseStarBarWasNoSetupMarksItsOwnStarBar()
+		{
+			// Bars swing 100..101 (body 1); bar 39 closes on the 14-bar high, bar 40 falls 103 -> 99.6
+			// near the low, bar 41 is a star and bar 42 rises into bar 40's body. Stochastics K on bar 41
+			// is (100 + 2.8 + 5.3) / 3 = 36, not under 35, so bar 41 gets no setup label; on bar 42 it is
+			// 17.6, so the morning star is confirmed there.
+			List<double[]> rows = Enumerable.Range(0, 39).Select(i => i % 2 == 0 ? new[] { 100, 101.5, 99.5, 101.0 } : new[] { 101, 101.5, 99.5, 100.0 }).ToList();
+			rows.AddRange(new[] { new[] { 100, 103, 99.5, 103 }, new[] { 103, 103.1, 99.5, 99.6 }, new[] { 99.55, 99.7, 99.3, 99.5 }, new[] { 99.6, 101.1, 99.5, 101.0 }, Next });
+			foreach (BrivovikCandlesTextV99 mode in new[] { BrivovikCandlesTextV99.Normal, BrivovikCandlesTextV99.Debug })
+			{
+				BrivovikCandles_V99 candles = Candles(rows, mode);
+				Assert.False(candles.StarSetup.IsValidDataPointAt(41));
+				Assert.Equal(99.3, candles.EveningMorningStar.GetValueAt(41));
+				Assert.Equal("MornStar", Drawn<Text>(candles, "MornStar42").DisplayText);
+				Text setup = Drawn<Text>(candles, "BullStarSetup41");
+				Assert.Equal(41, setup.Anchors[0].Bar);
+				Assert.Same(mode == BrivovikCandlesTextV99.Debug ? Brushes.Red : Brushes.Transparent, setup.TextBrush);
 			}
 		}
 

@@ -35,18 +35,29 @@ namespace NinjaTrader.Data
 		public BarsType BarsType { get; } = new BarsType();
 	}
 
-	/// <summary>The session of the bar being processed: one session a calendar day of the bar's time.</summary>
+	/// <summary>
+	/// Sessions of one calendar day each. As in the host, the bounds are only known once
+	/// GetNextSession has found the session that holds a time.
+	/// </summary>
 	public class SessionIterator
 	{
+		private readonly bool minute;
+
 		public SessionIterator(Bars bars)
 		{
-			DateTime time = bars.chart.TimeAt(bars.chart.Cursor);
-			ActualSessionBegin = time.Date;
-			ActualSessionEnd = bars.chart.BarsPeriod.BarsPeriodType == BarsPeriodType.Minute ? time.Date.AddDays(1) : time;
+			minute = bars.chart.BarsPeriod.BarsPeriodType == BarsPeriodType.Minute;
 		}
 
-		public DateTime ActualSessionBegin { get; }
-		public DateTime ActualSessionEnd { get; }
+		/// <summary>Minute bars: the day's session, to midnight (a bar stamped midnight ends the session before when the end time stamp is included). Longer bars: the session ends at the bar's time.</summary>
+		public bool GetNextSession(DateTime time, bool includesEndTimeStamp)
+		{
+			ActualSessionEnd = !minute ? time : includesEndTimeStamp && time == time.Date ? time : time.Date.AddDays(1);
+			ActualSessionBegin = minute ? ActualSessionEnd.AddDays(-1) : time.Date;
+			return true;
+		}
+
+		public DateTime ActualSessionBegin { get; private set; }
+		public DateTime ActualSessionEnd { get; private set; }
 	}
 
 	public class TradingHours

@@ -678,9 +678,10 @@ namespace NinjaTrader.NinjaScript.Indicators.BrivovikStatware
 				}//if
 				textDrawnCount ++;
                 		// Bearish Star Lookout  (bearStar gets set in the code in StarsCheck())
+				// A confirmed star takes the setup tag of its star bar, so that bar's setup label
+				// is redrawn in the removed colour (Debug) or hidden (Normal).
+				bearStar = "BearStarSetup" + (CurrentBar - barsAgo - 1);
 				switch(DebugToggle){
-                    // A confirmed star reuses the tag of the earlier setup label, so that label is
-                    // redrawn in the removed colour (Debug) or hidden (Normal).
                     case BrivovikCandlesTextV99.Debug:	double x = High[(1+barsAgo)] + (textDrawnCount * offset);		//1-bar-prior Pattern increments text
                     										NinjaTrader.NinjaScript.DrawingTools.Draw.Text(this, bearStar, true, "BearStarSetup", (1+barsAgo), x, 0, removedFormationTextColor, font, center, clear, clear, 5); 
                     										break;
@@ -721,6 +722,7 @@ namespace NinjaTrader.NinjaScript.Indicators.BrivovikStatware
 				}//if
 				textDrawnCount ++;
                 		// Bullish Star Lookout  (bullStar gets set in the code in StarsCheck())
+				bullStar = "BullStarSetup" + (CurrentBar - barsAgo - 1);
                 		switch(DebugToggle){
                     		  case BrivovikCandlesTextV99.Debug:	double x = Low[(1+barsAgo)] - (textDrawnCount * offset);							// 1-bar-prior Pattern increments text
                     										NinjaTrader.NinjaScript.DrawingTools.Draw.Text(this, bullStar, true, "BullStarSetup", (1+barsAgo), x, 0, removedFormationTextColor, font, center, clear, clear, 5); 
@@ -892,6 +894,7 @@ namespace NinjaTrader.NinjaScript.Indicators.BrivovikStatware
                     }
                 {
                     var session = new SessionIterator(Bars);
+                    session.GetNextSession(Time[0], true);
                     sessionBegin = session.ActualSessionBegin;
                     sessionEnd = session.ActualSessionEnd;
                 }
@@ -899,7 +902,8 @@ namespace NinjaTrader.NinjaScript.Indicators.BrivovikStatware
 
             // Real-time evaluation runs only once a bar is closed (its index is no longer the
             // last), at the session's end time, or on long timeframes once the bar is more than
-            // 95% complete. This keeps patterns from flickering while a bar is still forming.
+            // 95% complete. This keeps patterns from flickering while a bar is still forming. On
+            // shorter timeframes the first-tick branch below checks the bar that just closed.
             if (((State == State.Realtime) && (((Count - 1 != CurrentBar) || (Time[0] == sessionEnd))))
             || (usePercentCalc && Bars.PercentComplete > 0.95))
             {
@@ -975,7 +979,7 @@ namespace NinjaTrader.NinjaScript.Indicators.BrivovikStatware
             HangHamCheck(0);
 
 	}	//if (State == State.Realtime)
-	else if (State != State.Realtime && IsFirstTickOfBar == true)
+	else if ((State != State.Realtime || !usePercentCalc) && IsFirstTickOfBar == true)
             {
                 textUnlocked = false;
                 ResetPlots(1);                          // Reset all plots
