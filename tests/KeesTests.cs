@@ -82,11 +82,11 @@ namespace Brivovik.Tests
 		}
 
 		[Fact]
-		public void FirstClassShortOnTheFifthKeySwingInRealTimeMode()
+		public void FirstClassShortOnTheFourthKeySwingInRealTimeMode()
 		{
 			List<Bar> bars = Cycles(true);
-			// the short side needs five key highs (isFirstShortSignal: StartIdx - 2 > 0)
-			int y = Entries(bars, -1)[4];
+			// like the long side, the fourth key high is the first that is not a first signal
+			int y = Entries(bars, -1)[3];
 			KEES kees = new KEES { SignalsInRealTime = true };
 			TestBars.Run(kees, bars);
 			Text text = Texts(kees).Single(t => t.Tag == "Stext" + y);
@@ -130,6 +130,17 @@ namespace Brivovik.Tests
 			Assert.DoesNotContain(Texts(reversals), t => t.Tag == "Ltext99");
 			Assert.Contains(Texts(sames), t => t.Tag == "Ltext99");
 			Assert.DoesNotContain(Texts(sames), t => t.Tag == "Stext258");
+		}
+
+		[Fact]
+		public void OnEachTickTheFirstLiveBarsRun()
+		{
+			// Every bar plays live and each tick after a bar's first runs the real-time branch,
+			// from the third bar on.
+			List<Bar> bars = Cycles(false);
+			KEES kees = new KEES { Calculate = Calculate.OnEachTick };
+			TestBars.Run(kees, bars, bars.Count);
+			Assert.Contains(Texts(kees), t => t.DisplayText == "L");
 		}
 
 		/// <summary>The engine fed bars from first, numbered from 1, as the indicator feeds it (bar i scored when i + 1 closes).</summary>

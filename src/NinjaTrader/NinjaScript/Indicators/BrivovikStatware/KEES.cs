@@ -513,9 +513,9 @@ namespace NinjaTrader.NinjaScript.Indicators.BrivovikStatware
 			Time[0].ToString("yyyyMMdd");
 			Time[0].ToShortTimeString();
 			
-			// The result is discarded. It still reads Close[10], so it fails on the first ten
-			// bars.
-			computeAverage(computeTrueRangeOver10Bars());
+			// The result is discarded. It reads Close[10], so it waits for the eleventh bar.
+			if (CurrentBar >= 10)
+				computeAverage(computeTrueRangeOver10Bars());
 			
 			//LongEntries /////////////////////////////////////////////////////////////////////////////////////////////
             if (mKEES.lSIG_81)
@@ -1159,7 +1159,7 @@ namespace NinjaTrader.NinjaScript.Indicators.BrivovikStatware
         }
 
         //at beginning of data could have out of index error or some extremes cannot be detected, therefore return true
-        if(StartIdx <= 0 || StartIdx - NumSwingsBack <= 0)
+        if(StartIdx < 0 || StartIdx - NumSwingsBack < 0)
         return true;
 
         for(int k = StartIdx; k > (StartIdx - NumSwingsBack); k--){
