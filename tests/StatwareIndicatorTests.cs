@@ -357,11 +357,13 @@ namespace Brivovik.Tests
 			TestBars.Run(perm, bars);
 			int[] code = Codes(bars, 3, 9, 80, 20, 4);
 			Assert.Superset(new HashSet<int> { -42, 1, -1, 2, -2 }, code.ToHashSet());
+			// the warm-up code -42 grants neither side and leaves the background alone
 			for (int i = 0; i < bars.Count; i++)
 			{
+				bool isShort = code[i] < 0 && code[i] != -42;
 				Assert.Equal(code[i] > 0 ? 1 : 0, perm.PLong.GetValueAt(i));
-				Assert.Equal(code[i] < 0 ? 1 : 0, perm.PShort.GetValueAt(i));
-				Assert.Same(code[i] > 0 ? Brushes.LightBlue : code[i] < 0 ? Brushes.Pink : null, perm.BackBrushes.GetValueAt(i));
+				Assert.Equal(isShort ? 1 : 0, perm.PShort.GetValueAt(i));
+				Assert.Same(code[i] > 0 ? Brushes.LightBlue : isShort ? Brushes.Pink : null, perm.BackBrushes.GetValueAt(i));
 			}
 		}
 

@@ -98,16 +98,16 @@ namespace NinjaTrader.NinjaScript.Indicators.BrivovikStatware
 				PShort[0] = 0;
 				BackBrush = Brushes.LightBlue;
 			}
-			else if (retval < 0)
+			else if (retval < 0 && retval != -42)
 			{
-				// This branch is reached for -1 and -2, and for the warm-up value -42 as well.
+				// This branch is reached for -1 and -2; the warm-up value -42 gives no permission.
 				PLong[0] = 0;
 				PShort[0] = 1;
 				BackBrush = Brushes.Pink;
 			}
-			else if (retval == 0)
+			else if (retval == 0 || retval == -42)
 			{
-				// This runs only when the code is 0, and BackBrush is not set here.
+				// This runs when the code is 0 or in the warm-up, and BackBrush is not set here.
 				PLong[0] = 0;
 				PShort[0] = 0;
 			}
