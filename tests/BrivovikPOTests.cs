@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Windows.Media;
 using NinjaTrader.NinjaScript;
 using NinjaTrader.NinjaScript.DrawingTools;
 using NinjaTrader.NinjaScript.Indicators.BrivovikStatware;
@@ -59,10 +60,12 @@ namespace Brivovik.Tests
 		{
 			foreach (bool realTimeSignals in new[] { false, true })
 			{
-				BrivovikPO po = new BrivovikPO { SignalsInRealTime = realTimeSignals };
+				// the colours set for divergence lines and peak-out text are the ones drawn
+				BrivovikPO po = new BrivovikPO { SignalsInRealTime = realTimeSignals, DivLineColor = Brushes.Blue, PeakOutTextColor = Brushes.Orange };
 				TestBars.Run(po, TestBars.Shipped(), 5);
 				Assert.Contains(po.DrawObjects.OfType<Text>(), t => t.DisplayText == "P");
-				Assert.NotEmpty(po.DrawObjects.OfType<Line>());
+				Assert.All(po.DrawObjects.OfType<Text>().Where(t => t.DisplayText == "P"), t => Assert.Same(Brushes.Orange, t.TextBrush));
+				Assert.Contains(po.DrawObjects.OfType<Line>(), l => l.Brush == Brushes.Blue);
 			}
 		}
 	}

@@ -15,7 +15,7 @@ namespace NinjaTrader.NinjaScript.Indicators.BrivovikStatware
 {
 	[CategoryOrder("Alerts", 1000002)]
     [CategoryOrder("Coloring and Text Size", 5000001)]
-    [CategoryOrder("Paramaters", 1000001)]
+    [CategoryOrder("Parameters", 1000001)]
     public class BrivovikCD : Indicator
     {
         /// <summary>
@@ -496,8 +496,8 @@ namespace NinjaTrader.NinjaScript.Indicators.BrivovikStatware
                     int del;
                     del = (int)mKCD.DivergeStart;
                     // Searches from the newest line backwards and removes only the first match.
-                    // Decrementing lineTag lets the next line reuse the freed number, which keeps
-                    // tags aligned with list positions.
+                    // Its entry stays, marked as removed (no start bar is -1), so every entry keeps
+                    // the position its tag was made from, and the next line takes a new tag.
                     for (int idx = this.divStartBars.Count - 1; idx >= 0; idx--)
                     {
                         if (this.divStartBars[idx] == del)
@@ -505,8 +505,7 @@ namespace NinjaTrader.NinjaScript.Indicators.BrivovikStatware
                             string lineID;
                             lineID = "KCDline" + (idx + 1).ToString();
                             RemoveDrawObject(lineID);
-                            this.divStartBars.RemoveAt(idx);
-                            lineTag--;
+                            this.divStartBars[idx] = -1;
                             break;
                         }
                         

@@ -158,11 +158,11 @@ namespace NinjaTrader.NinjaScript.Indicators.BrivovikStatware
 	
 				AlertPriority = Priority.Medium;
 				AlertResetSeconds = 30;
+				divLineColor = Brushes.Green;
+				peakOutTextColor = Brushes.Green;
 			}
 			else if (State == State.Configure)
 			{
-				divLineColor = Brushes.Green;
-				peakOutTextColor = Brushes.Green;
 				DLLid = 0;
 				prevKPOVal=0;
 				KPOVal=0;
@@ -428,10 +428,9 @@ namespace NinjaTrader.NinjaScript.Indicators.BrivovikStatware
 						// divStartBars belonging to the line drawn as KPOline(i+1).
 						string tag = "KPOline" + (i+1);
 						RemoveDrawObject( tag );
-						divStartBars.RemoveAt(i);
-						// Lowering lineTag lets the next line reuse the freed tag number, which
-						// keeps tags in step with list positions.
-						lineTag--;
+						// The entry stays, marked as removed (no start bar is -1), so later entries
+						// keep their positions and tags, and the next line takes a new tag.
+						divStartBars[i] = -1;
 						break;
 					}
 				}			
