@@ -63,21 +63,25 @@ namespace Brivovik.Tests
 		}
 
 		[Fact]
-		public void SwingEngineTakesTheTicksOfBarZeroAsOneBar()
+		public void SwingEngineTakesTheTicksOfBarZeroAsOneBarAndARestartAfresh()
 		{
 			// Bar 0 comes as two ticks, as it does when the chart starts live: the second updates the
 			// bar, so every later bar keeps its own number as its index and finds the same swings.
+			// Then the feed restarts at bar 0 with bars 100 on: it finds what a new engine finds.
 			List<Bar> bars = TestBars.Shipped();
 			FennoVik.KSW ticks = new FennoVik.KSW(2, true), bar = new FennoVik.KSW(2, true);
 			ticks.loadData((float)bars[0].Open, (float)bars[0].Open, (float)bars[0].Open, (float)bars[0].Open, 0);
-			for (int i = 0; i < 60; i++)
+			for (int i = 0; i < 120; i++)
 			{
-				foreach (FennoVik.KSW engine in new[] { ticks, bar })
+				if (i == 60)
+					bar = new FennoVik.KSW(2, true);
+				Bar b = bars[i < 60 ? i : i + 40];
+				var found = new[] { ticks, bar }.Select(engine =>
 				{
-					engine.loadData((float)bars[i].Open, (float)bars[i].High, (float)bars[i].Low, (float)bars[i].Close, i);
-					engine.runBrivovikSwing(i);
-				}
-				Assert.Equal((i, bar.peakCode, bar.StartBar, bar.EndBar), (ticks.prices[i].BarNum, ticks.peakCode, ticks.StartBar, ticks.EndBar));
+					engine.loadData((float)b.Open, (float)b.High, (float)b.Low, (float)b.Close, i % 60);
+					return engine.runBrivovikSwing(i % 60) ? (engine.peakCode, engine.StartBar, engine.EndBar) : (0, 0, 0);
+				}).ToArray();
+				Assert.Equal((i % 60, found[1]), (ticks.prices[i % 60].BarNum, found[0]));
 			}
 			Assert.Equal(60, ticks.prices.Count);
 		}

@@ -129,9 +129,12 @@ namespace FennoVik
             else if (prices[prices.Count - 1].BarNum > barNum)
             {
                 // The list is replaced rather than cleared. A list handed in through the ref
-                // constructor stops being shared from here on.
+                // constructor stops being shared from here on. The swings and counts of the old
+                // list start over with it.
                 prices = new List<NorneBex>();
                 prices.Add(new NorneBex(open, high, low, close, barNum));
+                Rise = Fall = LastSwingLowPos = LastSwingHighPos = LastCounted = 0;
+                LastSwingLowLow = LastSwingHighHigh = PrevHighCounted = PrevLowCounted = 0;
                 return true;
             }
             return false;
