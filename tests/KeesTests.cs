@@ -143,6 +143,21 @@ namespace Brivovik.Tests
 			Assert.Contains(Texts(kees), t => t.DisplayText == "L");
 		}
 
+		[Fact]
+		public void BarsUpToTheKeesStartDateOnlyGoBeforeTheMarks()
+		{
+			// 30 flat bars on and before 2016-07-20 ahead of the cycles: the engine takes the bars
+			// after that date as its own first bars, so the marks are those of the cycles alone,
+			// 30 bars on.
+			List<Bar> cycles = Cycles(false), early = Enumerable.Range(0, 30).Select(d => new Bar(new DateTime(2016, 6, 21).AddDays(d), 99.2, 99.2, 99.2, 99.2)).ToList();
+			KEES alone = new KEES(), after = new KEES();
+			TestBars.Run(alone, cycles);
+			TestBars.Run(after, early.Concat(cycles.Select((b, d) => new Bar(new DateTime(2016, 7, 21).AddDays(d), b.Open, b.High, b.Low, b.Close))).ToList());
+			Func<KEES, int, string[]> marks = (k, shift) => Texts(k).Select(t => t.DisplayText + (t.Anchors[0].Bar - shift) + t.TextBrush).ToArray();
+			Assert.NotEmpty(marks(alone, 0));
+			Assert.Equal(marks(alone, 0), marks(after, 30));
+		}
+
 		/// <summary>The engine fed bars from first, numbered from 1, as the indicator feeds it (bar i scored when i + 1 closes).</summary>
 		private static List<(float, float)> Feed(LanraRen.KEES engine, List<Bar> bars, int first, int count)
 		{

@@ -105,6 +105,7 @@ namespace NinjaTrader.NinjaScript.Indicators.BrivovikStatware
 		
 		private bool 		newbar 						= false;
 		private int 		prevBarNum;
+		private int 		firstKeesBar				= -1;
 		private int 		prevPermCode				= 0;
 
 		private bool 		init 						= false;
@@ -398,9 +399,13 @@ namespace NinjaTrader.NinjaScript.Indicators.BrivovikStatware
 			Time[0].ToShortTimeString();
 			 
 			// The KEES engine gets data only for bars after this date, so earlier bars never reach
-			// mKEES.
+			// mKEES. It numbers its bars from 1 at the first bar it gets.
 			if(Time[0] > new DateTime(2016,07,20))	
-				mKEES.loadData((float)Open[0], (float)High[0], (float)Low[0], (float)Close[0], CurrentBar+1, day);
+			{
+				if (firstKeesBar < 0)
+					firstKeesBar = CurrentBar;
+				mKEES.loadData((float)Open[0], (float)High[0], (float)Low[0], (float)Close[0], CurrentBar+1-firstKeesBar, day);
+			}
 			
 				// The per-bar flags are reset on every update whether or not the date check above
 				// passed; the indentation does not mean they belong to that if.
@@ -432,7 +437,8 @@ namespace NinjaTrader.NinjaScript.Indicators.BrivovikStatware
 			else{offset			= 1;}
 
 				//chart 3 : permission and entry at close
-				int i = CurrentBar + 1;
+				// The engine's number for this bar; 0 while it has no bar yet.
+				int i = firstKeesBar < 0 ? 0 : CurrentBar + 1 - firstKeesBar;
 
 				// i > prevBarNum is true only on the first update of a new bar, so that path runs
 				// once per bar. With real-time signals it runs on every tick.
