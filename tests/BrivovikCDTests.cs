@@ -165,21 +165,25 @@ namespace Brivovik.Tests
 		public void TickByTickDrawsEachMarkerAndLineOnce()
 		{
 			// the shipped bars draw "K" markers and divergence lines; played tick by tick (the intrabar
-			// refresh and the engine asked again on one bar) they must come out the same, once each
-			Func<bool, int, string[]> drawings = (realTimeSignals, ticks) =>
+			// refresh and the engine asked again on one bar) they must come out the same, once each,
+			// and each closed bar's value ends in the histogram or the peak-out plot as it does bar by bar
+			Func<bool, int, BrivovikCD> run = (realTimeSignals, ticks) =>
 			{
 				BrivovikCD cd = new BrivovikCD { SignalsInRealTime = realTimeSignals };
 				if (ticks > 0)
 					cd.Calculate = Calculate.OnEachTick;
 				TestBars.Run(cd, TestBars.Shipped(), ticks);
-				return cd.DrawObjects.Cast<DrawingTool>().Select(d => d.GetType().Name + string.Concat(d.Anchors.Select(a => " " + a.Bar))).OrderBy(s => s).ToArray();
+				return cd;
 			};
+			Func<BrivovikCD, string[]> drawings = cd => cd.DrawObjects.Cast<DrawingTool>().Select(d => d.GetType().Name + string.Concat(d.Anchors.Select(a => " " + a.Bar))).OrderBy(s => s).ToArray();
+			Func<BrivovikCD, string[]> plots = cd => Enumerable.Range(0, cd.Count - 1).Select(i => i + (cd.KCDHisto.IsValidDataPointAt(i) ? " histo" : "") + (cd.KCDPeakOut.IsValidDataPointAt(i) ? " peak-out" : "")).ToArray();
 			foreach (bool realTimeSignals in new[] { false, true })
 			{
-				string[] plain = drawings(realTimeSignals, 0);
-				Assert.Contains(plain, d => d.StartsWith("Text"));
-				Assert.Contains(plain, d => d.StartsWith("Line"));
-				Assert.Equal(plain, drawings(realTimeSignals, 60));
+				BrivovikCD plain = run(realTimeSignals, 0);
+				Assert.Contains(drawings(plain), d => d.StartsWith("Text"));
+				Assert.Contains(drawings(plain), d => d.StartsWith("Line"));
+				Assert.Equal(drawings(plain), drawings(run(realTimeSignals, 60)));
+				Assert.Equal(plots(plain), plots(run(realTimeSignals, 250)));
 			}
 		}
 	}

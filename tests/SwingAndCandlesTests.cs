@@ -230,7 +230,7 @@ namespace Brivovik.Tests
 		{
 			// The harami rows of InRealtimeTheClosedBarIsCheckedItself as 5-minute bars, bars 48 on
 			// live. Ending at 14:00, bar 51 is checked on bar 52's first tick; ending at midnight
-			// without bar 52, bar 51 closes the session and is checked on its own ticks.
+			// without bar 52, bar 51 closes the session and is checked on each of its own ticks.
 			List<double[]> rows = Trend(200, -1, Trend(160, -1).Take(10).Concat(new[] { new[] { 150, 150.1, 148.3, 148.4 }, new[] { 148.5, 148.8, 148.4, 148.7 }, Next }).ToArray());
 			BrivovikCandles_V99 closed = Candles(rows, BrivovikCandlesTextV99.Normal, 5, new DateTime(2017, 1, 3, 14, 0, 0));
 			BrivovikCandles_V99 sessionEnd = Candles(rows.Take(52).ToList(), BrivovikCandlesTextV99.Normal, 4, new DateTime(2017, 1, 4));
@@ -239,6 +239,11 @@ namespace Brivovik.Tests
 				Assert.Equal(148.4, candles.BullBearHarami.GetValueAt(51));
 				Assert.Equal("BullHarami", Drawn<Text>(candles, "Harami51").DisplayText);
 			}
+			// a big bar (body 3.6 over 40 bodies of 1) that closes the session keeps its mark through
+			// each tick's check
+			BrivovikCandles_V99 bigBar = Candles(Trend(100, 1, new[] { 140.1, 143.8, 140, 143.7 }), BrivovikCandlesTextV99.Normal, 2, new DateTime(2017, 1, 4));
+			Assert.Equal(140.0, bigBar.BigBar.GetValueAt(40));
+			Assert.Equal("BigBar", Drawn<Text>(bigBar, "BigBar40").DisplayText);
 		}
 
 		[Fact]

@@ -348,7 +348,11 @@ namespace NinjaTrader.NinjaScript.Indicators.BrivovikStatware
 
             
             // A value goes into either the peak-out plot or the histogram plot, never both. That
-            // lets the two plots show in different colors.
+            // lets the two plots show in different colors. A value an earlier tick left in the
+            // other plot of the same bar is cleared first.
+            int plotBar = signalsInRealTime || (mKCD.inRealTime && !mKCD.Newbar) ? 0 : 1;
+            KCDHisto.Reset(plotBar);
+            KCDPeakOut.Reset(plotBar);
             if (mKCD.PeakOut)
             {
                 if (mKCD.inRealTime && !signalsInRealTime)

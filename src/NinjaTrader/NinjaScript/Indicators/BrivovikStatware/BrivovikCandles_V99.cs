@@ -442,7 +442,8 @@ namespace NinjaTrader.NinjaScript.Indicators.BrivovikStatware
 
 				}//if
                         		// handle bigBar, set bigBarLoc and color bar if it isn't blacked out (has been removed)
-                        		else if (bigBarNoRemove+barsAgo < tracker || firstBB)
+                        		// or if it is the tracked big bar itself, checked again on a later tick
+                        		else if (bigBarNoRemove+barsAgo < tracker || firstBB || tracker == barsAgo)
                         		{
                                 		firstBB = false;
 						bigBarS = "BigBar"+(CurrentBar - barsAgo);
