@@ -203,6 +203,11 @@ namespace Brivovik.Tests
 			Assert.NotEqual(Trend(bars, 8, 1, !useClose).dir, dir);
 			Assert.Contains(Enumerable.Range(9, 50), i => dir[i] != dir[i - 1]);
 			Assert.Equal(dir, Enumerable.Range(0, 60).Select(i => trend.TrendDirection.GetValueAt(i)));
+			// tick by tick, each closed bar ends as it does bar by bar, in one of the two plots
+			BrivovikTrend ticks = new BrivovikTrend { Lookback = 8, Sensitivity = 1, UseClose = useClose, Calculate = Calculate.OnEachTick };
+			TestBars.Run(ticks, bars, 50);
+			Assert.Equal(dir.Take(59), Enumerable.Range(0, 59).Select(i => ticks.TrendDirection.GetValueAt(i)));
+			Assert.All(Enumerable.Range(8, 51), i => Assert.NotEqual(ticks.BullishBrivovikTrender.IsValidDataPointAt(i), ticks.BearishBrivovikTrender.IsValidDataPointAt(i)));
 		}
 
 		/// <summary>DevStops' levels (one array a deviation; 0 = Warn) with the gap cap and the recomputed statistics.</summary>

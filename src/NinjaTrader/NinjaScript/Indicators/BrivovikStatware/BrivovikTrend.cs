@@ -21,6 +21,7 @@ namespace NinjaTrader.NinjaScript.Indicators.BrivovikStatware
 		private SMA 				FastMA;
 		private SMA 				SlowMA;
 		private int 				LastFlipBarNum  = 0;
+		private int 				closedFlipBar;
 
 		private Series<double> 		triggerLevel;
 		private Series<int> 		trendDirection;
@@ -83,6 +84,14 @@ namespace NinjaTrader.NinjaScript.Indicators.BrivovikStatware
 
 		protected override void OnBarUpdate()
 		{
+			// Each tick of a bar starts from the flip the closed bars left, and a plot set by an
+			// earlier tick of the bar is cleared, so the bar ends as its last tick leaves it.
+			if (IsFirstTickOfBar)
+				closedFlipBar = LastFlipBarNum;
+			else
+				LastFlipBarNum = closedFlipBar;
+			BullishBrivovikTrender.Reset();
+			BearishBrivovikTrender.Reset();
 			if (CurrentBar < Lookback)
 			{
 				if (FastMA[0] >= SlowMA[0])
