@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Windows.Media;
 using NinjaTrader.NinjaScript;
@@ -37,6 +38,29 @@ namespace Brivovik.Tests
 			Assert.Equal(27 + 6 / 5.0, high.Anchors[0].Price, 9);
 			Assert.Equal("15", low.DisplayText);
 			Assert.Equal(15 - 10 / 5.0, low.Anchors[0].Price, 9);
+		}
+
+		[Theory]
+		// defaults: bar 5 ties the swing high 11 and breaks the low (7.5); inside bar 6 leaves the low on bar 5
+		[InlineData(2, true, "(0,11) (2,8) (2,8) (5,11) (5,11) (5,7.5) (5,7.5) (7,9.5)",
+			"10 11 9 10, 10 10.5 8.5 9, 9 9.5 8 8.2, 8.2 10 8.2 9.8, 9.8 11 9.5 10.8, 10.8 11 7.5 7.8, 8 9 7.8 7.9, 8 9.5 7.9 9.4")]
+		// the same mirrored: inside bar 6 leaves the high on bar 5
+		[InlineData(2, true, "(0,9) (2,12) (2,12) (5,9) (5,9) (5,12.5) (5,12.5) (7,10.5)",
+			"10 11 9 10, 10 11.5 9.5 11, 11 12 10.5 11.8, 11.8 11.8 10 10.2, 10.2 10.5 9 9.2, 9.2 12.5 9 12.2, 12 12.2 11 12.1, 12 12.1 10.5 10.6")]
+		// bar 4 ties the low and makes a high; inside bar 5, falling, holds both swings: the rise to it stays
+		[InlineData(1, true, "(0,11) (1,8) (1,8) (2,11) (2,11) (3,8.4) (3,8.4) (4,10.8) (4,10.8) (4,8.4) (4,8.4) (5,10.5) (5,10.5) (6,8.8)",
+			"10 11 9 10, 10 10.5 8 8.5, 8.5 11 8.5 10.5, 10.5 10.6 8.4 8.6, 8.6 10.8 8.4 10.5, 10 10.5 9 9.5, 9.5 9.8 8.8 9")]
+		// bar 4 is outside bar 3, low first: its high follows its low, not the earlier high of bar 2
+		[InlineData(1, false, "(0,11) (1,8) (1,8) (2,11) (2,11) (4,8.8) (4,8.8) (4,10.9)",
+			"10 11 9 10, 10 10.5 8 8.5, 8.5 11 8.5 10.5, 10.5 10.8 9 10, 9.5 10.9 8.8 10.5")]
+		// bar 5 is outside bar 4, low first, to a new high: the rise from bar 1 to bar 2 stays
+		[InlineData(1, false, "(0,11) (1,8) (1,8) (2,11) (2,11) (3,8.6) (3,8.6) (5,11.5)",
+			"10 11 9 10, 10 10.5 8 8.5, 8.5 11 8.5 10.5, 10.5 10.8 8.6 9, 9.5 10.5 9 9.2, 9 11.5 8.8 11.2")]
+		public void SwingLinesJoinTheSwingPointsAroundInsideAndOutsideBars(int minSize, bool considerInsides, string lines, string rows)
+		{
+			BrivovikSwing_V99 swing = new BrivovikSwing_V99 { MinSize = minSize, ConsiderInsides = considerInsides };
+			TestBars.Run(swing, TestBars.Daily(rows.Split(", ").Select(r => r.Split(' ').Select(v => double.Parse(v, CultureInfo.InvariantCulture)).ToArray()).ToArray()));
+			Assert.Equal(lines, string.Join(" ", swing.DrawObjects.OfType<Line>().SelectMany(l => l.Anchors).Select(a => "(" + a.Bar + "," + Math.Round(a.Price, 2).ToString(CultureInfo.InvariantCulture) + ")")));
 		}
 
 		[Fact]

@@ -521,6 +521,8 @@ namespace FennoVik
                         LastCounted = -1;
                         lowPivot = LookForLowPivot();
                     }
+                    // The high comes after the low this bar made, so the high search starts there.
+                    if (lowPivot) LastSwingLowPos = NewSwingLowPos;
                     if (Rise > 0 && prices[barNum].High >= PrevHighCounted)
                     {
                         Rise++;
@@ -585,14 +587,14 @@ namespace FennoVik
                             PrevLowCounted = prices[barNum].Low;
                             lowPivot = LookForLowPivot();
                             LastCounted = -1;
-                            if (Rise == 0)
+                            if (Rise == 0 && lowPivot)
                             {
                                 Rise++;
                                 PrevRise = 0;
                                 LastCounted = 1;
-                                // The inside bar becomes a high swing without a search. Fall is
-                                // zeroed again after the low was counted, so the next bar starts a
-                                // fresh fall.
+                                // Once the low is found, the inside bar becomes a high swing
+                                // without a search. Fall is zeroed again after the low was
+                                // counted, so the next bar starts a fresh fall.
                                 hiPivot = true;
                                 NewSwingHighPos = barNum;
                                 NewSwingHighHigh = prices[barNum].High;
@@ -635,6 +637,10 @@ namespace FennoVik
                             if (lowPivot && !hiPivot && Minsize == 1)
                             {
                                 ret = -1;
+                            }
+                            else if (lowPivot && hiPivot && Minsize == 1)
+                            {
+                                ret = -2;
                             }
                         }
                     }
@@ -804,7 +810,7 @@ namespace FennoVik
                             PrevHighCounted = prices[barNum].High;
                             hiPivot = LookForHighPivot();
                             LastCounted = 1;
-                            if (Fall == 0)
+                            if (Fall == 0 && hiPivot)
                             {
                                 Fall++;
                                 PrevFall = 0;
