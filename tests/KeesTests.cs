@@ -193,6 +193,33 @@ namespace Brivovik.Tests
 		}
 
 		[Fact]
+		public void ADojiTakesTheColourOfTheBarBeforeItAlsoAfterItsTicks()
+		{
+			// Bar 40 of the cycles, after an up bar, is made a doji. Fed as live ticks (open, high,
+			// low, close back at the open) with the indicator's previews between, the low leaves it
+			// down for a tick; scored on the next bar, it is up, as when fed whole.
+			List<Bar> bars = Cycles(false);
+			Bar b = bars[40];
+			double mid = (b.High + 2 * b.Low) / 3;
+			bars[40] = new Bar(b.Time, mid, b.High, b.Low, mid);
+			LanraRen.KEES whole = Engine(), ticks = Engine();
+			Feed(whole, bars, 0, 42);
+			Feed(ticks, bars, 0, 40);
+			foreach (double close in new[] { mid, b.High, b.Low, mid })
+			{
+				ticks.loadData((float)mid, (float)b.High, (float)b.Low, (float)close, 41, 20170101);
+				ticks.kees(41, 2, false);
+				ticks.Newbar = false;
+			}
+			Bar next = bars[41];
+			ticks.loadData((float)next.Open, (float)next.High, (float)next.Low, (float)next.Open, 42, 20170101);
+			ticks.kees(41, 2, true);
+			Assert.True(bars[39].Close > bars[39].Open);
+			Assert.Equal((true, false), (whole.UpC, whole.DownC));
+			Assert.Equal((true, false), (ticks.UpC, ticks.DownC));
+		}
+
+		[Fact]
 		public void ANonPositiveCloseIsKeptAsItIs()
 		{
 			// A spread series crossing zero: the stochastic permission works with a non-positive

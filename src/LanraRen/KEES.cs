@@ -378,10 +378,11 @@ namespace LanraRen {
 					bDown = true;
 				}
 				// A doji close takes its direction from the previous bar's close, so a run of
-				// equal closes keeps the last known colour.
+				// equal closes keeps the last known colour. It is read from the bars, so calls on a
+				// forming bar leave it alone.
 				if (data[currentBar].Close == data[currentBar].Open) {
-					if (PrevUpClose) bUp = true;
-					if (PrevDownClose) bDown = true;
+					int p = prevBar1; while (p > 0 && data[p].Close == data[p].Open) p--;
+					bUp = data[p].Close > data[p].Open; bDown = data[p].Close < data[p].Open;
 				}
 
 				if (data[currentBar].High > data[prevBar1].High && data[currentBar].Low >= data[prevBar1].Low) {
