@@ -56,6 +56,16 @@ namespace Brivovik.Tests
 		// bar 5 is outside bar 4, low first, to a new high: the rise from bar 1 to bar 2 stays
 		[InlineData(1, false, "(0,11) (1,8) (1,8) (2,11) (2,11) (3,8.6) (3,8.6) (5,11.5)",
 			"10 11 9 10, 10 10.5 8 8.5, 8.5 11 8.5 10.5, 10.5 10.8 8.6 9, 9.5 10.5 9 9.2, 9 11.5 8.8 11.2")]
+		// bar 3 is outside bar 2, closing down; inside bar 4, falling, makes a high, then a low after it
+		[InlineData(1, true, "(0,9) (1,12) (1,12) (3,10) (3,10) (4,11.25) (4,11.25) (4,10.25)",
+			"10 11 9 10, 10 12 9.5 11.5, 11 11 11 11, 11.5 11.5 10 10.5, 11 11.25 10.25 10.5")]
+		// the same mirrored
+		[InlineData(1, true, "(0,11) (1,8) (1,8) (3,10) (3,10) (4,8.75) (4,8.75) (4,9.75)",
+			"10 11 9 10, 10 10.5 8 8.5, 9 9 9 9, 8.5 10 8.5 9.5, 9 9.75 8.75 9.5")]
+		// bar 4, outside and closing up, breaks the low of bar 3, which came after its high: the line to
+		// that low is redrawn to bar 4's, not left beside it
+		[InlineData(1, true, "(0,11) (1,8) (1,8) (2,10) (2,10) (2,8.5) (2,8.5) (3,10.5) (3,10.5) (4,8.25) (4,8.25) (4,10.75)",
+			"10 11 9 10, 10 10.5 8 8.5, 9 10 8.5 8.75, 9 10.5 8.5 9.5, 8.75 10.75 8.25 10.5")]
 		public void SwingLinesJoinTheSwingPointsAroundInsideAndOutsideBars(int minSize, bool considerInsides, string lines, string rows)
 		{
 			BrivovikSwing_V99 swing = new BrivovikSwing_V99 { MinSize = minSize, ConsiderInsides = considerInsides };

@@ -855,6 +855,9 @@ namespace FennoVik
                             LastCounted = 1;
                             hiPivot = LookForHighPivot();
                         }
+                        // After a high on this bar the low is searched from this bar on, as when the
+                        // outside bar before held both swings.
+                        if (hiPivot) LastSwingHighPos = LastSwingLowPos;
                         if (Fall == 0)
                         {
                             Fall++;
@@ -923,6 +926,8 @@ namespace FennoVik
                             LastCounted = -1;
                             lowPivot = LookForLowPivot();
                         }
+                        // After a low on this bar the high is searched from this bar on.
+                        if (lowPivot) LastSwingLowPos = LastSwingHighPos;
                         if (Rise == 0)
                         {
                             Rise++;
@@ -1182,7 +1187,8 @@ namespace FennoVik
                     if (prices[barNum].RF == 3)
                     {
                         peakCode = 2;
-                        DeleteLast = false;
+                        // The last line is redrawn when it ended at the low this bar replaces.
+                        DeleteLast = LastSwingLowPos > LastSwingHighPos || (LastSwingLowPos == LastSwingHighPos && prices[LastSwingLowPos].HighFirst);
                     }
                     else
                     {
