@@ -262,7 +262,8 @@ namespace FennoVik
 
             // The check methods write only the New* positions and prices. These are copied back
             // into the Last* fields at the end, so during one bar Last* still means the swings as
-            // they stood before this bar.
+            // they stood before this bar, except where an inside or outside bar moves one so that
+            // the next pivot search starts after the pivot it just found.
             NewSwingHighPos = LastSwingHighPos;
             NewSwingLowPos = LastSwingLowPos;
 
