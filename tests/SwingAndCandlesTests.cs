@@ -66,6 +66,14 @@ namespace Brivovik.Tests
 		// that low is redrawn to bar 4's, not left beside it
 		[InlineData(1, true, "(0,11) (1,8) (1,8) (2,10) (2,10) (2,8.5) (2,8.5) (3,10.5) (3,10.5) (4,8.25) (4,8.25) (4,10.75)",
 			"10 11 9 10, 10 10.5 8 8.5, 9 10 8.5 8.75, 9 10.5 8.5 9.5, 8.75 10.75 8.25 10.5")]
+		// bar 4, outside and closing down, makes the high of the rise from bar 1 only if no bar since
+		// reached higher: bar 2's 9.9 is the swing high
+		[InlineData(1, false, "(0,11) (1,8) (1,8) (2,9.9) (2,9.9) (4,7.5)",
+			"10 11 9 9.5, 9.5 10 8 8.5, 8.6 9.9 8.5 8.7, 8.7 9.2 8.4 8.5, 9 9.5 7.5 7.8")]
+		// defaults: bar 7 makes its low, then its high; bar 8 ties that high and breaks the low, so the
+		// zigzag goes down to bar 8's low before the rise to bar 9
+		[InlineData(2, true, "(0,11) (2,8) (2,8) (4,11) (4,11) (7,9) (7,9) (7,11.2) (7,11.2) (8,8.8) (8,8.8) (9,11.5)",
+			"10 11 9 10, 10 10.5 8.5 9, 9 9.5 8 8.2, 8.2 10 8.2 9.8, 9.8 11 9.5 10.8, 10.8 10.9 9.4 9.6, 9.6 9.8 9 9.1, 9.1 11.2 9 11, 9.5 11.2 8.8 11, 11 11.5 10.8 11.4")]
 		public void SwingLinesJoinTheSwingPointsAroundInsideAndOutsideBars(int minSize, bool considerInsides, string lines, string rows)
 		{
 			BrivovikSwing_V99 swing = new BrivovikSwing_V99 { MinSize = minSize, ConsiderInsides = considerInsides };

@@ -489,6 +489,8 @@ namespace FennoVik
                         LastCounted = 1;
                         highPivot = LookForHighPivot();
                     }
+                    // The low comes after the high just found, so the low search starts from it.
+                    if (highPivot) LastSwingHighPos = NewSwingHighPos;
                     if (Fall > 0 && prices[barNum].Low <= PrevLowCounted)
                     {
                         Fall++;
@@ -522,7 +524,7 @@ namespace FennoVik
                         LastCounted = -1;
                         lowPivot = LookForLowPivot();
                     }
-                    // The high comes after the low this bar made, so the high search starts there.
+                    // The high comes after the low just found, so the high search starts from it.
                     if (lowPivot) LastSwingLowPos = NewSwingLowPos;
                     if (Rise > 0 && prices[barNum].High >= PrevHighCounted)
                     {
@@ -976,7 +978,7 @@ namespace FennoVik
                     {
                         start = LastSwingLowPos;
                     }
-                    else if (prices[barNum].RF == -3)
+                    else if (prices[barNum].RF == -3 && NewSwingHighPos == barNum)
                     {
                         start = barNum;
                     }
@@ -1016,7 +1018,7 @@ namespace FennoVik
                     {
                         start = LastSwingLowPos;
                     }
-                    else if (prices[barNum].RF == -3)
+                    else if (prices[barNum].RF == -3 && NewSwingHighPos == barNum)
                     {
                         start = barNum;
                     }
@@ -1069,7 +1071,7 @@ namespace FennoVik
                     {
                         start = LastSwingHighPos;
                     }
-                    else if (prices[barNum].RF == -3)
+                    else if (prices[barNum].RF == -3 && NewSwingHighPos == barNum)
                     {
                         start = barNum;
                     }
@@ -1108,7 +1110,7 @@ namespace FennoVik
                     {
                         start = LastSwingHighPos;
                     }
-                    else if (prices[barNum].RF == -3)
+                    else if (prices[barNum].RF == -3 && NewSwingHighPos == barNum)
                     {
                         start = barNum;
                     }
@@ -1154,7 +1156,9 @@ namespace FennoVik
         /// </summary>
         int CheckExtremeRule(int peakCode)
         {
-            if (NewSwingLowPos >= NewSwingHighPos && prices[barNum].High >= NewSwingHighHigh && System.Math.Abs(peakCode) < 2)
+            // A pair on one bar whose high came last ends the line at that high: a bar that only ties
+            // it and breaks the low makes a new low, below.
+            if (NewSwingLowPos >= NewSwingHighPos && prices[barNum].High >= NewSwingHighHigh && System.Math.Abs(peakCode) < 2 && !(NewSwingHighPos == NewSwingLowPos && prices[NewSwingHighPos].HighFirst == false && prices[barNum].High == NewSwingHighHigh && prices[barNum].Low < NewSwingLowLow))
             {
                 if (peakCode == -1)
                 {
