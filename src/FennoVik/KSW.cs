@@ -978,10 +978,6 @@ namespace FennoVik
                     {
                         start = LastSwingLowPos;
                     }
-                    else if (prices[barNum].RF == -3 && NewSwingHighPos == barNum)
-                    {
-                        start = barNum;
-                    }
                     else
                     {
                         start = LastSwingLowPos + 1;
@@ -1017,10 +1013,6 @@ namespace FennoVik
                     if (prices[LastSwingLowPos].RF == 3 && System.Math.Abs(prices[barNum].RF) != 4)
                     {
                         start = LastSwingLowPos;
-                    }
-                    else if (prices[barNum].RF == -3 && NewSwingHighPos == barNum)
-                    {
-                        start = barNum;
                     }
                     else
                     {

@@ -23,8 +23,6 @@ namespace LanraRen {
 		private bool inRealTime;
 		//================
 		public int prevPermCode;
-	    private bool PrevUpClose;
-	    private bool PrevDownClose;
 		//================
 		public bool UpC {get {return upC;} set {upC = value;} }
 		public bool DownC {get {return downC;} set {downC = value;} }
@@ -604,9 +602,6 @@ namespace LanraRen {
 				prevSig1S = perm1S && sbuy ? bDown : false;
 				prevSig2S = !perm1S && perm2S && sbuy ? bDown : false;
 			}
-			
-			PrevDownClose = bDown;
-			PrevUpClose = bUp;
 
 			// The first 42 bars are reported as warm-up.
 			return barNum > 42;
