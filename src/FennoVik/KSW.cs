@@ -157,33 +157,33 @@ namespace FennoVik
         /// </summary>
         public int classifyBar(int barNum)
         {
-            int high = barNum;
-            int low = barNum - 1;
-            if (prices[high].High > prices[low].High && prices[high].Low >= prices[low].Low && prices[high].Close >= prices[high].Open)				// 0110
+            int cur = barNum;
+            int prev = barNum - 1;
+            if (prices[cur].High > prices[prev].High && prices[cur].Low >= prices[prev].Low && prices[cur].Close >= prices[cur].Open)				// 0110
             {
                 return 1;												// Normal Bar 1
             }
-            else if (prices[high].High > prices[low].High && prices[high].Low >= prices[low].Low && prices[high].Close < prices[high].Open)			// 0111
+            else if (prices[cur].High > prices[prev].High && prices[cur].Low >= prices[prev].Low && prices[cur].Close < prices[cur].Open)			// 0111
             {
                 return -1;												// Normal Bar 2
             }
-            else if (prices[high].High <= prices[low].High && prices[high].Low < prices[low].Low && prices[high].Close > prices[high].Open)			// 1010
+            else if (prices[cur].High <= prices[prev].High && prices[cur].Low < prices[prev].Low && prices[cur].Close > prices[cur].Open)			// 1010
             {
                 return 2;												// Normal Bar 3
             }
-            else if (prices[high].High <= prices[low].High && prices[high].Low < prices[low].Low && prices[high].Close <= prices[high].Open)		// 1011
+            else if (prices[cur].High <= prices[prev].High && prices[cur].Low < prices[prev].Low && prices[cur].Close <= prices[cur].Open)		// 1011
             {
                 return -2;												// Normal Bar 4
             }
-            else if (prices[high].High > prices[low].High && prices[high].Low < prices[low].Low && prices[high].Open < prices[high].Close)		// 0010
+            else if (prices[cur].High > prices[prev].High && prices[cur].Low < prices[prev].Low && prices[cur].Open < prices[cur].Close)		// 0010
             {
                 return 3;												// Outside bar UpDown
             }
-            else if (prices[high].High > prices[low].High && prices[high].Low < prices[low].Low && prices[high].Open > prices[high].Close)		// 0011
+            else if (prices[cur].High > prices[prev].High && prices[cur].Low < prices[prev].Low && prices[cur].Open > prices[cur].Close)		// 0011
             {
                 return -3;												// Outside bar DownUp
             }
-            else if (prices[high].High > prices[low].High && prices[high].Low < prices[low].Low && prices[high].Open == prices[high].Close)			// 0010|0011
+            else if (prices[cur].High > prices[prev].High && prices[cur].Low < prices[prev].Low && prices[cur].Open == prices[cur].Close)			// 0010|0011
             {
                 if (System.Math.Abs(prices[barNum - 1].RF) == 1 || prices[barNum - 1].RF == 3 || prices[barNum - 1].RF == 4)
                 {
@@ -194,18 +194,18 @@ namespace FennoVik
                     return -3;
                 }
             }
-            else if (prices[high].High <= prices[low].High && prices[high].Low >= prices[low].Low && prices[high].Open < prices[high].Close)		// 1110
+            else if (prices[cur].High <= prices[prev].High && prices[cur].Low >= prices[prev].Low && prices[cur].Open < prices[cur].Close)		// 1110
             {
                 return 4;												// Inside bar UpDown		
             }
-            else if (prices[high].High <= prices[low].High && prices[high].Low >= prices[low].Low && prices[high].Open > prices[high].Close)		// 1111
+            else if (prices[cur].High <= prices[prev].High && prices[cur].Low >= prices[prev].Low && prices[cur].Open > prices[cur].Close)		// 1111
             {
                 return -4;											// Inside bar DownUp
             }
-            else if (prices[high].High <= prices[low].High && prices[high].Low >= prices[low].Low && prices[high].Open == prices[high].Close)
+            else if (prices[cur].High <= prices[prev].High && prices[cur].Low >= prices[prev].Low && prices[cur].Open == prices[cur].Close)
             {
                 // A bar with zero range, where high equals low, counts as no movement at all.
-                if (prices[high].High == prices[high].Low)
+                if (prices[cur].High == prices[cur].Low)
                 {
                     return 0;
                 }
