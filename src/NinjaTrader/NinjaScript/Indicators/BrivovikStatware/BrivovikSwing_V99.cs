@@ -166,12 +166,12 @@ namespace NinjaTrader.NinjaScript.Indicators.BrivovikStatware
 					RemoveDrawObject("text"+delTag.ToString());	
 				}				
 				// The text box outline and fill are transparent, so only the price text shows.
-				var textStopColor					= Brushes.Transparent;
+				var textBoxBrush					= Brushes.Transparent;
 				SimpleFont simpleFont				= textFont;
 				TextAlignment alignment				= TextAlignment.Center;
-				bool	plotAbove					= true;
-				int		bangNum						= 0;
-				int		bbangNum					= 0;
+				bool	autoScale					= true;
+				int		highPixelOffset						= 0;
+				int		lowPixelOffset					= 0;
 				// A low code draws from the low at StartBar up to the high at EndBar and labels
 				// that high. A high code mirrors this.
 				if(mKSW.peakCode == DCODE_LOW)
@@ -194,7 +194,7 @@ namespace NinjaTrader.NinjaScript.Indicators.BrivovikStatware
 						// Highs are labelled above the bar and lows below, offset by a fifth of
 						// barSize. With barSize 4 the offset is 0.8.
 						double prePrice = High[x2] + barSize/textFiller  ;
-						Draw.Text(this, tag1,plotAbove,txtPrice1 ,barOn,prePrice,bangNum,textColor,simpleFont,alignment,textStopColor,textStopColor,10);								
+						Draw.Text(this, tag1,autoScale,txtPrice1 ,barOn,prePrice,highPixelOffset,textColor,simpleFont,alignment,textBoxBrush,textBoxBrush,10);								
 						}
 				}
 				else if(mKSW.peakCode == DCODE_HIGH)
@@ -213,7 +213,7 @@ namespace NinjaTrader.NinjaScript.Indicators.BrivovikStatware
 						string txtPrice1 = Low[x2].ToString();
 						int barOn = mKSW.EndBar;
 						double prePrice = Low[x2] - barSize/textFiller  ;
-						Draw.Text(this, tag1,plotAbove,txtPrice1 ,barOn,prePrice,bbangNum,textColor,simpleFont,alignment,textStopColor,textStopColor,10);								
+						Draw.Text(this, tag1,autoScale,txtPrice1 ,barOn,prePrice,lowPixelOffset,textColor,simpleFont,alignment,textBoxBrush,textBoxBrush,10);								
 						}
 				}
 				else if(mKSW.peakCode == DCODE_HIGH2)
@@ -232,7 +232,7 @@ namespace NinjaTrader.NinjaScript.Indicators.BrivovikStatware
 						string txtPrice1 = High[x2].ToString();
 						int barOn = mKSW.StartBar;
 						double prePrice = High[x2] + barSize/textFiller  ;
-						Draw.Text(this, tag1,plotAbove,txtPrice1 ,barOn,prePrice,bangNum,textColor,simpleFont,alignment,textStopColor,textStopColor,10);								
+						Draw.Text(this, tag1,autoScale,txtPrice1 ,barOn,prePrice,highPixelOffset,textColor,simpleFont,alignment,textBoxBrush,textBoxBrush,10);								
 						}
 					x1 = mKSW.StartBar;
 					x2 = mKSW.EndBar;
@@ -251,7 +251,7 @@ namespace NinjaTrader.NinjaScript.Indicators.BrivovikStatware
 						string txtPrice1 = Low[x2].ToString();
 						int barOn = mKSW.EndBar;
 						double prePrice = Low[x2] - barSize/textFiller  ;
-						Draw.Text(this, tag1,plotAbove,txtPrice1 ,barOn,prePrice,bbangNum,textColor,simpleFont,alignment,textStopColor,textStopColor,10);								
+						Draw.Text(this, tag1,autoScale,txtPrice1 ,barOn,prePrice,lowPixelOffset,textColor,simpleFont,alignment,textBoxBrush,textBoxBrush,10);								
 					}
 				}
 				else if(mKSW.peakCode == DCODE_LOW2)
@@ -270,7 +270,7 @@ namespace NinjaTrader.NinjaScript.Indicators.BrivovikStatware
 						string txtPrice1 = Low[x2].ToString();
 						int barOn = mKSW.StartBar;
 						double prePrice = Low[x2] - barSize/textFiller  ;
-						Draw.Text(this, tag1,plotAbove,txtPrice1 ,barOn,prePrice,bbangNum,textColor,simpleFont,alignment,textStopColor,textStopColor,10);								
+						Draw.Text(this, tag1,autoScale,txtPrice1 ,barOn,prePrice,lowPixelOffset,textColor,simpleFont,alignment,textBoxBrush,textBoxBrush,10);								
 						}
 					x1 = mKSW.StartBar;
 					x2 = mKSW.EndBar;
@@ -287,7 +287,7 @@ namespace NinjaTrader.NinjaScript.Indicators.BrivovikStatware
 						string txtPrice1 = High[x2].ToString();
 						int barOn = mKSW.EndBar;
 						double prePrice = High[x2] + barSize/textFiller  ;
-						Draw.Text(this, tag1,plotAbove,txtPrice1 ,barOn,prePrice,bangNum,textColor,simpleFont,alignment,textStopColor,textStopColor,10);								
+						Draw.Text(this, tag1,autoScale,txtPrice1 ,barOn,prePrice,highPixelOffset,textColor,simpleFont,alignment,textBoxBrush,textBoxBrush,10);								
 					}
 				}
 				else if(mKSW.peakCode == DCODE_HIGH3)
@@ -306,7 +306,7 @@ namespace NinjaTrader.NinjaScript.Indicators.BrivovikStatware
 						string txtPrice1 = Low[x2].ToString();
 						int barOn = mKSW.Start2Bar;
 						double prePrice = Low[x2] - barSize/textFiller  ;
-						Draw.Text(this, tag1,plotAbove,txtPrice1 ,barOn,prePrice,bbangNum,textColor,simpleFont,alignment,textStopColor,textStopColor,10);								
+						Draw.Text(this, tag1,autoScale,txtPrice1 ,barOn,prePrice,lowPixelOffset,textColor,simpleFont,alignment,textBoxBrush,textBoxBrush,10);								
 						}
 					x1 = mKSW.Start2Bar;
 					x2 = mKSW.StartBar;
@@ -323,7 +323,7 @@ namespace NinjaTrader.NinjaScript.Indicators.BrivovikStatware
 						string txtPrice1 = High[x2].ToString();
 						int barOn = mKSW.StartBar;
 						double prePrice = High[x2] + barSize/textFiller  ;
-						Draw.Text(this, tag1,plotAbove,txtPrice1 ,barOn,prePrice,bangNum,textColor,simpleFont,alignment,textStopColor,textStopColor,10);								
+						Draw.Text(this, tag1,autoScale,txtPrice1 ,barOn,prePrice,highPixelOffset,textColor,simpleFont,alignment,textBoxBrush,textBoxBrush,10);								
 					}
 					x1 = mKSW.StartBar;
 					x2 = mKSW.EndBar;
@@ -340,7 +340,7 @@ namespace NinjaTrader.NinjaScript.Indicators.BrivovikStatware
 						string txtPrice1 = Low[x2].ToString();
 						int barOn = mKSW.EndBar;
 						double prePrice = Low[x2] - barSize/textFiller  ;
-						Draw.Text(this, tag1,plotAbove,txtPrice1 ,barOn,prePrice,bbangNum,textColor,simpleFont,alignment,textStopColor,textStopColor,10);								
+						Draw.Text(this, tag1,autoScale,txtPrice1 ,barOn,prePrice,lowPixelOffset,textColor,simpleFont,alignment,textBoxBrush,textBoxBrush,10);								
 					}
 				}
 				else if(mKSW.peakCode == DCODE_LOW3)
@@ -359,7 +359,7 @@ namespace NinjaTrader.NinjaScript.Indicators.BrivovikStatware
 						string txtPrice1 = High[x2].ToString();
 						int barOn = mKSW.Start2Bar;
 						double prePrice = High[x2] + barSize/textFiller  ;
-						Draw.Text(this, tag1,plotAbove,txtPrice1 ,barOn,prePrice,bangNum,textColor,simpleFont,alignment,textStopColor,textStopColor,10);								
+						Draw.Text(this, tag1,autoScale,txtPrice1 ,barOn,prePrice,highPixelOffset,textColor,simpleFont,alignment,textBoxBrush,textBoxBrush,10);								
 						}
 					x1 = mKSW.Start2Bar;
 					x2 = mKSW.StartBar;
@@ -376,7 +376,7 @@ namespace NinjaTrader.NinjaScript.Indicators.BrivovikStatware
 						string txtPrice1 = Low[x2].ToString();
 						int barOn = mKSW.StartBar;
 						double prePrice = Low[x2] - barSize/textFiller  ;
-						Draw.Text(this, tag1,plotAbove,txtPrice1 ,barOn,prePrice,bbangNum,textColor,simpleFont,alignment,textStopColor,textStopColor,10);								
+						Draw.Text(this, tag1,autoScale,txtPrice1 ,barOn,prePrice,lowPixelOffset,textColor,simpleFont,alignment,textBoxBrush,textBoxBrush,10);								
 						}
 					x1 = mKSW.StartBar;
 					x2 = mKSW.EndBar;
@@ -393,7 +393,7 @@ namespace NinjaTrader.NinjaScript.Indicators.BrivovikStatware
 						string txtPrice1 = High[x2].ToString();
 						int barOn = mKSW.EndBar;
 						double prePrice = High[x2] + barSize/textFiller  ;
-						Draw.Text(this, tag1,plotAbove,txtPrice1 ,barOn,prePrice,bangNum,textColor,simpleFont,alignment,textStopColor,textStopColor,10);								
+						Draw.Text(this, tag1,autoScale,txtPrice1 ,barOn,prePrice,highPixelOffset,textColor,simpleFont,alignment,textBoxBrush,textBoxBrush,10);								
 					}
 				}
 			}
