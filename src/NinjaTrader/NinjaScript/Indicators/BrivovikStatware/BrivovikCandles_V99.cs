@@ -322,17 +322,17 @@ namespace NinjaTrader.NinjaScript.Indicators.BrivovikStatware
         {
                 if (CurrentBar==35 || avgBodySize1[1+barsAgo]==0)		// First run, or the previous bar was never evaluated
                   {
-                    double temp=0, temp2=0;     // Declaring new variables here so they aren't unnecessarily re-declared every tick
+                    double bodySum34=0, bodySum13=0;     // Declaring new variables here so they aren't unnecessarily re-declared every tick
                     for (int i=0; i<34; i++)
-                    {temp += Math.Abs(Close[i+barsAgo]-Open[i+barsAgo]);}
+                    {bodySum34 += Math.Abs(Close[i+barsAgo]-Open[i+barsAgo]);}
                     for (int j=0; j<13; j++)
-                    {temp2 += Math.Abs(Close[j+barsAgo]-Open[j+barsAgo]);}
+                    {bodySum13 += Math.Abs(Close[j+barsAgo]-Open[j+barsAgo]);}
                     // Seeds both rolling averages when the first bar with 35 prior bars is
                     // evaluated, or when the previous bar's averages were never worked out (the
                     // last historical bar before real time); later bars update them incrementally
                     // from the previous bar's average instead of re-summing.
-                    avgBodySize1[barsAgo]=temp/34;			// Updated
-                    avgBodySize2[barsAgo]=temp2/13;
+                    avgBodySize1[barsAgo]=bodySum34/34;			// Updated
+                    avgBodySize2[barsAgo]=bodySum13/13;
                   }//initialization done
 
                 else							// if CurrentBar>35, let's compute as needed
