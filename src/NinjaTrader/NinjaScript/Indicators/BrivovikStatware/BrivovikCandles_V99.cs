@@ -683,8 +683,8 @@ namespace NinjaTrader.NinjaScript.Indicators.BrivovikStatware
 				// is redrawn in the removed colour (Debug) or hidden (Normal).
 				bearStar = "BearStarSetup" + (CurrentBar - barsAgo - 1);
 				switch(DebugToggle){
-                    case BrivovikCandlesTextV99.Debug:	double x = High[(1+barsAgo)] + (textDrawnCount * offset);		//1-bar-prior Pattern increments text
-                    										NinjaTrader.NinjaScript.DrawingTools.Draw.Text(this, bearStar, true, "BearStarSetup", (1+barsAgo), x, 0, removedFormationTextColor, font, center, clear, clear, 5); 
+                    case BrivovikCandlesTextV99.Debug:	double y = High[(1+barsAgo)] + (textDrawnCount * offset);		//1-bar-prior Pattern increments text
+                    										NinjaTrader.NinjaScript.DrawingTools.Draw.Text(this, bearStar, true, "BearStarSetup", (1+barsAgo), y, 0, removedFormationTextColor, font, center, clear, clear, 5); 
                     										break;
                     case BrivovikCandlesTextV99.Normal:   NinjaTrader.NinjaScript.DrawingTools.Draw.Text(this, bearStar, "BearStarSetup", (1+barsAgo), High[(1+barsAgo)] + (textDrawnCount * offset), Brushes.Transparent); break;
                     case BrivovikCandlesTextV99.Off:	break;
@@ -725,8 +725,8 @@ namespace NinjaTrader.NinjaScript.Indicators.BrivovikStatware
                 		// Bullish Star Lookout  (bullStar gets set in the code in StarsCheck())
 				bullStar = "BullStarSetup" + (CurrentBar - barsAgo - 1);
                 		switch(DebugToggle){
-                    		  case BrivovikCandlesTextV99.Debug:	double x = Low[(1+barsAgo)] - (textDrawnCount * offset);							// 1-bar-prior Pattern increments text
-                    										NinjaTrader.NinjaScript.DrawingTools.Draw.Text(this, bullStar, true, "BullStarSetup", (1+barsAgo), x, 0, removedFormationTextColor, font, center, clear, clear, 5); 
+                    		  case BrivovikCandlesTextV99.Debug:	double y = Low[(1+barsAgo)] - (textDrawnCount * offset);							// 1-bar-prior Pattern increments text
+                    										NinjaTrader.NinjaScript.DrawingTools.Draw.Text(this, bullStar, true, "BullStarSetup", (1+barsAgo), y, 0, removedFormationTextColor, font, center, clear, clear, 5); 
                     										break;
                     		case BrivovikCandlesTextV99.Normal:   NinjaTrader.NinjaScript.DrawingTools.Draw.Text(this, bullStar, "BullStarSetup", (1+barsAgo), Low[(1+barsAgo)] - (textDrawnCount * offset), Brushes.Transparent); break;
                     		case BrivovikCandlesTextV99.Off:	break;
