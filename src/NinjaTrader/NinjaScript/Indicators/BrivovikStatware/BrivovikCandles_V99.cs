@@ -367,19 +367,19 @@ namespace NinjaTrader.NinjaScript.Indicators.BrivovikStatware
 		// DrawBigBar stores the big bar's body range in bigBarHigh/bigBarLow; BigBarHandling later
 		// tests closes against that range. Labels go below up bars and above down bars, offset by
 		// the current stack count.
-		int tt = 0;
+		int areaOpacity = 0;
 
 		if (Close[barsAgo] > Open[barsAgo])
 		{
 			BigBar[barsAgo] 	= Low[barsAgo];
-			if (DebugToggle != BrivovikCandlesTextV99.Off) {double y = Low[barsAgo] - (textDrawnCount * offset); BB = Draw.Text(this, textTag, true, "BigBar", barsAgo, y, 0, color, font, center, clear, clear, tt);}		// Text at Low of Bar
+			if (DebugToggle != BrivovikCandlesTextV99.Off) {double y = Low[barsAgo] - (textDrawnCount * offset); BB = Draw.Text(this, textTag, true, "BigBar", barsAgo, y, 0, color, font, center, clear, clear, areaOpacity);}		// Text at Low of Bar
               		bigBarHigh 		= Close[barsAgo];
                 	bigBarLow		= Open[barsAgo];
 		}//if colored Big Bar
 		else
 		{
 			BigBar[barsAgo] 	= High[barsAgo];
-			if (DebugToggle != BrivovikCandlesTextV99.Off) {double y = High[barsAgo] + (textDrawnCount * offset); BB = Draw.Text(this, textTag, true, "BigBar", barsAgo, y, 0, color, font, center, clear, clear, tt);}		// Text at High of Bar
+			if (DebugToggle != BrivovikCandlesTextV99.Off) {double y = High[barsAgo] + (textDrawnCount * offset); BB = Draw.Text(this, textTag, true, "BigBar", barsAgo, y, 0, color, font, center, clear, clear, areaOpacity);}		// Text at High of Bar
                 	bigBarHigh 		= Open[barsAgo];
                 	bigBarLow		= Close[barsAgo];
 		}//else
