@@ -496,7 +496,7 @@ namespace NinjaTrader.NinjaScript.Indicators.BrivovikStatware
                                   	default:      break;
                           		}//switch
                 		}//if bigBarLoc
-		}//if candleVerti
+		}//if BearEngulf
 
 		// Declare Bullish Engulfing
     	else if ( Stochastics(3, 14, 3).K[barsAgo] < 100 - thold 									// clean entries
@@ -523,7 +523,7 @@ namespace NinjaTrader.NinjaScript.Indicators.BrivovikStatware
                   			default:      break;
                   			}//switch
                 		}//if bigBarLoc
-		}// if candleHoriz
+		}// if BullEngulf
 	}//EngulfingCheck()
 
 	//-----------------------
@@ -773,7 +773,7 @@ namespace NinjaTrader.NinjaScript.Indicators.BrivovikStatware
                 }//if bigBarLoc
 	}// if BearStarSetup
 	else if ( Stochastics(3, 14, 3).K[barsAgo] < 100 - thold 											// clean entries
-		 && Math.Min(Open[barsAgo], Close[barsAgo]) < Close[(1+barsAgo)] 					// Min body star must open at/below the 2-bar's close
+		 && Math.Min(Open[barsAgo], Close[barsAgo]) < Close[(1+barsAgo)] 					// Min body star must open at/below the prior close
 		 && Close[(1+barsAgo)] < Open[(1+barsAgo)] && star[barsAgo]==1						// Prior bar colored
 		 && haramiBar[(1+barsAgo)]==1		//Previous large body
 	)
