@@ -193,8 +193,8 @@ namespace NinjaTrader.NinjaScript.Indicators.BrivovikStatware
 						int barOn = mKSW.EndBar;
 						// Highs are labelled above the bar and lows below, offset by a fifth of
 						// barSize. With barSize 4 the offset is 0.8.
-						double prePrice = High[x2] + barSize/textFiller  ;
-						Draw.Text(this, tag1,autoScale,txtPrice1 ,barOn,prePrice,highPixelOffset,textColor,simpleFont,alignment,textBoxBrush,textBoxBrush,10);								
+						double labelPrice = High[x2] + barSize/textFiller  ;
+						Draw.Text(this, tag1,autoScale,txtPrice1 ,barOn,labelPrice,highPixelOffset,textColor,simpleFont,alignment,textBoxBrush,textBoxBrush,10);								
 						}
 				}
 				else if(mKSW.peakCode == DCODE_HIGH)
@@ -212,8 +212,8 @@ namespace NinjaTrader.NinjaScript.Indicators.BrivovikStatware
 						string tag1 = "text"+lineTag.ToString();
 						string txtPrice1 = Low[x2].ToString();
 						int barOn = mKSW.EndBar;
-						double prePrice = Low[x2] - barSize/textFiller  ;
-						Draw.Text(this, tag1,autoScale,txtPrice1 ,barOn,prePrice,lowPixelOffset,textColor,simpleFont,alignment,textBoxBrush,textBoxBrush,10);								
+						double labelPrice = Low[x2] - barSize/textFiller  ;
+						Draw.Text(this, tag1,autoScale,txtPrice1 ,barOn,labelPrice,lowPixelOffset,textColor,simpleFont,alignment,textBoxBrush,textBoxBrush,10);								
 						}
 				}
 				else if(mKSW.peakCode == DCODE_HIGH2)
@@ -231,8 +231,8 @@ namespace NinjaTrader.NinjaScript.Indicators.BrivovikStatware
 						string tag1 = "text"+lineTag.ToString();
 						string txtPrice1 = High[x2].ToString();
 						int barOn = mKSW.StartBar;
-						double prePrice = High[x2] + barSize/textFiller  ;
-						Draw.Text(this, tag1,autoScale,txtPrice1 ,barOn,prePrice,highPixelOffset,textColor,simpleFont,alignment,textBoxBrush,textBoxBrush,10);								
+						double labelPrice = High[x2] + barSize/textFiller  ;
+						Draw.Text(this, tag1,autoScale,txtPrice1 ,barOn,labelPrice,highPixelOffset,textColor,simpleFont,alignment,textBoxBrush,textBoxBrush,10);								
 						}
 					x1 = mKSW.StartBar;
 					x2 = mKSW.EndBar;
@@ -250,8 +250,8 @@ namespace NinjaTrader.NinjaScript.Indicators.BrivovikStatware
 						string tag1 = "text"+lineTag.ToString();
 						string txtPrice1 = Low[x2].ToString();
 						int barOn = mKSW.EndBar;
-						double prePrice = Low[x2] - barSize/textFiller  ;
-						Draw.Text(this, tag1,autoScale,txtPrice1 ,barOn,prePrice,lowPixelOffset,textColor,simpleFont,alignment,textBoxBrush,textBoxBrush,10);								
+						double labelPrice = Low[x2] - barSize/textFiller  ;
+						Draw.Text(this, tag1,autoScale,txtPrice1 ,barOn,labelPrice,lowPixelOffset,textColor,simpleFont,alignment,textBoxBrush,textBoxBrush,10);								
 					}
 				}
 				else if(mKSW.peakCode == DCODE_LOW2)
@@ -269,8 +269,8 @@ namespace NinjaTrader.NinjaScript.Indicators.BrivovikStatware
 						string tag1 = "text"+lineTag.ToString();
 						string txtPrice1 = Low[x2].ToString();
 						int barOn = mKSW.StartBar;
-						double prePrice = Low[x2] - barSize/textFiller  ;
-						Draw.Text(this, tag1,autoScale,txtPrice1 ,barOn,prePrice,lowPixelOffset,textColor,simpleFont,alignment,textBoxBrush,textBoxBrush,10);								
+						double labelPrice = Low[x2] - barSize/textFiller  ;
+						Draw.Text(this, tag1,autoScale,txtPrice1 ,barOn,labelPrice,lowPixelOffset,textColor,simpleFont,alignment,textBoxBrush,textBoxBrush,10);								
 						}
 					x1 = mKSW.StartBar;
 					x2 = mKSW.EndBar;
@@ -286,8 +286,8 @@ namespace NinjaTrader.NinjaScript.Indicators.BrivovikStatware
 						string tag1 = "text"+lineTag.ToString();
 						string txtPrice1 = High[x2].ToString();
 						int barOn = mKSW.EndBar;
-						double prePrice = High[x2] + barSize/textFiller  ;
-						Draw.Text(this, tag1,autoScale,txtPrice1 ,barOn,prePrice,highPixelOffset,textColor,simpleFont,alignment,textBoxBrush,textBoxBrush,10);								
+						double labelPrice = High[x2] + barSize/textFiller  ;
+						Draw.Text(this, tag1,autoScale,txtPrice1 ,barOn,labelPrice,highPixelOffset,textColor,simpleFont,alignment,textBoxBrush,textBoxBrush,10);								
 					}
 				}
 				else if(mKSW.peakCode == DCODE_HIGH3)
@@ -305,8 +305,8 @@ namespace NinjaTrader.NinjaScript.Indicators.BrivovikStatware
 						string tag1 = "text"+lineTag.ToString();
 						string txtPrice1 = Low[x2].ToString();
 						int barOn = mKSW.Start2Bar;
-						double prePrice = Low[x2] - barSize/textFiller  ;
-						Draw.Text(this, tag1,autoScale,txtPrice1 ,barOn,prePrice,lowPixelOffset,textColor,simpleFont,alignment,textBoxBrush,textBoxBrush,10);								
+						double labelPrice = Low[x2] - barSize/textFiller  ;
+						Draw.Text(this, tag1,autoScale,txtPrice1 ,barOn,labelPrice,lowPixelOffset,textColor,simpleFont,alignment,textBoxBrush,textBoxBrush,10);								
 						}
 					x1 = mKSW.Start2Bar;
 					x2 = mKSW.StartBar;
@@ -322,8 +322,8 @@ namespace NinjaTrader.NinjaScript.Indicators.BrivovikStatware
 						string tag1 = "text"+lineTag.ToString();
 						string txtPrice1 = High[x2].ToString();
 						int barOn = mKSW.StartBar;
-						double prePrice = High[x2] + barSize/textFiller  ;
-						Draw.Text(this, tag1,autoScale,txtPrice1 ,barOn,prePrice,highPixelOffset,textColor,simpleFont,alignment,textBoxBrush,textBoxBrush,10);								
+						double labelPrice = High[x2] + barSize/textFiller  ;
+						Draw.Text(this, tag1,autoScale,txtPrice1 ,barOn,labelPrice,highPixelOffset,textColor,simpleFont,alignment,textBoxBrush,textBoxBrush,10);								
 					}
 					x1 = mKSW.StartBar;
 					x2 = mKSW.EndBar;
@@ -339,8 +339,8 @@ namespace NinjaTrader.NinjaScript.Indicators.BrivovikStatware
 						string tag1 = "text"+lineTag.ToString();
 						string txtPrice1 = Low[x2].ToString();
 						int barOn = mKSW.EndBar;
-						double prePrice = Low[x2] - barSize/textFiller  ;
-						Draw.Text(this, tag1,autoScale,txtPrice1 ,barOn,prePrice,lowPixelOffset,textColor,simpleFont,alignment,textBoxBrush,textBoxBrush,10);								
+						double labelPrice = Low[x2] - barSize/textFiller  ;
+						Draw.Text(this, tag1,autoScale,txtPrice1 ,barOn,labelPrice,lowPixelOffset,textColor,simpleFont,alignment,textBoxBrush,textBoxBrush,10);								
 					}
 				}
 				else if(mKSW.peakCode == DCODE_LOW3)
@@ -358,8 +358,8 @@ namespace NinjaTrader.NinjaScript.Indicators.BrivovikStatware
 						string tag1 = "text"+lineTag.ToString();
 						string txtPrice1 = High[x2].ToString();
 						int barOn = mKSW.Start2Bar;
-						double prePrice = High[x2] + barSize/textFiller  ;
-						Draw.Text(this, tag1,autoScale,txtPrice1 ,barOn,prePrice,highPixelOffset,textColor,simpleFont,alignment,textBoxBrush,textBoxBrush,10);								
+						double labelPrice = High[x2] + barSize/textFiller  ;
+						Draw.Text(this, tag1,autoScale,txtPrice1 ,barOn,labelPrice,highPixelOffset,textColor,simpleFont,alignment,textBoxBrush,textBoxBrush,10);								
 						}
 					x1 = mKSW.Start2Bar;
 					x2 = mKSW.StartBar;
@@ -375,8 +375,8 @@ namespace NinjaTrader.NinjaScript.Indicators.BrivovikStatware
 						string tag1 = "text"+lineTag.ToString();
 						string txtPrice1 = Low[x2].ToString();
 						int barOn = mKSW.StartBar;
-						double prePrice = Low[x2] - barSize/textFiller  ;
-						Draw.Text(this, tag1,autoScale,txtPrice1 ,barOn,prePrice,lowPixelOffset,textColor,simpleFont,alignment,textBoxBrush,textBoxBrush,10);								
+						double labelPrice = Low[x2] - barSize/textFiller  ;
+						Draw.Text(this, tag1,autoScale,txtPrice1 ,barOn,labelPrice,lowPixelOffset,textColor,simpleFont,alignment,textBoxBrush,textBoxBrush,10);								
 						}
 					x1 = mKSW.StartBar;
 					x2 = mKSW.EndBar;
@@ -392,8 +392,8 @@ namespace NinjaTrader.NinjaScript.Indicators.BrivovikStatware
 						string tag1 = "text"+lineTag.ToString();
 						string txtPrice1 = High[x2].ToString();
 						int barOn = mKSW.EndBar;
-						double prePrice = High[x2] + barSize/textFiller  ;
-						Draw.Text(this, tag1,autoScale,txtPrice1 ,barOn,prePrice,highPixelOffset,textColor,simpleFont,alignment,textBoxBrush,textBoxBrush,10);								
+						double labelPrice = High[x2] + barSize/textFiller  ;
+						Draw.Text(this, tag1,autoScale,txtPrice1 ,barOn,labelPrice,highPixelOffset,textColor,simpleFont,alignment,textBoxBrush,textBoxBrush,10);								
 					}
 				}
 			}
