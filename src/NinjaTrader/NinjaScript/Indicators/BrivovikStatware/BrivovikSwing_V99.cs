@@ -170,8 +170,8 @@ namespace NinjaTrader.NinjaScript.Indicators.BrivovikStatware
 				SimpleFont simpleFont				= textFont;
 				TextAlignment alignment				= TextAlignment.Center;
 				bool	autoScale					= true;
-				int		highPixelOffset						= 0;
-				int		lowPixelOffset					= 0;
+				int		highPixelOffset				= 0;
+				int		lowPixelOffset				= 0;
 				// A low code draws from the low at StartBar up to the high at EndBar and labels
 				// that high. A high code mirrors this.
 				if(mKSW.peakCode == DCODE_LOW)
