@@ -421,7 +421,7 @@ namespace NinjaTrader.NinjaScript.Indicators.BrivovikStatware
 
                 tag = "KPOtext" + this.textTag.ToString();
                 txt = "K";
-                x = (int)mKCD.KcdP + ibpbc;
+                x = mKCD.KcdP + ibpbc;
                 myFont = new NinjaTrader.Gui.Tools.SimpleFont("Arial", this.peakOutTextSize);
                 outLineColor = Brushes.Transparent;
                 autoScale = true;
@@ -431,7 +431,7 @@ namespace NinjaTrader.NinjaScript.Indicators.BrivovikStatware
                 // The sign of the histogram at the momentum peak decides the direction. Below zero
                 // gives a bullish marker under the low, above zero a bearish marker over the high.
                 // Exactly zero draws nothing.
-                if (KCDVals[this.CurrentBar - (int)mKCD.KcdMP] < 0.0f)
+                if (KCDVals[this.CurrentBar - mKCD.KcdMP] < 0.0f)
                 {
                     this.textTag++;
                     this.textThisBar = this.textTag;
@@ -444,7 +444,7 @@ namespace NinjaTrader.NinjaScript.Indicators.BrivovikStatware
                     else
                         upBar = IsValidUpBar(1);
 
-                    double yval = this.Low[(int)mKCD.KcdP + ibpbc] - height / 3.0;
+                    double yval = this.Low[mKCD.KcdP + ibpbc] - height / 3.0;
 
                     if (upBar)
                     {                        
@@ -461,7 +461,7 @@ namespace NinjaTrader.NinjaScript.Indicators.BrivovikStatware
                     }
                        
                 }
-                else if (KCDVals[this.CurrentBar - (int)mKCD.KcdMP] > 0.0f)
+                else if (KCDVals[this.CurrentBar - mKCD.KcdMP] > 0.0f)
                 {
                     this.textTag++;
                     this.textThisBar = this.textTag;
@@ -472,7 +472,7 @@ namespace NinjaTrader.NinjaScript.Indicators.BrivovikStatware
                     else
                         validBar = IsValidDownBar(1);
 
-                    double yval = this.High[(int)mKCD.KcdP + ibpbc] + height / 3.0;
+                    double yval = this.High[mKCD.KcdP + ibpbc] + height / 3.0;
 
                     if (validBar)
                     {
@@ -498,7 +498,7 @@ namespace NinjaTrader.NinjaScript.Indicators.BrivovikStatware
                 if(this.showAllDivs == false && mKCD.IsBridging == false)
                 {
                     int del;
-                    del = (int)mKCD.DivergeStart;
+                    del = mKCD.DivergeStart;
                     // Searches from the newest line backwards and removes only the first match.
                     // Its entry stays, marked as removed (no start bar is -1), so every entry keeps
                     // the position its tag was made from, and the next line takes a new tag.
@@ -544,13 +544,13 @@ namespace NinjaTrader.NinjaScript.Indicators.BrivovikStatware
                                 // X positions are bars-ago offsets: barNum minus the engine's
                                 // start and end bar. The same offsets index High to anchor the
                                 // line on price.
-                                Draw.Line(this, "KCDline" + lineTag.ToString(), true, barNum - (int)mKCD.DivergeStart, High[barNum - (int)mKCD.DivergeStart], barNum - (int)mKCD.DivergeEnd, High[barNum - (int)mKCD.DivergeEnd], this.divLineColor, DashStyleHelper.Solid, 2);
+                                Draw.Line(this, "KCDline" + lineTag.ToString(), true, barNum - mKCD.DivergeStart, High[barNum - mKCD.DivergeStart], barNum - mKCD.DivergeEnd, High[barNum - mKCD.DivergeEnd], this.divLineColor, DashStyleHelper.Solid, 2);
                                 bearDivergence[0] = 1;
                                 throwAlert(BrivovikCD_Signal.BearishDivergence, "Bearish BrivovikCD Divergence");
                             }
                             else 
                             {
-                                Draw.Line(this, "KCDline" + lineTag.ToString(), true, barNum - (int)mKCD.DivergeStart, High[barNum - (int)mKCD.DivergeStart], barNum - (int)mKCD.DivergeEnd, High[barNum - (int)mKCD.DivergeEnd], this.weakDivLineColor, DashStyleHelper.Dash, 2);
+                                Draw.Line(this, "KCDline" + lineTag.ToString(), true, barNum - mKCD.DivergeStart, High[barNum - mKCD.DivergeStart], barNum - mKCD.DivergeEnd, High[barNum - mKCD.DivergeEnd], this.weakDivLineColor, DashStyleHelper.Dash, 2);
                                 bearWeakDivergence[0] = 1;
                                 throwAlert(BrivovikCD_Signal.BearishWeakDivergence, "Bearish Weak BrivovikCD Divergence");
                             }
@@ -567,13 +567,13 @@ namespace NinjaTrader.NinjaScript.Indicators.BrivovikStatware
 
                         if (validBar)
                         {
-                            Draw.Line(this, "KCDline" + lineTag.ToString(), true, barNum - (int)mKCD.DivergeStart, Low[barNum - (int)mKCD.DivergeStart], barNum - (int)mKCD.DivergeEnd, Low[barNum - (int)mKCD.DivergeEnd], this.divLineColor, DashStyleHelper.Solid, 2);
+                            Draw.Line(this, "KCDline" + lineTag.ToString(), true, barNum - mKCD.DivergeStart, Low[barNum - mKCD.DivergeStart], barNum - mKCD.DivergeEnd, Low[barNum - mKCD.DivergeEnd], this.divLineColor, DashStyleHelper.Solid, 2);
                             bullDivergence[0] = 1;
                             throwAlert(BrivovikCD_Signal.BullishDivergence, "Bullish BrivovikCD Divergence");
                         }
                         else
                         {
-                            Draw.Line(this, "KCDline" + lineTag.ToString(), true, barNum - (int)mKCD.DivergeStart, Low[barNum - (int)mKCD.DivergeStart], barNum - (int)mKCD.DivergeEnd, Low[barNum - (int)mKCD.DivergeEnd], this.weakDivLineColor, DashStyleHelper.Dash, 2);
+                            Draw.Line(this, "KCDline" + lineTag.ToString(), true, barNum - mKCD.DivergeStart, Low[barNum - mKCD.DivergeStart], barNum - mKCD.DivergeEnd, Low[barNum - mKCD.DivergeEnd], this.weakDivLineColor, DashStyleHelper.Dash, 2);
                             bullWeakDivergence[0] = 1;
                             throwAlert(BrivovikCD_Signal.BullishWeakDivergence, "Bullish Weak BrivovikCD Divergence");
                         }                            
@@ -581,7 +581,7 @@ namespace NinjaTrader.NinjaScript.Indicators.BrivovikStatware
 
                     // Recorded whenever PosD or NegD is set, as lineTag was incremented above.
                     // This keeps the list length matched to the line numbering.
-                    divStartBars.Add((int)mKCD.DivergeStart);
+                    divStartBars.Add(mKCD.DivergeStart);
                 }
             }
         }
