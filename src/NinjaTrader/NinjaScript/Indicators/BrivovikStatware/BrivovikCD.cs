@@ -406,9 +406,9 @@ namespace NinjaTrader.NinjaScript.Indicators.BrivovikStatware
             {
                 // Offsets the marker by one bar in bar-close mode, because that mode lags one bar
                 // behind.
-                int ibpbc = 1;
+                int barLag = 1;
                 if(signalsInRealTime)
-                    ibpbc = 0;
+                    barLag = 0;
 
                 string tag;
                 string txt;
@@ -421,7 +421,7 @@ namespace NinjaTrader.NinjaScript.Indicators.BrivovikStatware
 
                 tag = "KPOtext" + this.textTag.ToString();
                 txt = "K";
-                x = mKCD.KcdP + ibpbc;
+                x = mKCD.KcdP + barLag;
                 myFont = new NinjaTrader.Gui.Tools.SimpleFont("Arial", this.peakOutTextSize);
                 outLineColor = Brushes.Transparent;
                 autoScale = true;
@@ -444,7 +444,7 @@ namespace NinjaTrader.NinjaScript.Indicators.BrivovikStatware
                     else
                         upBar = IsValidUpBar(1);
 
-                    double yval = this.Low[mKCD.KcdP + ibpbc] - height / 3.0;
+                    double yval = this.Low[mKCD.KcdP + barLag] - height / 3.0;
 
                     if (upBar)
                     {                        
@@ -472,7 +472,7 @@ namespace NinjaTrader.NinjaScript.Indicators.BrivovikStatware
                     else
                         validBar = IsValidDownBar(1);
 
-                    double yval = this.High[mKCD.KcdP + ibpbc] + height / 3.0;
+                    double yval = this.High[mKCD.KcdP + barLag] + height / 3.0;
 
                     if (validBar)
                     {
