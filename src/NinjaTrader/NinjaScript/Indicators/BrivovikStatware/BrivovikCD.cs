@@ -292,8 +292,8 @@ namespace NinjaTrader.NinjaScript.Indicators.BrivovikStatware
                     sk = 0.0f; em = 0.0f;
                     sm = 0.0f;
                     cm = 0.0f; smh = 0.0f;
-                    // The argument order is the current bar, then two, three and one bars back, as
-                    // the engine signature expects.
+                    // The arguments are the current bar's number, the list indexes of the two bars
+                    // before it, and its own index, as the engine signature expects.
                     mKCD.computeMomentum(ref momma, ref km, ref momentum, ref sk, ref em, ref sm, ref cm, ref smh, i, i - 2, i - 3, i - 1);                    
                    
                     mKCD.kxkcdval = sk;
