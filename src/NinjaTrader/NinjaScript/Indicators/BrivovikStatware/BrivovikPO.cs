@@ -327,7 +327,7 @@ namespace NinjaTrader.NinjaScript.Indicators.BrivovikStatware
 				string txt="P";
 				// In bar-close mode the signal bar sits one bar further back, so one is added to
 				// the shift that mKPO reports.
-				int barsAgo=(int)mKPO.PeakOutPrice+offset;
+				int barsAgo=mKPO.PeakOutPrice+offset;
 				SimpleFont myFont = new SimpleFont("Arial", peakOutTextSize);
 				Brush tmp = Brushes.Transparent;
 				bool isAutoScale = true;
@@ -338,7 +338,7 @@ namespace NinjaTrader.NinjaScript.Indicators.BrivovikStatware
 				// The sign of the histogram at the peak-out bar picks the direction. A negative
 				// value gives a bullish mark below the low, a positive value gives a bearish mark
 				// above the high, and zero draws nothing.
-				if(KPOVals[CurrentBar-(int)mKPO.PeakOutHisto]<0)
+				if(KPOVals[CurrentBar-mKPO.PeakOutHisto]<0)
 				{
 					double[] TRValues = computeTrueRangeOver10Bars();
 					double average = computeAverage(TRValues);
@@ -361,7 +361,7 @@ namespace NinjaTrader.NinjaScript.Indicators.BrivovikStatware
 						isValidBar=IsValidUpBar(1);
 					}
 
-					yy = Low[(int)mKPO.PeakOutPrice+offset] - average;
+					yy = Low[mKPO.PeakOutPrice+offset] - average;
 					if (isValidBar)
 						Draw.Text(this, tag, isAutoScale, txt, barsAgo, yy, yPixelOffset, peakOutTextColor, myFont, alignment, tmp, tmp, 10);
 				    	else	 // draw gray text
@@ -378,7 +378,7 @@ namespace NinjaTrader.NinjaScript.Indicators.BrivovikStatware
 						throwAlert(BrivovikPO_Signal.BullishWeakPeakOut, "Bullish Weak BrivovikPO PeakOut");
 					}
 				}
-				else if(KPOVals[CurrentBar-(int)mKPO.PeakOutHisto]>0)
+				else if(KPOVals[CurrentBar-mKPO.PeakOutHisto]>0)
 				{	
 					double[] TRValues = computeTrueRangeOver10Bars();
 					double average = computeAverage(TRValues);
@@ -396,7 +396,7 @@ namespace NinjaTrader.NinjaScript.Indicators.BrivovikStatware
 					}
 
 
-					yy = High[(int)mKPO.PeakOutPrice+offset] + average;
+					yy = High[mKPO.PeakOutPrice+offset] + average;
 					if (isValidBar)
 						Draw.Text(this, tag, isAutoScale, txt, barsAgo, yy, yPixelOffset, peakOutTextColor, myFont, alignment, tmp, tmp, 10);
 					else // draw gray text
@@ -418,7 +418,7 @@ namespace NinjaTrader.NinjaScript.Indicators.BrivovikStatware
 			// and mKPO is not bridging. The line is found by its start bar.
 			if ((mKPO.DeleteLastTL == true) && (!showAllDivs) && (mKPO.IsBridging==false))
 			{
-				int compVal = (int)mKPO.DivergeStart;
+				int compVal = mKPO.DivergeStart;
 				
 				for (int i=divStartBars.Count-1; i >=0; i--)
 				{
@@ -452,13 +452,13 @@ namespace NinjaTrader.NinjaScript.Indicators.BrivovikStatware
 					// it is bearish and runs along the highs.
 					if (mKPO.NegD)
 					{
-						startLine = Low[barNum-(int)mKPO.DivergeStart] - average;
-                      				endLine = Low[barNum-(int)mKPO.DivergeEnd] - average;
+						startLine = Low[barNum-mKPO.DivergeStart] - average;
+                      				endLine = Low[barNum-mKPO.DivergeEnd] - average;
 					}
 					else
 					{
-						startLine = High[barNum-(int)mKPO.DivergeStart] + average;
-			       	 		endLine = High[barNum-(int)mKPO.DivergeEnd] + average;
+						startLine = High[barNum-mKPO.DivergeStart] + average;
+			       	 		endLine = High[barNum-mKPO.DivergeEnd] + average;
 					}
 					
 					lineTag++;
@@ -480,13 +480,13 @@ namespace NinjaTrader.NinjaScript.Indicators.BrivovikStatware
 							}
 							if (isValidBar)
 							{
-								Draw.Line(this, "KPOline" + lineTag, true, barNum-(int)mKPO.DivergeStart, startLine, barNum-(int)mKPO.DivergeEnd, endLine, divLineColor, DashStyleHelper.Solid, 2);
+								Draw.Line(this, "KPOline" + lineTag, true, barNum-mKPO.DivergeStart, startLine, barNum-mKPO.DivergeEnd, endLine, divLineColor, DashStyleHelper.Solid, 2);
 								bearDivergence[0]=1;
 								throwAlert(BrivovikPO_Signal.BearishDivergence, "Bearish BrivovikPO Divergence");
 							}
 							else
 							{
-								Draw.Line(this, "KPOline" + lineTag, true, barNum-(int)mKPO.DivergeStart, startLine, barNum-(int)mKPO.DivergeEnd, endLine, weakDivLineColor, DashStyleHelper.Dot, 2);
+								Draw.Line(this, "KPOline" + lineTag, true, barNum-mKPO.DivergeStart, startLine, barNum-mKPO.DivergeEnd, endLine, weakDivLineColor, DashStyleHelper.Dot, 2);
 								bearWeakDivergence[0]=1;
 								throwAlert(BrivovikPO_Signal.BearishWeakDivergence, "Bearish Weak BrivovikPO Divergence");
 							}
@@ -504,13 +504,13 @@ namespace NinjaTrader.NinjaScript.Indicators.BrivovikStatware
 							}
 							if (isValidBar)
 							{
-								Draw.Line(this, "KPOline" + lineTag, true, barNum-(int)mKPO.DivergeStart, startLine, barNum-(int)mKPO.DivergeEnd, endLine, divLineColor, DashStyleHelper.Solid, 2);
+								Draw.Line(this, "KPOline" + lineTag, true, barNum-mKPO.DivergeStart, startLine, barNum-mKPO.DivergeEnd, endLine, divLineColor, DashStyleHelper.Solid, 2);
 								bullDivergence[0]=1;
 								throwAlert(BrivovikPO_Signal.BullishDivergence, "Bullish BrivovikPO Divergence");
 							}
 							else
 							{
-								Draw.Line(this, "KPOline" + lineTag, true, barNum-(int)mKPO.DivergeStart, startLine, barNum-(int)mKPO.DivergeEnd, endLine, weakDivLineColor, DashStyleHelper.Dot, 2);
+								Draw.Line(this, "KPOline" + lineTag, true, barNum-mKPO.DivergeStart, startLine, barNum-mKPO.DivergeEnd, endLine, weakDivLineColor, DashStyleHelper.Dot, 2);
 								bullWeakDivergence[0]=1;
 								throwAlert(BrivovikPO_Signal.BullishWeakDivergence, "Bullish Weak BrivovikPO Divergence");
 							}
@@ -518,7 +518,7 @@ namespace NinjaTrader.NinjaScript.Indicators.BrivovikStatware
 					}
 					// The start bar is recorded even for bridging divergences that draw no line. A
 					// later delete request can still find it.
-					divStartBars.Add((int)mKPO.DivergeStart);
+					divStartBars.Add(mKPO.DivergeStart);
 				}
 			}
                
