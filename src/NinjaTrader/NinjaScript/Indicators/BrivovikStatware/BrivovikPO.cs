@@ -652,8 +652,7 @@ namespace NinjaTrader.NinjaScript.Indicators.BrivovikStatware
 			double sum=0;
 			foreach(double v in values)
 			{
-				double v2=(double)v;
-				sum+=v2;
+				sum+=v;
 				count++;
 			}
 			// Here count is always 10. An empty array would divide 0 by 0 and return NaN.
