@@ -329,7 +329,7 @@ namespace NinjaTrader.NinjaScript.Indicators.BrivovikStatware
 				// the shift that mKPO reports.
 				int barsAgo=mKPO.PeakOutPrice+offset;
 				SimpleFont myFont = new SimpleFont("Arial", peakOutTextSize);
-				Brush tmp = Brushes.Transparent;
+				Brush transparentBrush = Brushes.Transparent;
 				bool isAutoScale = true;
 				int yPixelOffset = 0;
 				TextAlignment alignment = TextAlignment.Center;
@@ -363,9 +363,9 @@ namespace NinjaTrader.NinjaScript.Indicators.BrivovikStatware
 
 					yy = Low[mKPO.PeakOutPrice+offset] - average;
 					if (isValidBar)
-						Draw.Text(this, tag, isAutoScale, txt, barsAgo, yy, yPixelOffset, peakOutTextColor, myFont, alignment, tmp, tmp, 10);
+						Draw.Text(this, tag, isAutoScale, txt, barsAgo, yy, yPixelOffset, peakOutTextColor, myFont, alignment, transparentBrush, transparentBrush, 10);
 				    	else	 // draw gray text
-						Draw.Text(this, tag, isAutoScale, txt, barsAgo, yy, yPixelOffset, invalidPeakOutTextColor, myFont, alignment, tmp, tmp, 10);
+						Draw.Text(this, tag, isAutoScale, txt, barsAgo, yy, yPixelOffset, invalidPeakOutTextColor, myFont, alignment, transparentBrush, transparentBrush, 10);
 					
 					if (isValidBar)
 					{
@@ -398,9 +398,9 @@ namespace NinjaTrader.NinjaScript.Indicators.BrivovikStatware
 
 					yy = High[mKPO.PeakOutPrice+offset] + average;
 					if (isValidBar)
-						Draw.Text(this, tag, isAutoScale, txt, barsAgo, yy, yPixelOffset, peakOutTextColor, myFont, alignment, tmp, tmp, 10);
+						Draw.Text(this, tag, isAutoScale, txt, barsAgo, yy, yPixelOffset, peakOutTextColor, myFont, alignment, transparentBrush, transparentBrush, 10);
 					else // draw gray text
-						Draw.Text(this, tag, isAutoScale, txt, barsAgo, yy, yPixelOffset, invalidPeakOutTextColor, myFont, alignment, tmp, tmp, 10);
+						Draw.Text(this, tag, isAutoScale, txt, barsAgo, yy, yPixelOffset, invalidPeakOutTextColor, myFont, alignment, transparentBrush, transparentBrush, 10);
 
 					if (isValidBar)
 					{
