@@ -280,16 +280,16 @@ namespace NinjaTrader.NinjaScript.Indicators.BrivovikStatware
 			else if ((barNum==prevBarNum)&&(barNum-1 > -1))
 			{
 				float emptyVal, emptyVal2, emptyVal3, emptyVal4;
-				float momentum = 0, xKPOVal=0 , lineVal=0, braidedPivots=0;
+				float emptyVal5 = 0, xKPOVal=0 , lineVal=0, absKPOVal=0;
 				emptyVal = 0;
 				emptyVal2 = 0;
 				emptyVal3 = 0;
 				emptyVal4 = 0;
 				mKPO.computeMomentum(ref emptyVal,
-						      ref momentum,
+						      ref emptyVal5,
 						      ref xKPOVal,
 						      ref emptyVal2,
-						      ref braidedPivots,
+						      ref absKPOVal,
 						      ref lineVal,
 						      ref emptyVal3,
 						      ref emptyVal4,
