@@ -87,8 +87,8 @@ namespace NinjaTrader.NinjaScript.Indicators.BrivovikStatware
 
         double MinMomValue = 15.0;
 
-        bool temp_useOutsideRule = true;
-        bool temp_ConsiderInsides = true;
+        bool useOutsideRule = true;
+        bool considerInsides = true;
         int bridgePeaks;
         int MaxBridgePeaks = 2;
         bool UseBridgeRules = true;
@@ -181,7 +181,7 @@ namespace NinjaTrader.NinjaScript.Indicators.BrivovikStatware
                 // Property values are copied into the engine here, so later edits take effect only
                 // after the indicator reloads. Line of sight is scaled by 100, so the default 1.0
                 // is passed as 100.
-                mKCD = new BrivovikCDExt.KCD(this.pivotSize, this.temp_ConsiderInsides, this.bridgePeaks, this.bridgePivot, this.shortCycle, this.longCycle, this.tolerance, this.numBars, (float)this.slopeFilter, this.sensitivity, (float)(this.lineOfSight * 100.0), (float)this.peakStDev, (float)this.peakFixed, this.bridgeFilter, this.MinMomValue, this.temp_useOutsideRule, this.bridgeFilter, this.UseBridgeRules, this.signalsInRealTime);
+                mKCD = new BrivovikCDExt.KCD(this.pivotSize, this.considerInsides, this.bridgePeaks, this.bridgePivot, this.shortCycle, this.longCycle, this.tolerance, this.numBars, (float)this.slopeFilter, this.sensitivity, (float)(this.lineOfSight * 100.0), (float)this.peakStDev, (float)this.peakFixed, this.bridgeFilter, this.MinMomValue, this.useOutsideRule, this.bridgeFilter, this.UseBridgeRules, this.signalsInRealTime);
 
                 // Series<double>(this) must be created after bars are loaded so it stays in sync
                 // with the bar count.

@@ -70,8 +70,8 @@ namespace NinjaTrader.NinjaScript.Indicators.BrivovikStatware
 		private int pivotSize=1;
 		private bool peakPivotInsides=true;
 		private int bridgePivot=2;
-		private bool temp_ConsiderInsides=true;
-		private bool temp_useOutsideRule=true;
+		private bool considerInsides=true;
+		private bool useOutsideRule=true;
 		private float dStart=0;
 		private float dEnd=0;
 		private int sensitivity=50;
@@ -102,7 +102,7 @@ namespace NinjaTrader.NinjaScript.Indicators.BrivovikStatware
 		private bool init=false;
 		private BrivovikPOExt.KPO mKPO;
 		
-		private double temp_minHistoValue;
+		private double minHistoValue;
 		private bool signalsInRealTime=false;
 		
 		private Series<Double> momentumPeaks;
@@ -172,7 +172,7 @@ namespace NinjaTrader.NinjaScript.Indicators.BrivovikStatware
 				// The engine is built in Configure so it receives the user's property values.
 				// lineOfSight is scaled by 100, so the default of 1 is passed as 100.
 				mKPO = new BrivovikPOExt.KPO(pivotSize,
-						temp_ConsiderInsides,
+						considerInsides,
 						bridgePeaks,
 						bridgePivot,
 						shortCycle,
@@ -186,8 +186,8 @@ namespace NinjaTrader.NinjaScript.Indicators.BrivovikStatware
 						percent,
 						(float)fixedPOline,
 						bridgeFilter,
-						temp_minHistoValue,
-						temp_useOutsideRule,
+						minHistoValue,
+						useOutsideRule,
 						bridgeFilter,
 						UseBridgeRules,
 						signalsInRealTime);
@@ -916,8 +916,8 @@ namespace NinjaTrader.NinjaScript.Indicators.BrivovikStatware
 		[NinjaScriptProperty]
 		public double PeakFilter
 		{
-			get { return temp_minHistoValue; }
-			set { temp_minHistoValue = value; }
+			get { return minHistoValue; }
+			set { minHistoValue = value; }
 		}
 		
 		[Category("Parameters")]
