@@ -386,10 +386,10 @@ namespace DrataRex
 	        int indInc = barNum - 1; // since we are now loading from the point of now (last is current)
 	        int indMax = Math.Min(multiplier * length, barNum)-1; // and which bar we are looking up at.. (-1) is to set a starting pt
 			
-	        double lowest = data[(int) indInc].Low; double highest = data[(int) indInc].High;
+	        double lowest = data[indInc].Low; double highest = data[indInc].High;
 			if (lowest <= 0) lowest =  float.MinValue;
 			if (highest <=0) highest =  float.MinValue;
-			if (data[(int) indInc].Close <= 0) data[(int) indInc].Close =  float.MinValue;
+			if (data[indInc].Close <= 0) data[indInc].Close =  float.MinValue;
 
 			i = data.Count-1-indMax;
 			for ( i = data.Count-1-indMax; i <= data.Count - 1; i++)
@@ -402,7 +402,7 @@ namespace DrataRex
 
 			// Normal PermF code 
 	        double theDiff = highest - lowest;
-	        double kci = ForceFloatRange((100.0 * (data[(int) indInc].Close - lowest)) / Math.Max(theDiff, .01));
+	        double kci = ForceFloatRange((100.0 * (data[indInc].Close - lowest)) / Math.Max(theDiff, .01));
 	        double tripDev = kci;	double twiceTrippedDev = tripDev;
 	        if (barNum > multiplier)
             {
@@ -419,10 +419,10 @@ namespace DrataRex
 				tripDevSmoothed = ForceFloatRange((tripDev + 2 * (data[indLastBar].TDF + data[indPrev2].TDF) + data[indPrev3].TDF) / 6.0);
 	        }
 			
-	        data[(int) indInc].TDF = tripDev;
-	        data[(int) indInc].TDS = twiceTrippedDev;
-	        data[(int) indInc].avgDS = twiceTrippedDevSmoothed;
-	        data[(int) indInc].avgDF = tripDevSmoothed;
+	        data[indInc].TDF = tripDev;
+	        data[indInc].TDS = twiceTrippedDev;
+	        data[indInc].avgDS = twiceTrippedDevSmoothed;
+	        data[indInc].avgDF = tripDevSmoothed;
 
 			if (barNum < multiplier * length)
 				return -42;
@@ -432,56 +432,56 @@ namespace DrataRex
 			if (tripDevSmoothed > twiceTrippedDevSmoothed && tripDevSmoothed <= OverBought) // Crossing above or in BULLish territory
 			{
 				prevCode = TMBULL;
-				data[(int) indInc].prevCode = prevCode;
+				data[indInc].prevCode = prevCode;
 				return TMBULL;
 			}
 			if (tripDevSmoothed > twiceTrippedDevSmoothed && tripDevSmoothed - twiceTrippedDevSmoothed >= ProximityFactor) // Crossing above and greater than ProximityFactor
 			{
 				prevCode = TMFASTBULL;
-				data[(int) indInc].prevCode = prevCode;
+				data[indInc].prevCode = prevCode;
 				return TMFASTBULL;
 			}
 
 			if (tripDevSmoothed <= twiceTrippedDevSmoothed && Math.Abs(tripDevSmoothed - twiceTrippedDevSmoothed) < ProximityFactor && twiceTrippedDevSmoothed < OverSold && tripDevSmoothed < OverSold)
 			{
 				prevCode = TMUP;
-				data[(int) indInc].prevCode = prevCode;
+				data[indInc].prevCode = prevCode;
 				return TMUP; // Converging in BEARish 
 			}
-			if (tripDevSmoothed == twiceTrippedDevSmoothed && data[(int) indLastBar].avgDF < data[(int) indLastBar].avgDS)
+			if (tripDevSmoothed == twiceTrippedDevSmoothed && data[indLastBar].avgDF < data[indLastBar].avgDS)
 			{
 				prevCode = TMUPTICK;
-				data[(int) indInc].prevCode = prevCode;
+				data[indInc].prevCode = prevCode;
 				return TMUPTICK;	// Crossing without a PermF tick and rolling down
 			}
 			if (tripDevSmoothed < twiceTrippedDevSmoothed && tripDevSmoothed >= OverSold) // Crossing downward or in BEARish
 			{
 				prevCode = TMBEAR;
-				data[(int) indInc].prevCode = prevCode;
+				data[indInc].prevCode = prevCode;
 				return TMBEAR;
 			}
 			if (tripDevSmoothed < twiceTrippedDevSmoothed && twiceTrippedDevSmoothed - tripDevSmoothed >= ProximityFactor) // Crossing downward greater than clearance
 			{
 				prevCode = TMFASTBEAR;
-				data[(int) indInc].prevCode = prevCode;
+				data[indInc].prevCode = prevCode;
 				return TMFASTBEAR;
 			}
 			if (tripDevSmoothed >= twiceTrippedDevSmoothed  && Math.Abs(tripDevSmoothed - twiceTrippedDevSmoothed) < ProximityFactor && twiceTrippedDevSmoothed > OverBought && tripDevSmoothed > OverBought)
 			 //Converging in BULLish
 			{
 				prevCode = TMDOWN;
-				data[(int) indInc].prevCode = prevCode;
+				data[indInc].prevCode = prevCode;
 				return TMDOWN;
 			}
-			if (tripDevSmoothed == twiceTrippedDevSmoothed && data[(int) indLastBar].avgDF > data[(int) indLastBar].avgDS)
+			if (tripDevSmoothed == twiceTrippedDevSmoothed && data[indLastBar].avgDF > data[indLastBar].avgDS)
 			{
 				prevCode = TMDOWNTICK;
-				data[(int) indInc].prevCode = prevCode;
+				data[indInc].prevCode = prevCode;
 				return TMDOWNTICK; // Crossing without a PermF tic and rolling up
 			}
 
-			data[(int) indInc].prevCode = data[(int)(barNum-2)].prevCode;
-			return data[(int)(barNum-2)].prevCode;
+			data[indInc].prevCode = data[barNum-2].prevCode;
+			return data[barNum-2].prevCode;
 
         }
 
@@ -497,10 +497,10 @@ namespace DrataRex
 			int indInc = barNum - 1; // since we are now loading from the point of now (last is current)
 			int indMax = Math.Min(multiplier * length, barNum)-1; // and which bar we are looking up at.. (-1) is to set a starting pt
 			
-			double lowest = data[(int) indInc].Low; double highest = data[(int) indInc].High;
+			double lowest = data[indInc].Low; double highest = data[indInc].High;
 			if (lowest <= 0) lowest =  float.MinValue;
 			if (highest <=0) highest =  float.MinValue;
-			if (data[(int) indInc].Close <= 0) data[(int) indInc].Close =  float.MinValue;
+			if (data[indInc].Close <= 0) data[indInc].Close =  float.MinValue;
 				
 				i = data.Count-1-indMax;
 				for ( i = data.Count-1-indMax; i <= data.Count - 1; i++)
@@ -513,7 +513,7 @@ namespace DrataRex
 
 			// Normal PermF code 
 			double theDiff = highest - lowest;
-			double kci = ForceFloatRange((100.0 * (data[(int) indInc].Close - lowest)) / Math.Max(theDiff, .01));
+			double kci = ForceFloatRange((100.0 * (data[indInc].Close - lowest)) / Math.Max(theDiff, .01));
 			double tripDev = kci;	double twiceTrippedDev = tripDev;
 			if (barNum > multiplier)
 			{
@@ -531,10 +531,10 @@ namespace DrataRex
 				tripDevSmoothed = ForceFloatRange((tripDev + 2 * (data[indLastBar].TDF + data[indPrev2].TDF) + data[indPrev3].TDF) / 6.0);
 			}
 			
-			data[(int) indInc].TDF = tripDev;
-			data[(int) indInc].TDS = twiceTrippedDev;
-			data[(int) indInc].avgDS = twiceTrippedDevSmoothed;
-			data[(int) indInc].avgDF = tripDevSmoothed;
+			data[indInc].TDF = tripDev;
+			data[indInc].TDS = twiceTrippedDev;
+			data[indInc].avgDS = twiceTrippedDevSmoothed;
+			data[indInc].avgDF = tripDevSmoothed;
 
 			if (barNum < multiplier * length)
 				return -42;
@@ -555,7 +555,7 @@ namespace DrataRex
 				prevCode = TMDOWNFAST;
 				return TMDOWNFAST; // Converging in BEARish 
 			}
-			if (tripDevSmoothed == twiceTrippedDevSmoothed && data[(int) indLastBar].avgDF < data[(int) indLastBar].avgDS)
+			if (tripDevSmoothed == twiceTrippedDevSmoothed && data[indLastBar].avgDF < data[indLastBar].avgDS)
 			{
 				prevCode = TMDOWNTICK;
 				return TMDOWNTICK;	// Crossing without a PermF tick and rolling down
@@ -576,7 +576,7 @@ namespace DrataRex
 				prevCode = TMBULLFAST;
 				return TMBULLFAST;	
 			}
-			if (tripDevSmoothed == twiceTrippedDevSmoothed && data[(int) indLastBar].avgDF > data[(int) indLastBar].avgDS)
+			if (tripDevSmoothed == twiceTrippedDevSmoothed && data[indLastBar].avgDF > data[indLastBar].avgDS)
 			{
 				prevCode = TMUPTICK;
 				return TMUPTICK; // Crossing without a PermF tic and rolling up
@@ -600,12 +600,12 @@ namespace DrataRex
 			// The window covers min(multiplier*length, barNum) bars ending at the current one.
 			int indMax = Math.Min(multiplier * length, barNum)-1; // and which bar we are looking up at.. (-1) is to set a starting pt'
 
-			double lowest = data[(int) indInc].Low; double highest = data[(int) indInc].High;
+			double lowest = data[indInc].Low; double highest = data[indInc].High;
 			// Non-positive prices are replaced by float.MinValue, the most negative float, before
 			// the high/low scan.
 			if (lowest <= 0) lowest =  float.MinValue;
 			if (highest <=0) highest =  float.MinValue;
-			if (data[(int) indInc].Close <= 0) data[(int) indInc].Close =  float.MinValue;
+			if (data[indInc].Close <= 0) data[indInc].Close =  float.MinValue;
 			i = data.Count-1-indMax;
 			for (i = data.Count-1-indMax; i <= data.Count - 1; i++)
 			{
@@ -620,11 +620,11 @@ namespace DrataRex
 			// This is the raw stochastic: where the close sits in the window range, 0 at the low
 			// and 100 at the high. High 110, low 100 and close 105 give 50. A flat range is
 			// divided by 0.01 instead of zero.
-			double kci = ForceFloatRange((100.0 * (data[(int) indInc].Close - lowest)) / Math.Max(theDiff, .01));
+			double kci = ForceFloatRange((100.0 * (data[indInc].Close - lowest)) / Math.Max(theDiff, .01));
 			double tripDev = kci;	double twiceTrippedDev = tripDev;
 			// KTM keeps this bar's raw value so that later bars, multiplier and 2*multiplier bars
 			// ahead, can average it back in.
-			data[(int) indInc].KTM = (float) kci;
+			data[indInc].KTM = (float) kci;
 			
 			// Both lookbacks need index barNum-1-2*multiplier to be zero or more, hence the strict
 			// test. Example, multiplier 3 at bar 10: the raw values of bars 10, 7 and 4 are
@@ -671,7 +671,7 @@ namespace DrataRex
 			if (avgDF > OverBought && avgDS > OverBought && Math.Abs(avgDF - avgDS) <= ProximityFactor)
 			{
 				prevCode = 1;
-				data[(int) indInc].prevCode = prevCode;
+				data[indInc].prevCode = prevCode;
 				return 1; // Overbought
 				
 			}
@@ -679,28 +679,28 @@ namespace DrataRex
 			if (avgDF < OverSold && avgDS < OverSold && Math.Abs(avgDF - avgDS) <= ProximityFactor)
 			{
 				prevCode = -1;
-				data[(int) indInc].prevCode = prevCode;
+				data[indInc].prevCode = prevCode;
 				return -1; // Oversold
 			}
 			
 			if (avgDF > avgDS)
 			{
 				prevCode = 2;
-				data[(int) indInc].prevCode = prevCode;
+				data[indInc].prevCode = prevCode;
 				return 2; // still in must be last
 			}
 			
 			if (avgDF < avgDS)
 			{
 				prevCode = -2;
-				data[(int) indInc].prevCode = prevCode;
+				data[indInc].prevCode = prevCode;
 				return -2; // still in must be last
 			}
 			
 			// This is reached only when the two averages are equal, and the previous bar's code is
 			// carried forward; the first bar has no previous code, so it carries 0.
-			data[(int) indInc].prevCode = barNum > 1 ? data[(int)(barNum-2)].prevCode : 0;
-			return data[(int) indInc].prevCode;
+			data[indInc].prevCode = barNum > 1 ? data[barNum-2].prevCode : 0;
+			return data[indInc].prevCode;
         }
         #endregion
 		
