@@ -644,20 +644,20 @@ namespace DrataRex
 
 			// Do the smoothed AVG calcs
 			double avgDS=0; double avgDF=0;
-			int kcITest = 0;
+			int avgWindow = 0;
 			// The averaging window is the shorter of length and twice multiplier, so 9 and 3 give
 			// 6 bars with the current one included. Both setters keep it at 1 or more, so the
 			// division never hits zero. Until that many bars exist, both averages stay 0.
-			kcITest = Math.Min(length, 2 * multiplier);
-			if (barNum >= kcITest)
+			avgWindow = Math.Min(length, 2 * multiplier);
+			if (barNum >= avgWindow)
 			{
-				for (int ind = barNum-1; ind > barNum-1-kcITest; ind--)
+				for (int ind = barNum-1; ind > barNum-1-avgWindow; ind--)
 				{
 					avgDS += ForceFloatRange(data[ind].TDS);
 					avgDF += ForceFloatRange(data[ind].TDF);
 				}
-				avgDS /= kcITest;
-				avgDF /= kcITest;
+				avgDS /= avgWindow;
+				avgDF /= avgWindow;
 			}
 			data[data.Count - 1].avgDF = (float) avgDF;
 			data[data.Count - 1].avgDS = (float) avgDS;

@@ -304,19 +304,19 @@ namespace DalriRex
 	        data[data.Count - 1].TDS = (float) twiceTrippedDev;
 			// Do the smoothed AVG calcs
 			double avgDS=0; double avgDF=0;
-			int kcITest = 0;
+			int avgWindow = 0;
 			// The window is min(length, 2*multiplier) bars, which is 6 with the defaults. Both
 			// averages stay 0 until that many bars exist.
-			kcITest = Math.Min(length, 2 * multiplier);
-			if (barNum >= kcITest)
+			avgWindow = Math.Min(length, 2 * multiplier);
+			if (barNum >= avgWindow)
 			{
-				for (int ind = barNum-1; ind > barNum-1-kcITest; ind--)
+				for (int ind = barNum-1; ind > barNum-1-avgWindow; ind--)
 				{
 					avgDS += ForceFloatRange(data[ind].TDS);
 					avgDF += ForceFloatRange(data[ind].TDF);
 				}
-				avgDS /= kcITest;
-				avgDF /= kcITest;
+				avgDS /= avgWindow;
+				avgDF /= avgWindow;
 			}
 	        data[data.Count - 1].High = high;
 	        data[data.Count - 1].Low = low;
