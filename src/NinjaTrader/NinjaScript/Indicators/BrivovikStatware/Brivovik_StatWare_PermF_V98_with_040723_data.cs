@@ -118,17 +118,17 @@ namespace NinjaTrader.NinjaScript.Indicators.BrivovikStatware
 
 		private void OutputSignals(int barNum)
 		{
-			string retVal = "";
-			string firstLine = @"C:\NT_PermF_V94D_Signals_";
-			firstLine = firstLine + Instrument.FullName + "_"+BarsPeriod.Value+"_"+BarsPeriod.BarsPeriodType+".csv";
+			string csvText = "";
+			string filePath = @"C:\NT_PermF_V94D_Signals_";
+			filePath = filePath + Instrument.FullName + "_"+BarsPeriod.Value+"_"+BarsPeriod.BarsPeriodType+".csv";
 			
 			// The header goes in only with the first row, for bar 1. The file is appended to, so
 			// each run adds its rows, and another header, after any earlier ones.
 			if (barNum == 1)
-				retVal = "barNum,open,high,low,close,Perm\r\n";
+				csvText = "barNum,open,high,low,close,Perm\r\n";
 			// The row is for the previous bar, index 1, which matches the barNum passed in.
-			retVal = retVal+barNum+","+Open[1]+","+High[1]+","+Low[1]+","+Close[1]+","+PermValues[1]+"\r\n";
-			File.AppendAllText(firstLine,retVal);
+			csvText = csvText+barNum+","+Open[1]+","+High[1]+","+Low[1]+","+Close[1]+","+PermValues[1]+"\r\n";
+			File.AppendAllText(filePath,csvText);
 			
 		}		
 		

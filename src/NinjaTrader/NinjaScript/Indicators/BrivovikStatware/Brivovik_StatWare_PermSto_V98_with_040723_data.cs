@@ -102,16 +102,16 @@ namespace NinjaTrader.NinjaScript.Indicators.BrivovikStatware
 
 		private void OutputSignals(int barNum)
 		{
-			string retVal = "";
-			string firstLine = @"C:\NT_PermS_V94D_Signals_";
-			firstLine = firstLine + Instrument.FullName + "_"+BarsPeriod.Value+"_"+BarsPeriod.BarsPeriodType+".csv";
+			string csvText = "";
+			string filePath = @"C:\NT_PermS_V94D_Signals_";
+			filePath = filePath + Instrument.FullName + "_"+BarsPeriod.Value+"_"+BarsPeriod.BarsPeriodType+".csv";
 			
 			// The header line is added only with the row for bar 45.
 			if (barNum == 45)
-				retVal = "barNum,open,high,low,close,PermK,PermD\r\n";
+				csvText = "barNum,open,high,low,close,PermK,PermD\r\n";
 			// The row is for the previous bar, index 1.
-			retVal = retVal+barNum+","+Open[1]+","+High[1]+","+Low[1]+","+Close[1]+","+PermissionK[1]+ ","+PermissionD[1] +"\r\n";
-			File.AppendAllText(firstLine,retVal);
+			csvText = csvText+barNum+","+Open[1]+","+High[1]+","+Low[1]+","+Close[1]+","+PermissionK[1]+ ","+PermissionD[1] +"\r\n";
+			File.AppendAllText(filePath,csvText);
 			
 		}		
 		
