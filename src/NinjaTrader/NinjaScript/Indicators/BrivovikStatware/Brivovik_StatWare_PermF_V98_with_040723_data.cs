@@ -332,9 +332,9 @@ namespace DrataRex
 			// bar's slow value four times: (4*TDS + raw + TDF)/6.
 			if (barNum > multiplier)
             {
-				int lookLength = data.Count-1-multiplier;
-				tripDev = ForceFloatRange((unSmoothed + data[lookLength].TDF) / 2.0);
-				twiceTrippedDev = ForceFloatRange((data[lookLength].TDS * 4 + unSmoothed + data[lookLength].TDF) / 6);
+				int indLookBack = data.Count-1-multiplier;
+				tripDev = ForceFloatRange((unSmoothed + data[indLookBack].TDF) / 2.0);
+				twiceTrippedDev = ForceFloatRange((data[indLookBack].TDS * 4 + unSmoothed + data[indLookBack].TDF) / 6);
 			}
 
 			float twiceTrippedDevSmoothed = (float)twiceTrippedDev;
@@ -406,9 +406,9 @@ namespace DrataRex
 	        double tripDev = kci;	double twiceTrippedDev = tripDev;
 	        if (barNum > multiplier)
             {
-				int lookLength = data.Count-1-multiplier;
-				tripDev = ForceFloatRange((kci + data[lookLength].TDF) / 2.0);
-				twiceTrippedDev = ForceFloatRange((data[lookLength].TDS * 4 + kci + data[lookLength].TDF) / 6);
+				int indLookBack = data.Count-1-multiplier;
+				tripDev = ForceFloatRange((kci + data[indLookBack].TDF) / 2.0);
+				twiceTrippedDev = ForceFloatRange((data[indLookBack].TDS * 4 + kci + data[indLookBack].TDF) / 6);
 	        }
 
 	        double twiceTrippedDevSmoothed = twiceTrippedDev;
@@ -517,9 +517,9 @@ namespace DrataRex
 			double tripDev = kci;	double twiceTrippedDev = tripDev;
 			if (barNum > multiplier)
 			{
-				int lookLength = data.Count-1-multiplier;
-				tripDev = ForceFloatRange((kci + data[lookLength].TDF) / 2.0);
-				twiceTrippedDev = ForceFloatRange((data[lookLength].TDS * 4 + kci + data[lookLength].TDF) / 6);
+				int indLookBack = data.Count-1-multiplier;
+				tripDev = ForceFloatRange((kci + data[indLookBack].TDF) / 2.0);
+				twiceTrippedDev = ForceFloatRange((data[indLookBack].TDS * 4 + kci + data[indLookBack].TDF) / 6);
 			}
 
 			double twiceTrippedDevSmoothed = twiceTrippedDev;
