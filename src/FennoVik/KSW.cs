@@ -308,8 +308,8 @@ namespace FennoVik
                 peakCode = CheckDoubleTopBottomRule(peakCode);
             }
 
-            // The peakCode values are: 1 high peak, -1 low peak, 2 high then low, -2 low then
-            // high, 3 and -3 both peaks on one outside bar. The *Bar outputs are offsets in bars
+            // The peakCode values are: 1 high peak, -1 low peak, 2 low then high, -2 high then
+            // low, 3 and -3 both peaks on one outside bar. The *Bar outputs are offsets in bars
             // back from barNum, not indexes. For example, with barNum 50 and NewSwingHighPos 45,
             // EndBar is 5.
             switch (peakCode)
