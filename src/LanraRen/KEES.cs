@@ -782,8 +782,8 @@ namespace LanraRen {
 			
 			ret2 = val;
 			ret1 = val;
-			float temp2 = 0;
-			float temp3 = 0;
+			float slowAvg = 0;
+			float fastAvg = 0;
 			
 			// The smoothing needs three earlier bars, so nothing is produced before bar 5.
 			if (barNum - 1 > 3) {
@@ -793,16 +793,16 @@ namespace LanraRen {
 					ret1 = (data[i].permStoTDS * 4 + val + data[i].permStoTDF)/6;
 				}
 				int j = barNum - 1 - 1;
-				temp2 = (ret1 + 2 * (data[j].permStoTDS + data[j - 1].permStoTDS) + data[j - 2].permStoTDS)/6;
-				temp3 = (ret2 + 2 * (data[j].permStoTDF + data[j - 1].permStoTDF) + data[j - 2].permStoTDF)/6;
+				slowAvg = (ret1 + 2 * (data[j].permStoTDS + data[j - 1].permStoTDS) + data[j - 2].permStoTDS)/6;
+				fastAvg = (ret2 + 2 * (data[j].permStoTDF + data[j - 1].permStoTDF) + data[j - 2].permStoTDF)/6;
 			}
-			ravgDS = temp2;
-			ravgDF = temp3;
+			ravgDS = slowAvg;
+			ravgDF = fastAvg;
 			data[barNum - 1].KEES_vFX_SET_permStoTD(ret2, ret1);
 			
-			if (temp3 > 85 && temp2 > 85 && Math.Abs(temp3 - temp2) < 2) return true;
-			if (temp2 < 15 && temp3 - temp2 > 2) return true;
-			if (temp3 >= 15 && temp3 >= temp2) return true;
+			if (fastAvg > 85 && slowAvg > 85 && Math.Abs(fastAvg - slowAvg) < 2) return true;
+			if (slowAvg < 15 && fastAvg - slowAvg > 2) return true;
+			if (fastAvg >= 15 && fastAvg >= slowAvg) return true;
 			return false;
 		}
 
@@ -1075,8 +1075,8 @@ namespace LanraRen {
 			float value = range == 0 ? 0 : 100*(close - min)/range;
 			float ret2 = value;
 			float ret1 = value;
-			float temp;
-			float temp1;
+			float slowAvg;
+			float fastAvg;
 
 			if (barNum > multiplier) {
 				i = barIndex-multiplier;
@@ -1084,38 +1084,38 @@ namespace LanraRen {
 				ret1 = (data[i].permStoTDS*4 + value+data[i].permStoTDF)/6;
 			}
 
-			temp = ret1;
-			temp1 = ret2;
+			slowAvg = ret1;
+			fastAvg = ret2;
 			if (barIndex > 3) {
 				int j = barIndex - 1;
-				temp = (ret1 + 2*(data[j].permStoTDS + data[j -1].permStoTDS) + data[j -2].permStoTDS)/6;
-				temp1 = (ret2 + 2*(data[j].permStoTDF + data[j -1].permStoTDF) + data[j -2].permStoTDF)/6;
+				slowAvg = (ret1 + 2*(data[j].permStoTDS + data[j -1].permStoTDS) + data[j -2].permStoTDS)/6;
+				fastAvg = (ret2 + 2*(data[j].permStoTDF + data[j -1].permStoTDF) + data[j -2].permStoTDF)/6;
 			}
 			data[barNum-1].permStoTDF = ret2;
 			data[barNum-1].permStoTDS = ret1;
-			data[barNum-1].permStoAvgDS = temp;
-			data[barNum-1].permStoAvgDF = temp1;
+			data[barNum-1].permStoAvgDS = slowAvg;
+			data[barNum-1].permStoAvgDF = fastAvg;
 
 			if (barNum < multiplier*length) return -42;
 
-			if (temp1 > temp && temp1 <= iHighLvl) return 1; 						 // If the Fast MA is higher than the Slow MA
+			if (fastAvg > slowAvg && fastAvg <= iHighLvl) return 1; 						 // If the Fast MA is higher than the Slow MA
 																							 // AND the Fast MA isn't higher than the HignLvl
-			if (temp1 > temp && temp1 - temp >= iLvlWidth) return 2; 		 // If the Fast MA is higher than the Slow MA
+			if (fastAvg > slowAvg && fastAvg - slowAvg >= iLvlWidth) return 2; 		 // If the Fast MA is higher than the Slow MA
 		 																					// AND the gap between the MAs is bigger than the width constriant
-			if (temp1 <= temp && Math.Abs(temp1 - temp) < iLvlWidth && 	// If the Fast MA is lower than the Slow MA AND their gap
-					temp < iLowLvl && temp1 < iLowLvl) return 3; 				// is smaller than the width constriant and both are under
+			if (fastAvg <= slowAvg && Math.Abs(fastAvg - slowAvg) < iLvlWidth && 	// If the Fast MA is lower than the Slow MA AND their gap
+					slowAvg < iLowLvl && fastAvg < iLowLvl) return 3; 				// is smaller than the width constriant and both are under
 																							// the LowLvl
-			if (temp1 == temp && data[index1].permStoAvgDF < 
+			if (fastAvg == slowAvg && data[index1].permStoAvgDF < 
 					data[index1].permStoAvgDS) return 4;						// If both MAs have the same value AND the previous data 
 																							// had the slow MA higher than the fast MA
-			if (temp1 < temp && temp1 >= iLowLvl) return -1;	 			 // If the Fast MA is lower than the Slow MA
+			if (fastAvg < slowAvg && fastAvg >= iLowLvl) return -1;	 			 // If the Fast MA is lower than the Slow MA
 																							 // AND the Fast MA isn't lower than the LowLvl
-			if (temp1 < temp && temp - temp1 >= iLvlWidth) return -2;	// If the Fast MA is lower than the Slow MA
+			if (fastAvg < slowAvg && slowAvg - fastAvg >= iLvlWidth) return -2;	// If the Fast MA is lower than the Slow MA
 																							// AND the gap between the MAs is bigger than the width constriant
-			if (temp1 >=  temp && Math.Abs(temp1 - temp) < iLvlWidth && 	//If the Fast MA is higher than the Slos MA AND their gap
-					temp > iHighLvl && temp1 > iHighLvl) return -3; 		// is smaller than the width constriant and both are over
+			if (fastAvg >=  slowAvg && Math.Abs(fastAvg - slowAvg) < iLvlWidth && 	//If the Fast MA is higher than the Slos MA AND their gap
+					slowAvg > iHighLvl && fastAvg > iHighLvl) return -3; 		// is smaller than the width constriant and both are over
 																							// the HighLvl
-			if (temp1 == temp && data[index1].permStoAvgDF > 
+			if (fastAvg == slowAvg && data[index1].permStoAvgDF > 
 					data[index1].permStoAvgDS) return -4;						// If both MAs have the same value AND the previous data 
 																							// had the fast MA higher than the slow MA
 			return 0;
