@@ -638,13 +638,12 @@ namespace LanraRen {
 		private float RSDIdiff(int barsInRSDI, int barsInAvg, bool newbar, bool onClose, int barNum) {
 			int i;
 			int c = barNum;
-			float returnValue;
 			float upsum = 0;
 			float downsum = 0;
 			float upavg = 0;
 			float downavg = 0;
-			float upmove = 0;
-			float RSI = 0;
+			float rsi = 0;
+			float rsiSum = 0;
 			float last_RSIavg = 0;
 			float close1 = 0;
 
@@ -679,25 +678,24 @@ namespace LanraRen {
 				}
 			}
 			// With no movement at all the RSI is 0, not 50.
-			if (upavg + downavg == 0) upmove = 0; else upmove = 100*upavg/(upavg+downavg);
+			if (upavg + downavg == 0) rsi = 0; else rsi = 100*upavg/(upavg+downavg);
 			
-			data[barNum - 1].RSIval = upmove;
+			data[barNum - 1].RSIval = rsi;
 			// Averages the RSI over up to barsInAvg stored bars, including the current one. At
 			// barNum 1, liTick would be 0 and the division would yield NaN; kees never gets here
 			// on bar 1 because it returns earlier.
 			liTick = Math.Min(barNum - 1, barsInAvg);
 			for (i = c - liTick; i != c; i++) {
-				RSI = RSI + data[i].RSIval;
+				rsiSum = rsiSum + data[i].RSIval;
 			}
-			last_RSIavg = RSI/liTick;
+			last_RSIavg = rsiSum/liTick;
 			// The smoothed sums are committed only when onClose is set, so live ticks do not shift
 			// the base.
 			if (onClose) {
 				upAvg = upavg;
 				downAvg = downavg;
 			}
-			returnValue = upmove - last_RSIavg;
-			return returnValue;
+			return rsi - last_RSIavg;
 		}
 
 		//---------------------------
@@ -1161,7 +1159,7 @@ namespace LanraRen {
 				xJ = barIndex - multiplier;
 				xK = barIndex - multiplier * 2;
 				avgFast = ForceFloatRange((value + data[xJ].permKTM + data[xK].permKTM) / 3);
-				avgSlow = ForceFloatRange(((double)avgFast + data[xJ].permStoTDF + data[xK].permStoTDF) / 3);
+				avgSlow = ForceFloatRange((avgFast + data[xJ].permStoTDF + data[xK].permStoTDF) / 3);
 			}
 
 			data[barIndex].permStoTDF = (float)avgFast;
