@@ -491,10 +491,10 @@ namespace NORNEBEX
         {
             int iTemp;
 
-            float avg = 0, sum = 0, hhSum = 0, lhSum = 0, stdDev10 = 0;
+            float avg = 0, sum = 0, hhMax = 0, lhMax = 0, stdDev9 = 0;
             float ksdiUp = 0, ksdiDown = 0, kesdiUp = 0, kesdiDown = 0, kxPO = 0, kxkcd = 0, absKxKcd = 0;
-            float retVal = 0;
-            float price = 0;
+            float peakBandValue = 0;
+            float logReturn = 0;
 
             if (barNum <= 1) return 0;
 
@@ -504,36 +504,36 @@ namespace NORNEBEX
 
             // The log return between the last two closes. Zero or negative closes would make this
             // infinite or NaN.
-            price = (float)Math.Log(d[iBar].Close / d[index1].Close);
+            logReturn = (float)Math.Log(d[iBar].Close / d[index1].Close);
             // Each stage waits for its lookback to fill: 9 bars for the return deviation, 39 for
             // the range index, 48 for the oscillator difference, and 68 for the peak band.
             if (barNum > 8) {
-                avg = price;
+                avg = logReturn;
                 for (iTemp = iBar - 8; iTemp != iBar; iTemp++) {
                     avg += m[iTemp].LnClose;
                 }
                 avg /= 9;
-                stdDev10 += (float)Math.Pow(price - avg, 2);
+                stdDev9 += (float)Math.Pow(logReturn - avg, 2);
                 for (iTemp = iBar - 8; iTemp != iBar; iTemp++) {
-                    stdDev10 += (float)Math.Pow(m[iTemp].LnClose - avg, 2);
+                    stdDev9 += (float)Math.Pow(m[iTemp].LnClose - avg, 2);
                 }
-                stdDev10 = (float)Math.Sqrt(stdDev10 / 9.0);
+                stdDev9 = (float)Math.Sqrt(stdDev9 / 9.0);
 
                 if (barNum > 38) {
-                    int iSCycle = Math.Min(lCycle, barNum - 1);
+                    int iLCycle = Math.Min(lCycle, barNum - 1);
                     iTemp = iBar - sCycle;
                     // The range index keeps the largest log range over spans from sCycle to lCycle
                     // bars, scaled by the square root of the span so longer spans are not
                     // favoured.
-                    for (int i = sCycle; i <= iSCycle; i++) {
+                    for (int i = sCycle; i <= iLCycle; i++) {
                         float hh = (float)(Math.Log(d[iBar].High / d[iTemp].Low) / Math.Sqrt(i));
-                        if (hh > hhSum) hhSum = hh;
+                        if (hh > hhMax) hhMax = hh;
                         float lh = (float)(Math.Log(d[iTemp].High / d[iBar].Low) / Math.Sqrt(i));
-                        if (lh > lhSum) lhSum = lh;
+                        if (lh > lhMax) lhMax = lh;
                         iTemp--;
                     }
 
-                    avg = stdDev10;
+                    avg = stdDev9;
                     for (iTemp = iBar - 29; iTemp != iBar; iTemp++) {
                         avg += m[iTemp].StdDev9;
                     }
@@ -542,8 +542,8 @@ namespace NORNEBEX
                     // When the average deviation is zero, the previous values are reused instead
                     // of dividing by zero.
                     if (avg != 0) {
-                        ksdiUp = hhSum / avg;
-                        ksdiDown = lhSum / avg;
+                        ksdiUp = hhMax / avg;
+                        ksdiDown = lhMax / avg;
                     } else {
                         ksdiUp = m[index1].kSDIup;
                         ksdiDown = m[index1].kSDIdown;
@@ -566,7 +566,7 @@ namespace NORNEBEX
                         if (barNum > 67) {
                             // The peak band is at least percent, otherwise the mean plus
                             // peakStdDev deviations. It is stored only, not returned.
-                            retVal = (float)Math.Max(percent, peakBand(absKxKcd, m, x => x.AbsKXKCD, iBar, Math.Min(54, barNum - 48), peakStdDev));
+                            peakBandValue = (float)Math.Max(percent, peakBand(absKxKcd, m, x => x.AbsKXKCD, iBar, Math.Min(54, barNum - 48), peakStdDev));
                         }
                     }
                 }
@@ -574,14 +574,14 @@ namespace NORNEBEX
 
             // The stored values feed the rolling sums of later bars, so they are written even
             // while in warm-up, as zeros.
-            m[iBar].LnClose = price;
+            m[iBar].LnClose = logReturn;
             m[iBar].kSDIup = ksdiUp;
             m[iBar].kSDIdown = ksdiDown;
             m[iBar].kxpo = kxPO;
             m[iBar].kxkcd = kxkcd;
             m[iBar].AbsKXKCD = absKxKcd;
-            m[iBar].MaxVal = retVal;
-            m[iBar].StdDev9 = stdDev10;
+            m[iBar].MaxVal = peakBandValue;
+            m[iBar].StdDev9 = stdDev9;
 
             return kxkcd;
         }
