@@ -547,12 +547,12 @@ namespace NinjaTrader.NinjaScript.Indicators.BrivovikStatware
                 if (LowKeySwings.Count > 2)
                 {
                     tag = "Ltext" + (CurrentBar - offset);
-                    bool here = true;
+                    bool isAutoScale = true;
                     int k = offset;
                     plotText = "L";
                     //do the picking
                     SimpleFont myFontL = new SimpleFont("Arial", LongTextSize);
-                    double rng = Low[offset] - trueRange / 4;
+                    double textY = Low[offset] - trueRange / 4;
                     Brush backC = Brushes.Transparent;
                     TextAlignment ta = new TextAlignment();
                     ta = TextAlignment.Center;
@@ -568,7 +568,7 @@ namespace NinjaTrader.NinjaScript.Indicators.BrivovikStatware
                         plotText = "L";
                         if (mKEES.lperm1)
                         {
-                            Draw.Text(this, tag, here, plotText, k, rng, signOffSet, firstLongTextColor,
+                            Draw.Text(this, tag, isAutoScale, plotText, k, textY, signOffSet, firstLongTextColor,
                                 myFontL, ta, backC, backC, 10);
                             // keesEntry codes: 3 for 1st class, 2 for 2nd class, 1 for warning;
                             // shorts use the same codes negated. If lperm1 and lperm2 are both
@@ -578,7 +578,7 @@ namespace NinjaTrader.NinjaScript.Indicators.BrivovikStatware
                         }
                         if (mKEES.lperm2 || mKEES.lperm3)
                         {
-                            Draw.Text(this, tag, here, plotText, k, rng, signOffSet, secondLongTextColor,
+                            Draw.Text(this, tag, isAutoScale, plotText, k, textY, signOffSet, secondLongTextColor,
                                 myFontL, ta, backC, backC, 10);
                             keesEntry[0] = 2;
                             this.throwAlert(KEES_Signal.SecondClassLong, "KEES 2nd Class Long Signal");
@@ -589,7 +589,7 @@ namespace NinjaTrader.NinjaScript.Indicators.BrivovikStatware
                         plotText = "L";
                         if (mKEES.lperm1 || mKEES.lperm2 || mKEES.lperm3)//graph warnings
                         {
-                            Draw.Text(this, tag, here, plotText, k, rng, signOffSet, firstLongEntryTextColor,
+                            Draw.Text(this, tag, isAutoScale, plotText, k, textY, signOffSet, firstLongEntryTextColor,
                                 myFontL, ta, backC, backC, 10);
                             keesEntry[0] = 1;
                             this.throwAlert(KEES_Signal.WarningLong, "KEES Warning Long Signal");
@@ -619,11 +619,11 @@ namespace NinjaTrader.NinjaScript.Indicators.BrivovikStatware
 						if(HighKeySwings.Count > 2)
                         {
 							tag = "Stext" + (CurrentBar - offset);
-							bool here = true;
+							bool isAutoScale = true;
 							int k = offset;
 							plotText = "S";
 							SimpleFont myFontS = new SimpleFont("Arial", ShortTextSize);
-							double rng = High[offset] + trueRange / 4;
+							double textY = High[offset] + trueRange / 4;
 							Brush backC = Brushes.Transparent;
 							TextAlignment tas = new TextAlignment();
 							tas = TextAlignment.Center;
@@ -635,14 +635,14 @@ namespace NinjaTrader.NinjaScript.Indicators.BrivovikStatware
 										plotText = "S";
 										if (mKEES.sperm1)
 										{
-											Draw.Text(this, tag, here, plotText, k, rng, signOffSet, firstShortTextColor,
+											Draw.Text(this, tag, isAutoScale, plotText, k, textY, signOffSet, firstShortTextColor,
 												myFontS, tas, backC, backC, 10);
                                             keesEntry[0] = -3;
                                             this.throwAlert(KEES_Signal.FirstClassShort, "KEES 1st Class Short Signal");
 										}
 										if(mKEES.sperm2 || mKEES.sperm3)
                                         {
-											Draw.Text(this, tag, here, plotText, k, rng, signOffSet, secondShortTextColor,
+											Draw.Text(this, tag, isAutoScale, plotText, k, textY, signOffSet, secondShortTextColor,
 												myFontS, tas, backC, backC, 10);
                                             keesEntry[0] = -2;
                                             this.throwAlert(KEES_Signal.SecondClassShort, "KEES 2nd Class Short Signal");
@@ -654,7 +654,7 @@ namespace NinjaTrader.NinjaScript.Indicators.BrivovikStatware
                                     plotText = "S";
 										if (mKEES.sperm1 || mKEES.sperm2 || mKEES.sperm3)
 										{
-											Draw.Text(this, tag, here, plotText, k, rng, signOffSet, firstShortEntryTextColor,
+											Draw.Text(this, tag, isAutoScale, plotText, k, textY, signOffSet, firstShortEntryTextColor,
 												myFontS, tas, backC, backC, 10);
                                             keesEntry[0] = -1;
                                             this.throwAlert(KEES_Signal.WarningShort, "KEES Warning Short Signal");
@@ -1058,30 +1058,30 @@ namespace NinjaTrader.NinjaScript.Indicators.BrivovikStatware
         }
 
         /// <summary>
-        /// Stores swing points by absolute bar number (CurrentBar-barNum). A swing on the same bar
+        /// Stores swing points by absolute bar number (CurrentBar-barsAgo). A swing on the same bar
         /// as the last one stored is skipped, so a detector that reports the same swing twice adds
         /// nothing.
         /// </summary>
-        private void StoreHighSwing(int barNum)
+        private void StoreHighSwing(int barsAgo)
         {
             if(HighSwings.Count > 0){
-            if(HighSwings[HighSwings.Count - 1].barnumber != (CurrentBar - barNum)){
-            HighSwings.Add(new LanraRen.KeesSwing(High[barNum], CurrentBar - barNum));
+            if(HighSwings[HighSwings.Count - 1].barnumber != (CurrentBar - barsAgo)){
+            HighSwings.Add(new LanraRen.KeesSwing(High[barsAgo], CurrentBar - barsAgo));
             }
             }
             else
-            HighSwings.Add(new LanraRen.KeesSwing(High[barNum], CurrentBar - barNum));
+            HighSwings.Add(new LanraRen.KeesSwing(High[barsAgo], CurrentBar - barsAgo));
         }
 
-        private void StoreLowSwing(int barNum)
+        private void StoreLowSwing(int barsAgo)
         {
             if(LowSwings.Count > 0){
-            if(LowSwings[LowSwings.Count - 1].barnumber != (CurrentBar - barNum)){
-            LowSwings.Add(new LanraRen.KeesSwing(Low[barNum], CurrentBar - barNum));
+            if(LowSwings[LowSwings.Count - 1].barnumber != (CurrentBar - barsAgo)){
+            LowSwings.Add(new LanraRen.KeesSwing(Low[barsAgo], CurrentBar - barsAgo));
             }
             }
             else
-            LowSwings.Add(new LanraRen.KeesSwing(Low[barNum], CurrentBar - barNum));
+            LowSwings.Add(new LanraRen.KeesSwing(Low[barsAgo], CurrentBar - barsAgo));
         }
 
         /// <summary>
