@@ -249,7 +249,7 @@ namespace NinjaTrader.NinjaScript.Indicators.BrivovikStatware
 			
 			//Initialize Variables
 			hPeak = 0f;
-			SwingStartBar = 0lu;
+			SwingStartBar = 0f;
 			endBar = 0.0f;
 			start2Bar = 0.0f;
 			startP = 0.0f;
@@ -1038,8 +1038,7 @@ namespace NinjaTrader.NinjaScript.Indicators.BrivovikStatware
             int valuesLength = 0;
             double total = 0;
             foreach(double x in values){
-            double vx = (double)x;
-            total += vx;
+            total += x;
             valuesLength++;
             }
             // Empty input would divide by zero and give NaN; the array passed in always has 10
