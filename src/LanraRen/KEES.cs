@@ -706,16 +706,16 @@ namespace LanraRen {
 			if (!newbar) {
 				c--;
 			}
-			int iDummy;
+			int lookBack;
 			// The window is limited to the bars that exist, so early bars use a shorter range.
-			iDummy = Math.Min(length * x - 1, barNum - 1 - 1);
+			lookBack = Math.Min(length * x - 1, barNum - 1 - 1);
 			float val;
 			float ret1;
 			float ret2;
 			
 			float min = low;
 			float max = high;
-			for (i = c - iDummy; i != c; i++) {
+			for (i = c - lookBack; i != c; i++) {
 				if (data[i].Low < min) min = data[i].Low;
 				if (data[i].High > max) max =  data[i].High;
 			}
@@ -757,8 +757,8 @@ namespace LanraRen {
 			if (!newbar) {
 				c--;
 			}
-			int iDummy;
-			iDummy = Math.Min(length * x - 1, barNum - 1 - 1);
+			int lookBack;
+			lookBack = Math.Min(length * x - 1, barNum - 1 - 1);
 
 			float val;
 			float ret2;
@@ -766,7 +766,7 @@ namespace LanraRen {
 			
 			float min = low;
 			float max = high;
-			for (i = c - iDummy; i != c; i++) {
+			for (i = c - lookBack; i != c; i++) {
 				if (data[i].Low < min) min = data[i].Low;
 				if (data[i].High > max) max =  data[i].High;
 			}
