@@ -1132,7 +1132,7 @@ namespace NinjaTrader.NinjaScript.Indicators.BrivovikStatware
         private bool isFirstLongSignal(List<LanraRen.KeesSwing> swings, int NumSwingsBack, int StartingIndex, int MinNumSwings)
         {
         int StartIdx = swings.Count - 1 - StartingIndex;
-        int X = 0;
+        int lowerSwings = 0;
 
         // All-zero arguments turn the check off and treat the signal as not first.
         if(NumSwingsBack == 0 && StartingIndex == 0 && MinNumSwings == 0){
@@ -1145,10 +1145,10 @@ namespace NinjaTrader.NinjaScript.Indicators.BrivovikStatware
 
         // Strict > means an equal low does not count as a higher low.
         for(int k = StartIdx; k > (StartIdx - NumSwingsBack); k--){
-        if(swings[swings.Count - 1].price > swings[k].price)X++;
+        if(swings[swings.Count - 1].price > swings[k].price)lowerSwings++;
         }
         //if a extreme found then return false
-        if(X >= MinNumSwings)return false;
+        if(lowerSwings >= MinNumSwings)return false;
 
         //if not then return true
         return true;
@@ -1157,7 +1157,7 @@ namespace NinjaTrader.NinjaScript.Indicators.BrivovikStatware
         private bool isFirstShortSignal(List<LanraRen.KeesSwing> swings, int NumSwingsBack, int StartingIndex, int MinNumSwings)
         {
         int StartIdx = swings.Count - 1 - StartingIndex;
-        int X = 0;
+        int higherSwings = 0;
 
         if(NumSwingsBack == 0 && StartingIndex == 0 && MinNumSwings == 0){
         return false;
@@ -1168,10 +1168,10 @@ namespace NinjaTrader.NinjaScript.Indicators.BrivovikStatware
         return true;
 
         for(int k = StartIdx; k > (StartIdx - NumSwingsBack); k--){
-        if(swings[swings.Count - 1].price < swings[k].price)X++;
+        if(swings[swings.Count - 1].price < swings[k].price)higherSwings++;
         }
         //if a extreme found then return false
-        if(X >= MinNumSwings)return false;
+        if(higherSwings >= MinNumSwings)return false;
 
         //if not then return true
         return true;
