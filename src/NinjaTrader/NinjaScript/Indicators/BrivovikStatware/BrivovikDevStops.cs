@@ -192,15 +192,15 @@ namespace NinjaTrader.NinjaScript.Indicators.BrivovikStatware
 				{
 					dball = dball + "barNum,open,high,low,close\r\n";
 				}
-				dball = dball + (int)(CurrentBar+1) + "," + Open[0] + "," + High[0] + "," + Low[0] + "," + Close[0] + "\r\n";
+				dball = dball + (CurrentBar+1) + "," + Open[0] + "," + High[0] + "," + Low[0] + "," + Close[0] + "\r\n";
 				string ddbPath = "C:\\NT_V94D_TickData_" + this.Instrument.FullName + "_" + this.BarsPeriod.Value + "_" + this.BarsPeriod.BarsPeriodType + ".csv";
 				File.AppendAllText(ddbPath, dball);
 			}
 			#endregion
-			mDS.loadData((float)Open[0], (float)High[0], (float)Low[0], (float)Close[0], (int)(CurrentBar + 1), zTime);
-			mDS.kstop((int)CurrentBar + 1);
-			int curBar = (int)CurrentBar + 1;
-			warn = mDS.getVal(0, (int)CurrentBar + 1);
+			mDS.loadData((float)Open[0], (float)High[0], (float)Low[0], (float)Close[0], CurrentBar + 1, zTime);
+			mDS.kstop(CurrentBar + 1);
+			int curBar = CurrentBar + 1;
+			warn = mDS.getVal(0, CurrentBar + 1);
 
 			if (curBar > barsBack && warn != -42f)
 			{
@@ -208,11 +208,11 @@ namespace NinjaTrader.NinjaScript.Indicators.BrivovikStatware
 				{
 					mDS.data[CurrentBar].Strd3 = mDS.data[CurrentBar - 1].Satr3 * (float)GapDistanceMultiplier;
 					mDS.ReCalcStop(CurrentBar + 1);
-					warn = mDS.getVal(0, (int)CurrentBar + 1);
+					warn = mDS.getVal(0, CurrentBar + 1);
 				}
-				d3 = mDS.getVal((float)dev3Val, (int)CurrentBar + 1);
-				d2 = mDS.getVal((float)dev2Val, (int)CurrentBar + 1);
-				d1 = mDS.getVal((float)dev1Val, (int)CurrentBar + 1);
+				d3 = mDS.getVal((float)dev3Val, CurrentBar + 1);
+				d2 = mDS.getVal((float)dev2Val, CurrentBar + 1);
+				d1 = mDS.getVal((float)dev1Val, CurrentBar + 1);
 
 				WarnValues[0]    = (double)warn;
 				D1Values[0]      = (double)d1;
