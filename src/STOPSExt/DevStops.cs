@@ -115,7 +115,7 @@ namespace STOPSExt
             int zSMA = ((barNum - 1) - 1);
             int zFMA = ((barNum - 1) - 2);
             int zcur = (barNum - 1);
-            int temp;
+            int avgBars;
 
             float zlod = 0;
             float zhod;
@@ -159,23 +159,23 @@ namespace STOPSExt
                 }
                 // Early bars use every bar so far. With sBars 21 at barNum 5, the average covers 5
                 // closes.
-                temp = Math.Min(barNum, sBars);
-                x = (barNum - temp);
+                avgBars = Math.Min(barNum, sBars);
+                x = (barNum - avgBars);
                 while (x != barNum)
                 {
                     sum = (sum + data[x].Close);
                     x++;
                 }
-                zOSMA = sum / temp;
+                zOSMA = sum / avgBars;
                 sum = 0;
-                temp = Math.Min(barNum, fBars);
-                x = barNum - temp;
+                avgBars = Math.Min(barNum, fBars);
+                x = barNum - avgBars;
                 while (x != barNum)
                 {
                     sum = (sum + data[x].Close);
                     x++;
                 }
-                zFSMA = sum / temp;
+                zFSMA = sum / avgBars;
                 if (zFSMA > zOSMA)
                     rising = true;
                 if (barNum > 2)
