@@ -211,8 +211,7 @@ namespace REVSExt
         {
             int i = barNum - 1;
             // Reads index barNum - 1; atr3 3 with dtr3 1.5 at value 2 gives 6.
-            float rval = data[i].atr3 + (data[i].dtr3 * value);
-            return rval;
+            return data[i].atr3 + (data[i].dtr3 * value);
         }
 
         // local min
