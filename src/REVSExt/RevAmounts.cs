@@ -100,7 +100,7 @@ namespace REVSExt
             // returns at once and stores no statistics.
             int i, j, k;
             float minBOC, maxBOC, r, sum, variance;
-            bool lflag = false;
+            bool suffData = false;
 
             i = barNum - 1 - 1;
             j = barNum - 1 - 2;
@@ -161,7 +161,7 @@ namespace REVSExt
                 if (barNum > (2 * numBars))
                 {
                     // krev returns true only once barNum exceeds twice numBars.
-                    lflag = true;
+                    suffData = true;
                 }
 
                 // Statistics start only past bar 5 and past numBars; before that sum and variance
@@ -199,7 +199,7 @@ namespace REVSExt
             tempprevDate = data[barNum - 1].Date;
             prevBarNum = barNum;
 
-            if (lflag)
+            if (suffData)
                 return true;
             else
                 return false;
