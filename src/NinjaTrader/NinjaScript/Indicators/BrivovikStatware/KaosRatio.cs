@@ -109,11 +109,9 @@ namespace NinjaTrader.NinjaScript.Indicators.BrivovikStatware
                         
                         // Two short simple averages are applied before the longer EMA to damp
                         // bar-to-bar noise.
-                        double AvgKaosRatioTmp = SMA(SMA(RawKaosRatio,3),2)[0];
-                        AvgKaosRatio[0] = AvgKaosRatioTmp;
+                        AvgKaosRatio[0] = SMA(SMA(RawKaosRatio,3),2)[0];
                         // Rounded to two decimals, so the plot moves in steps of 0.01.
-                        double KaosRatioTmp = Math.Round(EMA(AvgKaosRatio,Smoothing)[0],2);
-                        KaosRatio = KaosRatioTmp;
+                        KaosRatio = Math.Round(EMA(AvgKaosRatio,Smoothing)[0],2);
                     }
 
                 }
