@@ -91,14 +91,14 @@ namespace NinjaTrader.NinjaScript.Indicators.BrivovikStatware
                         DTR[0] = AvgDTR[1] * GapMult;
                     }
                     
-                    // calculate average and variance of DTR to determine an Average Daily Range (ADR)
+                    // calculate average and standard deviation of DTR to determine an Average Daily Range (ADR)
                     AvgDTR[0] = EMA(SMA(DTR, Lookback), 2)[0];
                     // A smoothed standard deviation of DTR over the same Lookback window as the
                     // average.
-                    double VarDTR = EMA(StdDev(DTR, Lookback),2)[0];
+                    double StdDevDTR = EMA(StdDev(DTR, Lookback),2)[0];
 
                     // calculate a Kaos Line as a multiple of the standard deviation of DTR
-                    double KaosLineTmp = Std_Deviations * VarDTR;
+                    double KaosLineTmp = Std_Deviations * StdDevDTR;
 
                     // Until Lookback + Smoothing bars exist, RawKaosRatio stays 0 and the plotted
                     // value stays 0.
