@@ -51,14 +51,14 @@ namespace NinjaTrader.NinjaScript.Indicators
 				// Recovers the previous sum from the previous average times the count it covered:
 				// at CurrentBar 5 with Period 14 that is 5 inputs, and the new sum is divided by
 				// 6.
-				double priorSMA = Value[1] * Math.Min(CurrentBar, Period);
+				double lastSum = Value[1] * Math.Min(CurrentBar, Period);
 
 				// Once the window is full, the input leaving it is subtracted and the divisor
 				// stays Period.
 				if (CurrentBar >= Period)
-					Value[0] = (priorSMA + Input[0] - Input[Period]) / Math.Min(CurrentBar, Period);
+					Value[0] = (lastSum + Input[0] - Input[Period]) / Math.Min(CurrentBar, Period);
 				else
-					Value[0] = (priorSMA + Input[0]) / (Math.Min(CurrentBar, Period) + 1);
+					Value[0] = (lastSum + Input[0]) / (Math.Min(CurrentBar, Period) + 1);
 			}
 			else
 			{
