@@ -11,8 +11,8 @@ using Xunit;
 namespace Brivovik.Tests
 {
 	/// <summary>
-	/// The momentum of issue 6 worked out from the bars, in float as the first commit's
-	/// LanraRen.KEES.computeKCDMomentum had it: the log return and its 9-bar deviation, the largest
+	/// The KCD momentum worked out from the bars, in float as MomentumEngine.computeKCDMomentum
+	/// computes it: the log return and its 9-bar deviation, the largest
 	/// up/down log ranges over spans sCycle..lCycle over √span and the 30-bar mean deviation, kxPO =
 	/// sensitivity × the difference of their 3-bar means, the histogram kxkcd = kxPO − its 9-bar mean,
 	/// and from bar 68 on the bands of |kxkcd| and |kxPO|: the mean of up to 55 bars plus peakStdDev
