@@ -214,10 +214,10 @@ namespace NinjaTrader.NinjaScript.Indicators.BrivovikStatware
 				d2 = mDS.getVal((float)dev2Val, CurrentBar + 1);
 				d1 = mDS.getVal((float)dev1Val, CurrentBar + 1);
 
-				WarnValues[0]    = (double)warn;
-				D1Values[0]      = (double)d1;
-				D2Values[0]      = (double)d2;
-				D3Values[0]      = (double)d3;
+				WarnValues[0]    = warn;
+				D1Values[0]      = d1;
+				D2Values[0]      = d2;
+				D3Values[0]      = d3;
 				if (DEBUG)
 				{
 					if (curBar>1)
@@ -246,10 +246,10 @@ namespace NinjaTrader.NinjaScript.Indicators.BrivovikStatware
 				{ throwAlert(KDevStops_Signal.Warning,"Warning Line was hit."); }
 
 				// backup rendering
-				Warn[0] = (double)warn;
-				Dev1[0] = (double)d1;
-				Dev2[0] = (double)d2;
-				Dev3[0] = (double)d3;
+				Warn[0] = warn;
+				Dev1[0] = d1;
+				Dev2[0] = d2;
+				Dev3[0] = d3;
 			}				
 
 			prevBarNum = curBar;
