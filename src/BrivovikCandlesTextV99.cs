@@ -1,9 +1,9 @@
 // Text display modes for the candles
+/// <summary>
+/// Declared outside any namespace, so it is visible without a using directive.
+/// </summary>
 public enum BrivovikCandlesTextV99
 {
-	/// <summary>
-	/// Declared outside any namespace, so it is visible without a using directive.
-	/// </summary>
 	AllText,
 	Debug = AllText,
 	Normal,
